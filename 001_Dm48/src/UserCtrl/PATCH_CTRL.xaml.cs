@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace Dm48.UserCtrl
+{
+    /// <summary>
+    /// PATCH_CTRL.xaml 的交互逻辑
+    /// </summary>
+    public partial class PATCH_CTRL : UserControl
+    {
+        /// <summary>
+        /// Only loads its XAML, which declares no child elements.
+        /// </summary>
+        public PATCH_CTRL()
+        {
+            InitializeComponent();
+        }
+    }
+}

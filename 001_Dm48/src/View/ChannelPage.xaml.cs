@@ -1,0 +1,219 @@
+namespace Dm48.View
+{
+    using Dm48.ViewModel;
+    using Library_For_All;
+    using Library_For_All.Communication_Class;
+    using Library_For_All.Data_Contents;
+    using System;
+    using System.Text;
+    using System.Windows;
+    using System.Windows.Controls;
+    using System.Windows.Data;
+    using User_Ctrl;
+
+    /// <summary>
+    /// Interaction logic for ChannelPage.xaml
+    /// </summary>
+    public partial class ChannelPage : Page
+    {
+        /// <summary>
+        /// Shortcut to the shared MainViewModel.VM instance used by the relabel handlers.
+        /// </summary>
+        private MainViewModel MVM => MainViewModel.VM;
+
+        /// <summary>
+        /// Builds both assignment grids in code. Each toggle gets a two-way binding and a
+        /// Click_Change trigger bound to the shared click command.
+        /// </summary>
+        public ChannelPage()
+        {
+            InitializeComponent();
+
+            // The 16-input grid labels its buttons CH17 to CH32 but binds them to input slots 0 to
+            // 15. For example, cnt 0 shows "CH17" and binds TB_OSC_Assign_Inputs[0].
+            for (var cnt = 0; cnt < 16; cnt++)
+            {
+                Button_bool click_ch = new Button_bool();
+
+                click_ch.Tag = cnt;
+                click_ch.FontSize = 8;
+                click_ch.Content = "CH" + ((cnt + 17).ToString());
+
+                Binding assignInput_ch = new Binding("TB_OSC_Assign_Inputs[" + cnt + "]")
+                {
+                    Mode = BindingMode.TwoWay
+                };
+                System.Windows.Data.BindingOperations.SetBinding(click_ch, Button_bool.Is_PressProperty, assignInput_ch);
+
+                Grid.SetColumn(click_ch, cnt % 4);
+                // Rows 2 to 5, four buttons per row.
+                Grid.SetRow(click_ch, cnt / 4 + 2);
+                click_ch.Margin = new Thickness(3, 1, 3, 1);
+
+                Assign_OSC_Set_Grid.Children.Add(click_ch);
+
+                EventCommand clcik_assignInput_ch_Command = new EventCommand();
+                // The command receives the button itself, so the handler can read its Tag.
+                clcik_assignInput_ch_Command.CommandParameter = click_ch;
+
+                Binding assignInputClickCommand_ch = new Binding("TB_OSC_Assign_Inputs_Click_Command")
+                {
+                    Mode = BindingMode.TwoWay
+                };
+                System.Windows.Data.BindingOperations.SetBinding(clcik_assignInput_ch_Command, EventCommand.CommandProperty, assignInputClickCommand_ch);
+
+                EventTriggerCollection events_ch = new EventTriggerCollection();
+                events_ch.Add(new System.Windows.Interactivity.EventTrigger());
+                events_ch[0].EventName = "Click_Change";
+                events_ch[0].Actions.Add(clcik_assignInput_ch_Command);
+                click_ch.SetValue(UIBehaviors.AttachedTriggersProperty, events_ch);
+
+
+            }
+            for (var cnt = 0; cnt < 24; cnt++)
+            {
+                Button_bool toggle_bus = new Button_bool();
+
+                toggle_bus.FontSize = 8;
+                // Buses keep their index 0 to 15. Matrices are shifted by 4, so slots 16 to 19 are
+                // skipped. For example, cnt 16 is "MTX1" with Tag and index 20.
+                toggle_bus.Tag = cnt < 16 ? cnt : (cnt + 4);
+                toggle_bus.Content = cnt < 16 ? "BUS" + (cnt + 1).ToString() : "MTX" + ((cnt - 15).ToString());
+
+                // This index must stay equal to the Tag set above.
+                Binding output_bus = new Binding("Level_DataContent[" + (cnt < 16 ? cnt : (cnt + 4)) + "].Level_On")
+                {
+                    Mode = BindingMode.TwoWay
+                };
+                System.Windows.Data.BindingOperations.SetBinding(toggle_bus, Button_bool.Is_PressProperty, output_bus);
+
+                Grid.SetColumn(toggle_bus, cnt % 4);
+                // Rows 9 to 14. Row 14 is the last row defined in the XAML, so more than 24
+                // outputs would need more rows.
+                Grid.SetRow(toggle_bus, cnt / 4 + 9);
+                toggle_bus.Margin = new Thickness(3, 1, 3, 1);
+
+                Assign_OSC_Set_Grid.Children.Add(toggle_bus);
+
+                EventCommand clcik_assignOutput_bus_Command = new EventCommand();
+                clcik_assignOutput_bus_Command.CommandParameter = toggle_bus;
+
+                Binding assignOutputClickCommand_bus = new Binding("TB_OSC_Assign_Outputs_Click_Command")
+                {
+                    Mode = BindingMode.TwoWay
+                };
+                System.Windows.Data.BindingOperations.SetBinding(clcik_assignOutput_bus_Command, EventCommand.CommandProperty, assignOutputClickCommand_bus);
+
+                EventTriggerCollection events_bus = new EventTriggerCollection();
+                events_bus.Add(new System.Windows.Interactivity.EventTrigger());
+                events_bus[0].EventName = "Click_Change";
+                events_bus[0].Actions.Add(clcik_assignOutput_bus_Command);
+                toggle_bus.SetValue(UIBehaviors.AttachedTriggersProperty, events_bus);
+            }
+            for (var cnt = 0; cnt < 24; cnt++)
+            {
+                Button_bool click_ch = new Button_bool();
+
+                click_ch.Tag = cnt;
+                click_ch.FontSize = 8;
+                click_ch.Content = "CH" + (cnt + 1).ToString();
+
+                Binding assignInput_ch = new Binding("TB_OSC_Assign_Inputs[" + cnt + "]")
+                {
+                    Mode = BindingMode.TwoWay
+                };
+                System.Windows.Data.BindingOperations.SetBinding(click_ch, Button_bool.Is_PressProperty, assignInput_ch);
+
+                Grid.SetColumn(click_ch, cnt % 4);
+                // Rows 2 to 7 for the 24 inputs.
+                Grid.SetRow(click_ch, cnt / 4 + 2);
+                click_ch.Margin = new Thickness(3, 1, 3, 1);
+
+                Assign_OSC_Set_Grid_24_12.Children.Add(click_ch);
+
+                EventCommand clcik_assignInput_ch_Command = new EventCommand();
+                clcik_assignInput_ch_Command.CommandParameter = click_ch;
+
+                Binding assignInputClickCommand_ch = new Binding("TB_OSC_Assign_Inputs_Click_Command")
+                {
+                    Mode = BindingMode.TwoWay
+                };
+                System.Windows.Data.BindingOperations.SetBinding(clcik_assignInput_ch_Command, EventCommand.CommandProperty, assignInputClickCommand_ch);
+
+                EventTriggerCollection events_ch = new EventTriggerCollection();
+                events_ch.Add(new System.Windows.Interactivity.EventTrigger());
+                events_ch[0].EventName = "Click_Change";
+                events_ch[0].Actions.Add(clcik_assignInput_ch_Command);
+                click_ch.SetValue(UIBehaviors.AttachedTriggersProperty, events_ch);
+            }
+
+            for (var cnt = 0; cnt < 14; cnt++)
+            {
+                Button_bool toggle_bus = new Button_bool();
+
+                toggle_bus.FontSize = 8;
+                // In this grid the Tag is the binding index plus 2. For example, cnt 8 is "MTX1"
+                // with Tag 10, bound to Level_DataContent[8].
+                toggle_bus.Tag = (2 + cnt);
+                toggle_bus.Content = cnt < 8 ? "BUS" + ((cnt + 1).ToString()) : "MTX" + ((cnt - 7).ToString());
+
+                Binding output_bus = new Binding("Level_DataContent[" + (cnt) + "].Level_On")
+                {
+                    Mode = BindingMode.TwoWay
+                };
+                System.Windows.Data.BindingOperations.SetBinding(toggle_bus, Button_bool.Is_PressProperty, output_bus);
+
+                Grid.SetColumn(toggle_bus, cnt % 4);
+                // Rows 11 to 14. Fourteen buttons fill three full rows and half of the last one.
+                Grid.SetRow(toggle_bus, cnt / 4 + 11);
+                toggle_bus.Margin = new Thickness(3, 1, 3, 1);
+
+                Assign_OSC_Set_Grid_24_12.Children.Add(toggle_bus);
+
+                EventCommand clcik_assignOutput_bus_Command = new EventCommand();
+                clcik_assignOutput_bus_Command.CommandParameter = toggle_bus;
+
+                Binding assignOutputClickCommand_bus = new Binding("TB_OSC_Assign_Outputs_Click_Command")
+                {
+                    Mode = BindingMode.TwoWay
+                };
+                System.Windows.Data.BindingOperations.SetBinding(clcik_assignOutput_bus_Command, EventCommand.CommandProperty, assignOutputClickCommand_bus);
+
+                EventTriggerCollection events_bus = new EventTriggerCollection();
+                events_bus.Add(new System.Windows.Interactivity.EventTrigger());
+                events_bus[0].EventName = "Click_Change";
+                events_bus[0].Actions.Add(clcik_assignOutput_bus_Command);
+                toggle_bus.SetValue(UIBehaviors.AttachedTriggersProperty, events_bus);
+            }
+
+            // Device changes come through DM_Messenger_Comm and language changes through
+            // Messenger_Comm, so both registrations are needed.
+            Library_For_All.Communication_Class.Messenger.DM_Messenger_Comm.Register("Device_Type_Change", new Action(Device_Type_Change));
+            Library_For_All.Communication_Class.Messenger.Messenger_Comm.Register("Language_Change", new Action(Language_Change));
+        }
+
+        /// <summary>
+        /// Reloads the localized text so the label follows the new language. An Appid outside the
+        /// listed values leaves the label unchanged.
+        /// </summary>
+        void Language_Change()
+        {
+            if (MVM.Current_Dev.Appid==50)
+                Post_Btn.Content = LocalizationXamlManager.GetString("Pre");
+            if (MVM.Current_Dev.Appid == 93 || MVM.Current_Dev.Appid == 94 || MVM.Current_Dev.Appid == 114 || MVM.Current_Dev.Appid == 127)
+                Post_Btn.Content = LocalizationXamlManager.GetString("Post");
+        }
+
+        /// <summary>
+        /// Same mapping as Language_Change. Appid 50 shows "Pre" and 93, 94, 114 and 127 show
+        /// "Post"; any other Appid keeps the previous label.
+        /// </summary>
+        void Device_Type_Change()
+        {
+            if (MVM.Current_Dev.Appid==50)
+                Post_Btn.Content = LocalizationXamlManager.GetString("Pre");
+            if (MVM.Current_Dev.Appid == 93 || MVM.Current_Dev.Appid == 94 || MVM.Current_Dev.Appid == 114 || MVM.Current_Dev.Appid == 127)
+                Post_Btn.Content = LocalizationXamlManager.GetString("Post");
+        }
+    }
+}

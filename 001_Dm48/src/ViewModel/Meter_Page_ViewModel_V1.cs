@@ -1,0 +1,213 @@
+using Dm48.Bean;
+using Library_For_All;
+using Library_For_All.Communication_Class.Messenger;
+using System.Collections.ObjectModel;
+
+namespace Dm48.ViewModel
+{
+    public class Meter_Page_ViewModel_V1 : Ctrl_PropertyChanged
+    {
+
+        public MainViewModel MVM
+        {
+            get { return MainViewModel.VM; }
+            set { }
+        }
+
+        public ObservableCollection<object> Meter_DataContents
+        {
+            get
+            {
+                return _Meter_DataContents;
+            }
+            set
+            {
+                _Meter_DataContents = value;
+                OnPropertyChanged("Meter_DataContents");
+            }
+        }
+        public object Btn_DataContext
+        {
+            get
+            {
+                return _Btn_DataContext;
+            }
+            set
+            {
+                _Btn_DataContext = value;
+                OnPropertyChanged("Btn_DataContext");
+            }
+        }
+        public object _Btn_DataContext = new object();
+        private ObservableCollection<object> _Meter_DataContents=new ObservableCollection<object>();
+
+        public static Meter_Page_ViewModel_V1 VM = new Meter_Page_ViewModel_V1();
+        public Meter_Page_ViewModel_V1()
+        {
+            // Fills the list with 80 placeholder slots up front, because the layout code only ever
+            // overwrites by index and never adds; every layout below must stay within 80 entries.
+            for (int i = 0; i < 80; i++)
+            {
+                _Meter_DataContents.Add(new object());
+            }
+            DM_Messenger_Comm.Register("Rest_Meter_Page_V1", Rest_Meter_Page);
+            Messenger_Comm.Register("Rest_Meter_Page_V1", Rest_Meter_Page);
+        }
+
+        /// <summary>
+        /// Only acts when Appid is 50. It writes 68 channels, two device slots, channels 68 to 75,
+        /// then two more device slots, so indices 0 to 79 are all written.
+        /// </summary>
+        private void Change_Sample_Rate()
+        {
+            if (MVM.Current_Dev.Appid == 50)
+            {
+               // When SAMPLING_RATE is 0, every channel is shown. Any other rate blanks FX
+               // channels whose Channel_Type_Num is above 2.
+               if(MVM.Current_Dev.SAMPLING_RATE==0)
+                {
+                    int I = 0;
+                    for (int i = 0; i < 68; i++)
+                    {
+                        Meter_DataContents[i] = MVM.Current_Dev.Get_Channel_Data_By_Dev_Num(i);
+                        I++;
+                    }
+                    // Slots 68 and 69 hold the device itself instead of a channel, so the view can
+                    // bind device-level meters there.
+                    Meter_DataContents[I++] = MVM.Current_Dev;
+                    Meter_DataContents[I++]=MVM.Current_Dev;
+                    for(int i=68; i<76; i++)
+                    {
+                            Meter_DataContents[I++] = MVM.Current_Dev.Get_Channel_Data_By_Dev_Num(i);
+                    }
+                    Meter_DataContents[I++] =MVM.Current_Dev;
+                    Meter_DataContents[I++] =MVM.Current_Dev;
+
+                    Btn_DataContext = MVM.Current_Dev;
+                }
+               else
+                {
+                    int I = 0;
+                    for (int i = 0; i < 68; i++)
+                    {
+                        Meter_DataContents[i] = MVM.Current_Dev.Get_Channel_Data_By_Dev_Num(i);
+                        if (MVM.Current_Dev.Get_Channel_Data_By_Dev_Num(i).CT == Dm48.Bean.Channel_Type.FX)
+                        {
+                            if (MVM.Current_Dev.Get_Channel_Data_By_Dev_Num(i).Channel_Type_Num > 2)
+                            {
+                                Meter_DataContents[i] = null;
+                            }
+                        }
+                        I++;
+                    }
+                    Meter_DataContents[I++] = MVM.Current_Dev;
+                    Meter_DataContents[I++] = MVM.Current_Dev;
+                    for (int i = 68; i < 76; i++)
+                    {
+                        Meter_DataContents[I++] = MVM.Current_Dev.Get_Channel_Data_By_Dev_Num(i);
+                        if (MVM.Current_Dev.Get_Channel_Data_By_Dev_Num(i).CT == Dm48.Bean.Channel_Type.FX)
+                        {
+                            if (MVM.Current_Dev.Get_Channel_Data_By_Dev_Num(i).Channel_Type_Num > 2)
+                            {
+                                Meter_DataContents[i] = null;
+                            }
+                        }
+                    }
+                    Meter_DataContents[I++] = MVM.Current_Dev;
+                    Meter_DataContents[I++] = MVM.Current_Dev;
+
+                    Btn_DataContext = MVM.Current_Dev;
+                }
+            }
+        }
+
+        public void Refresh_Ctrl_Room()
+        {
+            OnPropertyChanged("MVM");
+            OnPropertyChanged("Meter_DataContents");
+        }
+
+
+        /// <summary>
+        /// Entry point for the "Rest_Meter_Page_V1" message from both messengers. The work is
+        /// posted through the dispatcher because it replaces items in a bound ObservableCollection.
+        /// </summary>
+        private void Rest_Meter_Page()
+        {
+            Dispatcher_BeginInvoke.Make_Action(() =>
+            {
+                if (MVM.Current_Dev.Appid == 50)
+                {
+                    Change_Sample_Rate();
+                }
+                else
+                {
+                    // This layout fills 80 slots: 48 (24 channels, 24 blank) + 16 (8 channels, 8
+                    // blank) + 4 (2 channels, 2 blank) + 2 device + 8 (6 channels, 2 blank) + 2
+                    // device.
+                    int I = 0;
+                    for (int i = 0; i < 48; i++)
+                    {
+                        if (i < 24)
+                        {
+                            Meter_DataContents[I++] = MVM.Current_Dev.Get_Channel_Data_By_Dev_Num(i);
+                        }
+                        else
+                        {
+                            Meter_DataContents[I++] = null;
+                        }
+                    }
+                    for (int i = 0; i < 16; i++)
+                    {
+                        if (i < 8)
+                        {
+                            // Device channels 26 to 33. Numbers 24 and 25 are skipped here and
+                            // shown in the 4-slot group below.
+                            Meter_DataContents[I++] = MVM.Current_Dev.Get_Channel_Data_By_Dev_Num(i + 24 + 2);
+                        }
+                        else
+                        {
+                            Meter_DataContents[I++] = null;
+                        }
+                    }
+                    for (int i = 0; i < 4; i++)
+                    {
+                        if (i < 2)
+                        {
+                            Meter_DataContents[I++] = MVM.Current_Dev.Get_Channel_Data_By_Dev_Num(i + 24);
+                        }
+                        else
+                        {
+                            Meter_DataContents[I++] = null;
+                        }
+                    }
+
+                    Meter_DataContents[I++] = MVM.Current_Dev;
+                    Meter_DataContents[I++] = MVM.Current_Dev;
+                    for (int i = 0; i < 8; i++)
+                    {
+                        if (i < 6)
+                        {
+                            // Device channels 34 to 39 follow the 24 + 2 + 8 channels that have
+                            // already been placed.
+                            Meter_DataContents[I++] = MVM.Current_Dev.Get_Channel_Data_By_Dev_Num(i + 24 + 2 + 8);
+                        }
+                        else
+                        {
+                            Meter_DataContents[I++] = null;
+                        }
+                    }
+
+                    Meter_DataContents[I++] = MVM.Current_Dev;
+                    Meter_DataContents[I++] = MVM.Current_Dev;
+
+                    Btn_DataContext = MVM.Current_Dev;
+                }
+
+                // Raises change notices for the whole MVM and the whole list after every layout
+                // pass, so bindings re-read even slots whose object did not change.
+                Refresh_Ctrl_Room();
+            });
+        }
+    }
+}

@@ -1,0 +1,24 @@
+namespace Library_For_All
+{
+    /// <summary>
+    /// 通用枚举
+    /// </summary>
+    public class Common_enum
+    {
+        /// <summary>
+        /// 设备状态
+        /// </summary>
+        public enum Device_State : int
+        {
+            /// <summary>
+            /// 虚拟
+            /// </summary>
+            Virtual = 0,
+            /// <summary>
+            /// 实际
+            /// </summary>
+            Real = 1
+        }
+
+    }
+}
