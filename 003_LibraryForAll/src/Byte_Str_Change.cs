@@ -4,6 +4,11 @@ namespace Library_For_All
 {
     public static class Byte_Str_Change
     {
+        static Byte_Str_Change()
+        {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        }
+
         /// <summary>
         /// 把輸入的byte 轉string 
         /// 0 變成 32

@@ -17,7 +17,15 @@ namespace Library_For_All
             /// <summary>
             /// 实际
             /// </summary>
-            Real = 1
+            Real = 1,
+            /// <summary>
+            /// 读取失败
+            /// </summary>
+            Read_Error = 2,
+            /// <summary>
+            /// 云端
+            /// </summary>
+            Cloud = 3
         }
 
     }

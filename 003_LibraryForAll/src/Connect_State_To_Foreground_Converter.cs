@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Data;
 using System.Windows.Media;
-using Communication_Class;
 using System.Windows;
 
 namespace Library_For_All

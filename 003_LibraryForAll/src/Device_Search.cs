@@ -9,7 +9,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.IO.Ports;
 
-using Communication_Class;
+using static Library_For_All.Communication_Class;
 
 namespace Library_For_All
 {

@@ -14,8 +14,7 @@ namespace Library_For_All
         public static RW_JSON RW_J = new RW_JSON();
         public  string Serialize(IEnumerable<object> obj)
         {
-            System.Web.Script.Serialization.JavaScriptSerializer js = new System.Web.Script.Serialization.JavaScriptSerializer();
-            string result = js.Serialize(obj);
+            string result = Newtonsoft.Json.JsonConvert.SerializeObject(obj);
 
 
             return result;
@@ -25,9 +24,8 @@ namespace Library_For_All
         {
             List<object> JSON_Lst = new List<object>();
             JSON_Lst.Add(obj);
-            System.Web.Script.Serialization.JavaScriptSerializer js = new System.Web.Script.Serialization.JavaScriptSerializer();
             StringBuilder sb = new StringBuilder(",");
-            js.Serialize(JSON_Lst, sb);
+            sb.Append(Newtonsoft.Json.JsonConvert.SerializeObject(JSON_Lst));
 
            
             sb = sb.Remove(0, 1);
@@ -49,9 +47,7 @@ namespace Library_For_All
             json = json.Trim();
 
             if (json[0] != '[') json = "[" + json + "]";//如果第一個字不是[就加上前後的[]
-            System.Web.Script.Serialization.JavaScriptSerializer js = new System.Web.Script.Serialization.JavaScriptSerializer();
-
-            IEnumerable<T> temp = js.Deserialize<IEnumerable<T>>(json);
+            IEnumerable<T> temp = Newtonsoft.Json.JsonConvert.DeserializeObject<List<T>>(json);
 
             List<T> Result = temp.ToList();
 

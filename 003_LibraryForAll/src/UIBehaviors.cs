@@ -1,6 +1,8 @@
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Interactivity;
+using EventTrigger = System.Windows.Interactivity.EventTrigger;
+using TriggerCollection = System.Windows.Interactivity.TriggerCollection;
 
 namespace Library_For_All
 {
