@@ -1,10 +1,8 @@
-using Lib_For_All;
 using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using static Lib_For_All.User_Adjust;
 
 namespace User_Ctrl {
 	/// <summary>

@@ -1,4 +1,3 @@
-using Library_For_All.Math_People;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,7 +6,7 @@ using System.Windows.Media;
 
 namespace User_Ctrl
 {
-    class Drawing_Visual : System.Windows.Controls.Canvas
+    public class Drawing_Visual : System.Windows.Controls.Canvas
     {
         private List<Visual> visuals = new List<Visual>();
         protected override int VisualChildrenCount

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using LIB;
 
 namespace User_Ctrl
 {

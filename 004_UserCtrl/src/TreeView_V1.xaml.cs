@@ -1,5 +1,4 @@
 using Library_For_All;
-using Library_For_All.Core_Application;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,5 +1,4 @@
 using FFT;
-using Library;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -132,19 +132,19 @@ namespace User_Ctrl.EQ_Ctrl_P
             }
         }
 
-        private void EQ_P_Changed(Object oldValue, Object newValue)
+        private void EQ_P_Changed(object oldValue, object newValue)
         {
             // A null old or new value is allowed. Only a non-null object has its handler added or
             // removed.
             EQ_Parameter PB_Info = oldValue as EQ_Parameter;
             if (PB_Info != null)
             {
-                (PB_Info as EQ_Parameter).PropertyChanged -= new System.EventHandler(EQ_P_Class_Changed);
+                (PB_Info as EQ_Parameter).PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(EQ_P_Class_Changed);
             }
             PB_Info = newValue as EQ_Parameter;
             if (PB_Info != null)
             {
-                (PB_Info as EQ_Parameter).PropertyChanged += new System.EventHandler(EQ_P_Class_Changed);
+                (PB_Info as EQ_Parameter).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(EQ_P_Class_Changed);
             }            
         }
         //引用的事件

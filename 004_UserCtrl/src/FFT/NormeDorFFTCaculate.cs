@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Windows;
 
 using User_Ctrl.Model;
 
@@ -46,9 +45,9 @@ namespace FFT
         /// Per-point complex scratch buffers for the 1024-point sweep; an instance must not run two
         /// calculations at once.
         /// </summary>
-        private Point[] sumb = new Point[1024];
-        private Point[] suma = new Point[1024];
-        private Point[] temp = new Point[1024];
+        private User_Complex[] sumb = new User_Complex[1024];
+        private User_Complex[] suma = new User_Complex[1024];
+        private User_Complex[] temp = new User_Complex[1024];
         private double[] ww = new double[1024];
 
         public NormeDorFFTCaculate()
@@ -64,21 +63,21 @@ namespace FFT
             }
             for (int k = 0; k < 1024; k++)
             {
-                this.suma[k] = default(Point);
-                this.sumb[k] = default(Point);
-                this.temp[k] = default(Point);
+                this.suma[k] = default(User_Complex);
+                this.sumb[k] = default(User_Complex);
+                this.temp[k] = default(User_Complex);
             }
         }
 
-        private Point addc(Point x, Point y)
+        private User_Complex addc(User_Complex x, User_Complex y)
         {
-            return new Point(x.X + y.X, x.Y + y.Y);
+            return new User_Complex(x.real + y.real, x.imag + y.imag);
         }
 
-        private double abss(Point x)
+        private double abss(User_Complex x)
         {
             double res = 0;
-            res = Math.Pow(x.X, 2) + Math.Pow(x.Y, 2);
+            res = Math.Pow(x.real, 2) + Math.Pow(x.imag, 2);
             res = Math.Sqrt(res);
             return res;
         }
@@ -329,22 +328,22 @@ namespace FFT
                 // up to just under 24000 Hz, and ww is that f as a digital angle π·f/24000 (=
                 // 2π·f/48000). Example: k = 512 gives f = √24000 ≈ 154.9 Hz.
                 this.ww[k] = Math.Pow(10.0, Math.Log10(24000.0) * k / 1024.0) * 3.1415926535897931 / 24000.0;
-                this.sumb[k].X = this.b[0];
-                this.sumb[k].Y = 0.0;
-                this.suma[k].X = this.a[0];
-                this.suma[k].Y = 0.0;
+                this.sumb[k].real = this.b[0];
+                this.sumb[k].imag = 0.0;
+                this.suma[k].real = this.a[0];
+                this.suma[k].imag = 0.0;
                 for (int i = 1; i < j; i++)
                 {
                     double t0 = i * this.ww[k];
-                    this.temp[k].X = this.b[i] * Math.Cos(-t0);
-                    this.temp[k].Y = this.b[i] * Math.Sin(-t0);
+                    this.temp[k].real = this.b[i] * Math.Cos(-t0);
+                    this.temp[k].imag = this.b[i] * Math.Sin(-t0);
                     this.sumb[k] = this.addc(this.sumb[k], this.temp[k]);
                 }
                 for (int i = 1; i < j; i++)
                 {
                     double t0 = i * this.ww[k];
-                    this.temp[k].X = this.a[i] * Math.Cos(-t0);
-                    this.temp[k].Y = this.a[i] * Math.Sin(-t0);
+                    this.temp[k].real = this.a[i] * Math.Cos(-t0);
+                    this.temp[k].imag = this.a[i] * Math.Sin(-t0);
                     this.suma[k] = this.addc(this.suma[k], this.temp[k]);
                 }
                 // Adds this section's gain in dB instead of storing it, so cascaded sections sum
@@ -365,22 +364,22 @@ namespace FFT
             for (int k = 0; k < 1024; k++)
             {
                 this.ww[k] = Math.Pow(10.0, Math.Log10(24000.0) * k / 1024.0) * 3.1415926535897931 / 24000.0;
-                this.sumb[k].X = this.b[0];
-                this.sumb[k].Y = 0.0;
-                this.suma[k].X = this.a[0];
-                this.suma[k].Y = 0.0;
+                this.sumb[k].real = this.b[0];
+                this.sumb[k].imag = 0.0;
+                this.suma[k].real = this.a[0];
+                this.suma[k].imag = 0.0;
                 for (int i = 1; i < 3; i++)
                 {
                     double t0 = i * this.ww[k];
-                    this.temp[k].X = this.b[i] * Math.Cos(-t0);
-                    this.temp[k].Y = this.b[i] * Math.Sin(-t0);
+                    this.temp[k].real = this.b[i] * Math.Cos(-t0);
+                    this.temp[k].imag = this.b[i] * Math.Sin(-t0);
                     this.sumb[k] = this.addc(this.sumb[k], this.temp[k]);
                 }
                 for (int i = 1; i < 3; i++)
                 {
                     double t0 = i * this.ww[k];;
-                    this.temp[k].X = this.a[i] * Math.Cos(-t0);
-                    this.temp[k].Y = this.a[i] * Math.Sin(-t0);
+                    this.temp[k].real = this.a[i] * Math.Cos(-t0);
+                    this.temp[k].imag = this.a[i] * Math.Sin(-t0);
                     this.suma[k] = this.addc(this.suma[k], this.temp[k]);
                 }
                 // Unlike calculateEQ_FFTAdd, this overwrites each point and subtracts MatsterGain,
