@@ -2,7 +2,7 @@ using Dm48.Bean;
 using Dm48.ViewModel;
 using Library_For_All;
 using Dm48.Properties;
-using Library_For_All.Communication_Class;
+using static Library_For_All.Communication_Class;
 using MahApps.Metro.Controls;
 using System;
 using System.Windows;
@@ -10,7 +10,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Globalization;
 using Dm48.View;
-using Dm48.ViewModel.System_ViewModel;
+using static Dm48.ViewModel.System_ViewModel;
 
 
 namespace Dm48
@@ -73,6 +73,11 @@ namespace Dm48
         {
             Send_Datas.SD.Send_Bytes_Change_Channel(5);
             Send_Datas.SD.Send_Bytes_Change_Page(11,3,0);
+        }
+        private void MExit_Click(object sender, RoutedEventArgs e)
+        {
+            // MetroWindow_Closed writes Lang back and ends the process.
+            Close();
         }
 
 

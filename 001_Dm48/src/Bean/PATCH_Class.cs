@@ -1,11 +1,9 @@
-using Dm48.Fun;
 using Dm48.ViewModel;
-using Library_For_All.Communication_Class.Messenger;
-using Library_For_All.Data_Class;
+using static Library_For_All.Communication_Class;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
-using static Dm48.Const_P;
+using static Dm48.Bean.Const_P;
 
 namespace Dm48.Bean
 {

@@ -1,5 +1,5 @@
 using Dm48.ViewModel;
-using Library_For_All.Communication_Class;
+using static Library_For_All.Communication_Class;
 using System.Collections.ObjectModel;
 
 namespace Dm48.Bean

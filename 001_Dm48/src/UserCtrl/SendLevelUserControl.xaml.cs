@@ -11,7 +11,6 @@ using System.Windows.Media.Animation;
 using Dm48.UserCtrl;
 using Dm48.Bean;
 using Dm48.View;
-using Library_For_All.Class_Plug;
 using System.Threading;
 using System.Timers;
 

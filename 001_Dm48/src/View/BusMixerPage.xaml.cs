@@ -1,4 +1,3 @@
-using MahApps.Metro.Controls;
 using Microsoft.Win32;
 using System;
 using System.Windows;
@@ -6,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using Dm48.ViewModel;
 using Dm48.UserCtrl;
-using Dm48.Data;
 using Library_For_All;
 using System.Xml.Serialization;
 using System.Windows.Threading;

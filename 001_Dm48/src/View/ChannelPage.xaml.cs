@@ -2,8 +2,7 @@ namespace Dm48.View
 {
     using Dm48.ViewModel;
     using Library_For_All;
-    using Library_For_All.Communication_Class;
-    using Library_For_All.Data_Contents;
+    using static Library_For_All.Communication_Class;
     using System;
     using System.Text;
     using System.Windows;

@@ -1,5 +1,5 @@
 using Library_For_All;
-using Library_For_All.Communication_Class.Messenger;
+using static Library_For_All.Communication_Class.Messenger;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -7,7 +7,7 @@ using System.Windows.Data;
 using global::Dm48.Bean;
 using global::Dm48.UserCtrl;
 using global::Dm48.ViewModel;
-using Library_For_All.Communication_Class.Messenger;
+using static Library_For_All.Communication_Class.Messenger;
 using User_Ctrl;
 
 namespace Dm48.View

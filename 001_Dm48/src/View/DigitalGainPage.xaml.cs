@@ -29,6 +29,7 @@ namespace Dm48.View
                     Dm48.UserCtrl.Digital_Gain_Ctrl1 Input = new Digital_Gain_Ctrl1();
 
                     Input.Tag = "IN_" + (i * 16 + j).ToString();
+                    Input.Slider_Ctrl.ItemsSource = Digital_Page_ViewModel.Digital_Gain_STR;
                     // This path is resolved against Input's DataContext, which is set below to
                     // Channel_DataContents[n], so each control reads its own channel entry.
                     System.Windows.Data.Binding binding = new System.Windows.Data.Binding("Digital_Input_Channel_Names");
@@ -61,6 +62,7 @@ namespace Dm48.View
                     // output half of that entry.
                     Dm48.UserCtrl.Digital_Gain_Ctrl1 Output = new Digital_Gain_Ctrl1();
                     Output.Tag = "OUT_" + (i * 16 + j).ToString();
+                    Output.Slider_Ctrl.ItemsSource = Digital_Page_ViewModel.Digital_Gain_STR;
                     System.Windows.Data.Binding binding4 = new System.Windows.Data.Binding("Digital_Output_Channel_Names");
                     binding4.Mode = System.Windows.Data.BindingMode.TwoWay;
                     System.Windows.Data.BindingOperations.SetBinding(Output.Channel_ON_OFF_BTN, System.Windows.Controls.ContentControl.ContentProperty, binding4);

@@ -124,6 +124,10 @@ namespace Dm48.View
             // here.
             int getvar = int.Parse((string)bbb.Tag);
 
+            // Only the pressed layer button shows pressed; the view model shows that layer.
+            foreach (User_Ctrl.Button_bool b in ((Panel)bbb.Parent).Children) b.Is_Press = b == bbb;
+            VM.Type_Select_Change(getvar);
+
             // Every view first restores all three grids to visible, so a grid collapsed by the
             // previous button does not stay hidden.
             foreach (FaderUserControl_For_Comm f in LF_For_FX)

@@ -1,7 +1,6 @@
 using Dm48;
 using System.Windows;
 using System.Windows.Controls;
-using MahApps.Metro.Controls;
 
 namespace Dm48.View
 {

@@ -1,6 +1,6 @@
 using Dm48.UserCtrl;
 using Dm48.ViewModel;
-using Library_For_All.Communication_Class.Messenger;
+using static Library_For_All.Communication_Class.Messenger;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows.Data;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
-using Library_For_All.Communication_Class;
+using static Library_For_All.Communication_Class;
 using System.Windows.Data;
 using Dm48.ViewModel;
 

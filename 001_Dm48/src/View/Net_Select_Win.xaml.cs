@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Markup;
 using System.Windows.Threading;
-using Library_For_All.Controller;
 
 namespace Dm48.View
 {

@@ -1,4 +1,4 @@
-using Library_For_All.Communication_Class.Messenger;
+using static Library_For_All.Communication_Class.Messenger;
 using System;
 using System.Collections.Generic;
 using System.Linq;

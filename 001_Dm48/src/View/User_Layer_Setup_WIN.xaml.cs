@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using Dm48.UserCtrl;
-using MahApps.Metro.Controls;
 
 namespace Dm48.View
 {

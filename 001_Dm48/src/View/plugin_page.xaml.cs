@@ -1,11 +1,10 @@
 using Dm48.Bean;
-using Dm48.Bean.Send_Datas;
+using static Dm48.Bean.Send_Datas;
 using Dm48.UserCtrl;
 using Dm48.ViewModel;
 using Interface_plug;
 using Library_For_All;
-using Library_For_All.Communication_Class;
-using Library_For_All.UserCtrl;
+using static Library_For_All.Communication_Class;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;

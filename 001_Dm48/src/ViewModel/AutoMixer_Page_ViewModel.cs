@@ -2,7 +2,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using Dm48.Bean;
-using Library_For_All.Communication_Class.Messenger;
+using static Library_For_All.Communication_Class.Messenger;
 using User_Ctrl;
 
 namespace Dm48.ViewModel

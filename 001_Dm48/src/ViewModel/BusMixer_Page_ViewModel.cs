@@ -1,8 +1,7 @@
 using Dm48.Bean;
-using Dm48.Bean.Send_Datas;
-using Interface_plug.Data_Interface;
+using static Dm48.Bean.Send_Datas;
 using Library_For_All;
-using Library_For_All.Communication_Class.Messenger;
+using static Library_For_All.Communication_Class.Messenger;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -3,7 +3,7 @@ using Dm48.UserCtrl;
 using Dm48.View;
 using FFT;
 using Library_For_All;
-using Library_For_All.Communication_Class.Messenger;
+using static Library_For_All.Communication_Class.Messenger;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -15,7 +15,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using User_Ctrl;
 using User_Ctrl.EQ_Ctrl_P;
-using User_Ctrl.FFT_Draw;
+using static User_Ctrl.FFT_Draw;
 using User_Ctrl.Model;
 
 namespace Dm48.ViewModel

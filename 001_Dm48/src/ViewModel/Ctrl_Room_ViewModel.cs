@@ -1,9 +1,7 @@
 using Dm48.Bean;
-using Dm48.Bean.Send_Datas;
+using static Dm48.Bean.Send_Datas;
 using Library_For_All;
-using Library_For_All.Communication_Class.Messenger;
-using MahApps.Metro.Controls;
-using Microsoft.Expression.Interactivity.Core;
+using static Library_For_All.Communication_Class;
 using NAudio.CoreAudioApi;
 using System;
 using System.Collections.ObjectModel;

@@ -1,7 +1,6 @@
-using Dm48.Bean.Send_Datas;
+using static Dm48.Bean.Send_Datas;
 using Library_For_All;
-using Library_For_All.Communication_Class.Messenger;
-using Microsoft.Expression.Interactivity.Core;
+using static Library_For_All.Communication_Class;
 using System;
 using System.Collections.ObjectModel;
 using System.Text;

@@ -1,8 +1,8 @@
-using Dm48.Bean.Send_Datas;
+using static Dm48.Bean.Send_Datas;
 using Library_For_All;
-using Library_For_All.Communication_Class.Messenger;
-using Microsoft.Expression.Interactivity.Core;
+using static Library_For_All.Communication_Class;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 
 namespace Dm48.ViewModel
@@ -17,6 +17,12 @@ namespace Dm48.ViewModel
 
         public ObservableCollection<object> Channel_DataContents { get { return _Channel_DataContents; } set { _Channel_DataContents=value; OnPropertyChanged("Channel_DataContents"); } }
         private ObservableCollection<object> _Channel_DataContents = new ObservableCollection<object>();
+
+        /// <summary>
+        /// Steps of the digital gain knobs: the device byte (Digital_Input_Num / Digital_Output_Num)
+        /// shown as is, since its dB scale is not known here.
+        /// </summary>
+        public static readonly System.Collections.Generic.List<string> Digital_Gain_STR = Enumerable.Range(0, 256).Select(i => i.ToString()).ToList();
 
 
         /// <summary>
@@ -42,7 +48,8 @@ namespace Dm48.ViewModel
                     for (int i = 0; i < 32; i++)
                     {
                         Channel_DataContents[i] = MVM.Current_Dev.Get_Channel_Data_By_Dev_Num(i);
-               
+                        MVM.Current_Dev.Get_Channel_Data_By_Dev_Num(i).Digital_Input_Channel_Names = "IN " + (i + 1);
+                        MVM.Current_Dev.Get_Channel_Data_By_Dev_Num(i).Digital_Output_Channel_Names = "OUT " + (i + 1);
                     }
                 });
         }

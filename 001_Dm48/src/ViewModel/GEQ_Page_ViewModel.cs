@@ -1,7 +1,6 @@
 using Dm48.Bean;
 using Library_For_All;
-using Library_For_All.Communication_Class.Messenger;
-using MahApps.Metro.Controls.Dialogs;
+using static Library_For_All.Communication_Class.Messenger;
 using NAudio.Wave;
 using System;
 using System.Collections.ObjectModel;

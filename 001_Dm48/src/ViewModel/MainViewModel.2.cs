@@ -7,20 +7,15 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Interop;
 using Dm48.Bean;
-using Dm48.Bean.Send_Datas;
+using static Dm48.Bean.Send_Datas;
 using Dm48.View;
 using Library_For_All;
-using Library_For_All.Communication_Class;
-using Library_For_All.Communication_Class.Messenger;
-using Library_For_All.Common_enum;
+using static Library_For_All.Communication_Class;
+using static Library_For_All.Common_enum;
 using System.Media;
-using Dm48.Page_Parent_ViewModel;
 using System.Security.Cryptography;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using User_Ctrl.Knob_LED;
-using WPF_Style;
-using Dm48.View.Language;
 using System.Timers;
 
 namespace Dm48.ViewModel
@@ -141,6 +136,19 @@ namespace Dm48.ViewModel
         private void Close_Search()
         {
             Device_Search_P_Width = new System.Windows.GridLength(0);
+        }
+        /// <summary>
+        /// Starts a new search: forgets the mixers heard so far and lists, after one second of
+        /// listening, those that announce themselves again (TCP_Get_Name_Over).
+        /// </summary>
+        private void Refresh_Device()
+        {
+            Refresh_Btn_Enable = false;
+            Seaching_Border_Visibility = Visibility.Visible;
+            Device_Select_Index = -1;
+            Devices_Collection.Clear();
+            TCP_Model_IPs.Clear();
+            TCP_Model_Over_Timer.Start();
         }
         /// <summary>
         /// 丢失连接 当设备重启

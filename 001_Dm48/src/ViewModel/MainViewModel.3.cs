@@ -1,20 +1,15 @@
 using Dm48.Bean;
 using Dm48.ViewModel;
 using Dm48.View;
-using Library_For_All.User_Class;
 using System.Windows;
 using System.Windows.Controls;
 using Library_For_All;
-using Library_For_All.Communication_Class;
-using Library_For_All.Communication_Class.Messenger;
-using Dm48.Bean.Send_Datas;
+using static Library_For_All.Communication_Class;
+using static Library_For_All.Communication_Class.Messenger;
+using static Dm48.Bean.Send_Datas;
 using System.Collections.Generic;
-using Interface_plug.Object_Struct;
 using System.Timers;
 using System;
-using Dm48.Data;
-using Save.Data;
-using Dm48.Export_Import;
 
 namespace Dm48.ViewModel
 {
@@ -23,6 +18,9 @@ namespace Dm48.ViewModel
 
         public void ChangeFramePage(int pos)
         {
+            // The main window takes focus off the page being left, so an edit in progress there
+            // is committed first.
+            DM_Messenger_Comm.Notify("Lost_Focus");
 
             if (Current_Page_Tag == 0)
             {
@@ -147,6 +145,35 @@ namespace Dm48.ViewModel
             
             
         }
+        /// <summary>
+        /// The page shown for each position. Positions 0, 3, 4, 5, 8 and 10 go above the fader
+        /// bank (MidPage), the others fill the window (AllPage); 11, 13 and 14 are dialogs.
+        /// 0 is the channel page (ChangeFramePage reads chPage for tag 0); 3 GEQ and 4 bus mixer
+        /// are also the mixer's own page numbers for them; 6 is the auto-mixer, whose view model
+        /// belongs to the device, so it is fetched again when the device changes
+        /// (Change_Current_Dev). No page is left for 10.
+        /// </summary>
+        private Page GetPage(int pos)
+        {
+            switch (pos)
+            {
+                case 0: return chPage;
+                case 1: return Meter_page_V1;
+                case 2: return systemPage;
+                case 3: return geqPage;
+                case 4: return busMixerPage;
+                case 5: return dcaGroupSetPage;
+                case 6:
+                    autoMixPage.DataContext = Current_Dev.AMPVN;
+                    return autoMixPage;
+                case 7: return presetPage;
+                case 8: return roomPage;
+                case 9: return digGainPage;
+                case 12: return meterPage;
+                default: return null;
+            }
+        }
+
         public void ChangeContentPage(int pos)
         {
             Page NP = GetPage(pos);
@@ -275,6 +302,13 @@ namespace Dm48.ViewModel
                 }
             }
             Gain_Byte.Clear();
+        }
+        /// <summary>
+        /// Channel of the current device with the mixer's channel number Dev_Num.
+        /// </summary>
+        public Channel_Page_ViewModel Get_Channel_Data_By_Dev_Num(int Dev_Num)
+        {
+            return Current_Dev.Get_Channel_Data_By_Dev_Num(Dev_Num);
         }
         void Hander_Fre_Data(byte[] BS)
         {

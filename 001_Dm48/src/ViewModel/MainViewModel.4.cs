@@ -1,9 +1,9 @@
 using Dm48.Bean;
-using Library_For_All.MEF_MSG;
 using System;
 using System.Windows;
 using Library_For_All;
 using User_Ctrl;
+using EQ_Ctrl_P = User_Ctrl.EQ_Ctrl_P;
 
 namespace Dm48.ViewModel
 {

@@ -139,6 +139,14 @@ namespace Dm48.ViewModel
             Current_Dev.Safe_Mode_On = Datas[Index++] == 1 ? true : false;
         }
         /// <summary>
+        /// One user-layer slot as the mixer sends it: its channel number, or 0xFF for an empty
+        /// slot, which User_Layer holds as -1.
+        /// </summary>
+        private int Get_Channel_Num_Data_By_Dev_Num_User(byte Dev_Num)
+        {
+            return Dev_Num == 0xFF ? -1 : Dev_Num;
+        }
+        /// <summary>
         /// System__Release decodes the system settings packet. Many fields sit at fixed offsets, so
         /// every skip must be kept even when its value is unused.
         /// </summary>

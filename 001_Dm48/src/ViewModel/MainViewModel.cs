@@ -5,9 +5,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Controls;
 using System.Windows;
-using MahApps.Metro.Controls.Dialogs;
 using Library_For_All;
-using Library_For_All.Communication_Class;
+using static Library_For_All.Communication_Class;
 using Dm48.Bean;
 using Dm48.View;
 
@@ -22,6 +21,11 @@ namespace Dm48.ViewModel
         /// Single shared instance used by other view models; nothing in this file assigns it.
         /// </summary>
         public static MainViewModel VM;
+        /// <summary>
+        /// True while a mixer is connected: edits are sent to it and its echo updates the view.
+        /// False: edits change only the local copy.
+        /// </summary>
+        public static bool Is_Connect = false;
         Page chPage;
         Page gainPage;
         Page geqPage;
@@ -576,6 +580,38 @@ namespace Dm48.ViewModel
         }
 
         /// <summary>
+        /// End of a search period: every mixer announced since the search began that is not yet
+        /// listed becomes a Device in Devices_Collection.
+        /// </summary>
+        private void TCP_Get_Name_Over(object sender, System.Timers.ElapsedEventArgs e)
+        {
+            TCP_Model_Over_Timer.Stop();
+            // TCP_Model_IPs is only changed on the UI thread (see the UDP handler above).
+            Dispatcher_BeginInvoke.Make_Action(() =>
+            {
+                foreach (TCP_Model_IP_Class Model_IP in TCP_Model_IPs)
+                {
+                    bool Listed = false;
+                    foreach (Device Dev in Devices_Collection)
+                    {
+                        if (Dev.IP_STR == Model_IP.IP) Listed = true;
+                    }
+                    if (Listed) continue;
+
+                    Device New_Dev = new Device(Model_IP.Appid);
+                    New_Dev.Devid = Model_IP.Devid;
+                    New_Dev.IP_STR = Model_IP.IP;
+                    New_Dev.MAC_STR = Model_IP.LAN_MAC;
+                    New_Dev.Device_Name = Model_IP.Name;
+                    New_Dev.Device_state = Common_enum.Device_State.Real;
+                    Devices_Collection.Add(New_Dev);
+                }
+                Seaching_Border_Visibility = Visibility.Collapsed;
+                Refresh_Btn_Enable = true;
+            });
+        }
+
+        /// <summary>
         /// Every page is created up front, so switching pages reuses the same instances and keeps
         /// their state.
         /// </summary>
@@ -593,6 +629,73 @@ namespace Dm48.ViewModel
             autoMixPage = new AutoMixPage();
             digGainPage = new DigitalGainPage();
             dcaGroupSetPage = new DcaGroupSetPage();
+        }
+
+        /// <summary>
+        /// Creates the commands, fills the per-channel and per-DCA display queues, hooks the four
+        /// batching timers, registers the messages this class handles and puts the fader bank in
+        /// the bottom frame.
+        /// </summary>
+        private void InitParam()
+        {
+            // The command parameter is the page position, e.g. the string "3" from a button.
+            BtnChangeCommand = new My_Command<object>(p => ChangeFramePage(int.Parse(p.ToString())));
+            Refresh_Device_Command = new My_Command(Refresh_Device);
+            Device_Select_Command = new My_Command(Select_Device_Change);
+            Close_Search_Command = new My_Command(Close_Search);
+            Device_Search_Command = new My_Command(Device_Search);
+
+            for (int i = 0; i < Channel_Show_Data_Items.Length; i++)
+            {
+                Channel_Show_Data_Items[i] = new List<Gain_Data_Item>();
+            }
+            for (int i = 0; i < DCA_Show_Data_Items.Length; i++)
+            {
+                DCA_Show_Data_Items[i] = new List<Gain_Data_Item>();
+            }
+
+            Fre_Timers.Elapsed += Fre_Refresh;
+            Gain_Timers.Elapsed += Gain_Refresh;
+            Page_Change_Timers.Elapsed += Page_Change_Timers_Event;
+            Channel_Change_Timers.Elapsed += Channel_Change_Timers_Event;
+
+            Messenger.DM_Messenger_Comm.Register("Clear_Mute", Clear_Mute);
+            Messenger.DM_Messenger_Comm.Register("Change_Sample_Rate", Change_Sample_Rate);
+            Messenger.Messenger_Comm.Register("Language_Change", Language_Change);
+
+            BotPage = gainPage;
+            // Posted to the UI thread, so it runs after the caller has stored this instance in VM,
+            // which the page view models read.
+            Dispatcher_BeginInvoke.Make_Action(Updata_Page_DataContext);
+        }
+
+        /// <summary>
+        /// Gives every page its view model and tells the page view models that read the device
+        /// to rebind to Current_Dev. Called whenever Current_Dev is replaced.
+        /// </summary>
+        public void Updata_Page_DataContext()
+        {
+            gainPage.DataContext = GainViewModel.GVM;
+            GainViewModel.GVM.Refresh();
+            Change_Channel_Page_DataContext();
+            geqPage.DataContext = GEQ_Page_ViewModel.GEQPVM;
+            busMixerPage.DataContext = BusMixer_Page_ViewModel.BMPV;
+            roomPage.DataContext = Ctrl_Room_ViewModel.CRVM;
+            meterPage.DataContext = Meter_Page_ViewModel_V1.VM;
+            Meter_page_V1.DataContext = Meter_Page_ViewModel_V1.VM;
+            systemPage.DataContext = System_ViewModel.VM;
+            presetPage.DataContext = Preset_Page_ViewModel.PPVM;
+            // The auto-mixer view model belongs to the device, so it changes with Current_Dev.
+            autoMixPage.DataContext = Current_Dev.AMPVN;
+            digGainPage.DataContext = Digital_Page_ViewModel.DPVM;
+            dcaGroupSetPage.DataContext = DCA_Mute_Group_Page_ViewModel.VM;
+
+            Messenger.DM_Messenger_Comm.Notify("Rest_GEQ_Page");
+            Messenger.DM_Messenger_Comm.Notify("Rest_BUSMixer_Page");
+            Messenger.DM_Messenger_Comm.Notify("Rest_Ctrl_Room_Page");
+            Messenger.DM_Messenger_Comm.Notify("Rest_Meter_Page_V1");
+            Messenger.DM_Messenger_Comm.Notify("Rest_Digital_Page");
+            Messenger.DM_Messenger_Comm.Notify("Rest_DCA_MuteGroup_Page");
         }
     }
 }

@@ -1,6 +1,6 @@
 using Dm48.Bean;
 using Library_For_All;
-using Library_For_All.Communication_Class.Messenger;
+using static Library_For_All.Communication_Class.Messenger;
 using System.Collections.ObjectModel;
 
 namespace Dm48.ViewModel
@@ -40,6 +40,11 @@ namespace Dm48.ViewModel
         }
         public object _Btn_DataContext = new object();
         private ObservableCollection<object> _Meter_DataContents=new ObservableCollection<object>();
+        /// <summary>
+        /// The old meter page (MeterPage): 0-67 as Meter_DataContents, 68-71 the device (TB, OSC,
+        /// L, R), 72-79 the matrix entries 70-77 of Meter_DataContents.
+        /// </summary>
+        public ObservableCollection<object> Meter_Channel_DataContents { get; } = new ObservableCollection<object>();
 
         public static Meter_Page_ViewModel_V1 VM = new Meter_Page_ViewModel_V1();
         public Meter_Page_ViewModel_V1()
@@ -49,9 +54,12 @@ namespace Dm48.ViewModel
             for (int i = 0; i < 80; i++)
             {
                 _Meter_DataContents.Add(new object());
+                Meter_Channel_DataContents.Add(new object());
             }
             DM_Messenger_Comm.Register("Rest_Meter_Page_V1", Rest_Meter_Page);
             Messenger_Comm.Register("Rest_Meter_Page_V1", Rest_Meter_Page);
+            // The settings were read (or the rate changed): FX meters follow SAMPLING_RATE.
+            DM_Messenger_Comm.Register("Change_Sample_Rate", Rest_Meter_Page);
         }
 
         /// <summary>
@@ -204,9 +212,40 @@ namespace Dm48.ViewModel
                     Btn_DataContext = MVM.Current_Dev;
                 }
 
+                for (int i = 0; i < 80; i++)
+                {
+                    Meter_Channel_DataContents[i] = i < 68 ? Meter_DataContents[i] : i < 72 ? MVM.Current_Dev : Meter_DataContents[i - 2];
+                }
+
                 // Raises change notices for the whole MVM and the whole list after every layout
                 // pass, so bindings re-read even slots whose object did not change.
                 Refresh_Ctrl_Room();
+            });
+        }
+
+        /// <summary>
+        /// A CMD_METER frame (layout at Send_Datas.CMD_METER): levels, gain reduction and gate of
+        /// each device channel, then the device-level meters.
+        /// </summary>
+        public void Meter_Release(byte[] BS)
+        {
+            Dispatcher_BeginInvoke.Make_Action(() =>
+            {
+                Device D = MVM.Current_Dev;
+                int n = BS[Send_Datas.Payload_Index];
+                int Index = Send_Datas.Payload_Index + 1;
+                for (int ch = 0; ch < n && Index + 2 < BS.Length - 1; ch++, Index += 3)
+                {
+                    Channel_Page_ViewModel C = D.Get_Channel_Data_By_Dev_Num(ch);
+                    if (C == null) continue;
+                    C.Channel_Meter = BS[Index];
+                    C.Channel_GRMeter = BS[Index + 1];
+                    C.Is_GATE_B_ON = BS[Index + 2] != 0;
+                }
+                if (Index + 8 > BS.Length - 1) return;
+                for (int i = 0; i < 4; i++) D.Another_Meter[i] = BS[Index++];
+                for (int i = 0; i < 2; i++) D.GR_Another_Meter[i] = BS[Index++];
+                for (int i = 0; i < 2; i++) D.MainLR_Gate_On[i] = BS[Index++] != 0;
             });
         }
     }

@@ -1,6 +1,7 @@
 using Dm48.View;
 using Library_For_All;
-using Library_For_All.Communication_Class.Get_NET;
+using static Library_For_All.Communication_Class;
+using static Library_For_All.Communication_Class.Get_NET;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

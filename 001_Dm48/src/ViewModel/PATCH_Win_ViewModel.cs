@@ -85,7 +85,7 @@ namespace Dm48.ViewModel
                 _Select_Set_PATCH.Add(false);
             }
             // 56 patch slots. Refersh_Data overwrites these by index, so a PATCH_Datas page with
-            // more than 56 entries throws.
+            // more than 56 entries shows only its first 56.
             for (int i = 0; i < 56; i++)
             {
                 _PATCH_CTRL_DataContext.Add(new PATCH_Class());
@@ -114,11 +114,12 @@ namespace Dm48.ViewModel
             }
             Select_Set_PATCH[DType] = true;
 
-            // Slots beyond this page's count keep the entries from the previously shown page.
-            for (int i = 0; i < MVM.Current_Dev.PATCH_Datas[DType].Count; i++)
+            // Slots beyond this page's count get an empty, collapsed entry, so no cell of the
+            // previously shown page stays on screen.
+            for (int i = 0; i < PATCH_CTRL_DataContext.Count; i++)
             {
                
-                PATCH_CTRL_DataContext[i] = MVM.Current_Dev.PATCH_Datas[DType][i];
+                PATCH_CTRL_DataContext[i] = i < MVM.Current_Dev.PATCH_Datas[DType].Count ? MVM.Current_Dev.PATCH_Datas[DType][i] : new PATCH_Class { Parent_Device = MVM.Current_Dev };
             }
         }
 

@@ -46,7 +46,7 @@ namespace Dm48.ViewModel
         public bool Device_OR_Local
         {
             get { return Device_Preset; }
-            set { OnPropertyChanged("Device_OR_Local"); }
+            set { Device_Preset = value; Local_Preset = !value; OnPropertyChanged("Device_OR_Local"); }
         }
         private int _Copy_Channel_Select = 0;
 

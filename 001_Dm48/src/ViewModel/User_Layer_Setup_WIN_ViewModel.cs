@@ -1,5 +1,4 @@
-using Library_For_All.Communication_Class.Messenger;
-using Library_For_All.Event_Define;
+using static Library_For_All.Communication_Class.Messenger;
 using System;
 using System.Collections.ObjectModel;
 using User_Ctrl;

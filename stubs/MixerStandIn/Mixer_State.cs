@@ -1,0 +1,635 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using Dm48.Bean;
+
+namespace MixerStandIn
+{
+    /// <summary>
+    /// The state of one stand-in mixer, the settings dump built from it, and what each change
+    /// frame does to it. Every answer is computed here from the state.
+    /// </summary>
+    public class Mixer_State
+    {
+        /// <summary> 0 dB on the 1024-step fader scale; flat on the 61-step EQ gain scale and on the GEQ </summary>
+        public const int Gain_0dB = 823;
+        public const int EQ_Flat = 30;
+        public const int GEQ_Flat = 30;
+
+        public readonly int Appid;
+        public int Devid = 0x0100;
+        public string Name;
+        public byte[] MAC = { 0x02, 0x00, 0x00, 0x00, 0x00, 0x32 };
+        public int Version = 310;
+        public int Sampling_Rate = 0;
+        public int Page, Page_A, Page_B, Current_Channel;
+
+        public readonly Channel_Layout Layout;
+        /// <summary> Device channel numbers, as the program's Device numbers its strips </summary>
+        public readonly int[] Channel_Numbers;
+        public readonly Dictionary<int, Dictionary<string, int>> Channels = new Dictionary<int, Dictionary<string, int>>();
+        public readonly int[] Effect_Type;
+        public readonly int[][] GEQ;
+        public readonly bool[] Mute_Group_On = new bool[8];
+        public readonly string[] Mute_Group_Name = new string[8];
+        public readonly bool[][] Mute_Group_Member = new bool[8][];
+        public readonly string[] DCA_Name;
+        public readonly bool[][] DCA_Member;
+        public readonly int[] DCA_Gain, DCA_Colour;
+        public readonly bool[] DCA_Mute, DCA_Solo;
+        public readonly int[][] Patch = { new int[49], new int[20], new int[18], new int[32], new int[32], new int[32] };
+        public readonly int[] User_Layer = new int[64];
+        /// <summary> Settings without a place in the dump model: code -> (index, sub) -> value bytes </summary>
+        public readonly Dictionary<int, Dictionary<int, byte[]>> Others = new Dictionary<int, Dictionary<int, byte[]>>();
+
+        private bool Compact => Appid == 114 || Appid == 127;
+        private bool IED => Appid == 93 || Appid == 94 || Appid == 114 || Appid == 127;
+        /// <summary> Safe-mode rows: one per listed channel plus the main channel </summary>
+        private int Safe_Rows => (IED ? 40 : 76) + 1;
+
+        static Mixer_State()
+        {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        }
+
+        public Mixer_State(int Appid, string Name)
+        {
+            this.Appid = Appid;
+            this.Name = Name;
+            Layout = Compact ? Channel_Layout.Compact : Channel_Layout.Full;
+            // Appid 50: 48 inputs, 16 buses, 4 FX, 8 matrices (0..75), main 129, TB/OSC 128;
+            // the others: 0..39, main 40, TB/OSC 41, and OTG 42 and BT 43 on 114/127.
+            List<int> Numbers = new List<int>();
+            for (int ch = 0; ch < (IED ? 40 : 76); ch++) Numbers.Add(ch);
+            if (IED) Numbers.AddRange(Compact ? new[] { 40, 41, 42, 43 } : new[] { 40, 41 });
+            else Numbers.AddRange(new[] { 129, 128 });
+            Channel_Numbers = Numbers.ToArray();
+            foreach (int ch in Channel_Numbers)
+            {
+                Dictionary<string, int> C = new Dictionary<string, int>();
+                foreach (string F in Layout.Fields.Keys) C[F] = 0;
+                C["Gain"] = Gain_0dB;
+                C["Pan"] = 16;
+                for (int b = 2; b < 6; b++)
+                {
+                    C["EQ" + b + "_F"] = 80 + (b - 2) * 100;
+                    C["EQ" + b + "_Q"] = 2 + 20;
+                    C["EQ" + b + "_G"] = EQ_Flat;
+                }
+                C["EQ1_F"] = 480;
+                C["Colour"] = ch % 8;
+                Channels[ch] = C;
+            }
+            Effect_Type = new int[IED ? 2 : 4];
+            GEQ = new int[Compact ? 4 : 8][];
+            for (int i = 0; i < GEQ.Length; i++)
+            {
+                GEQ[i] = new int[31];
+                for (int b = 0; b < 31; b++) GEQ[i][b] = GEQ_Flat;
+            }
+            for (int i = 0; i < 8; i++)
+            {
+                Mute_Group_Name[i] = "MUTE" + (i + 1);
+                Mute_Group_Member[i] = new bool[(Compact ? 20 : 40) * 2];
+            }
+            int Groups = Compact ? 8 : 16;
+            DCA_Name = new string[Groups];
+            DCA_Member = new bool[Groups][];
+            DCA_Gain = new int[Groups];
+            DCA_Colour = new int[Groups];
+            DCA_Mute = new bool[Groups];
+            DCA_Solo = new bool[Groups];
+            for (int i = 0; i < Groups; i++)
+            {
+                DCA_Name[i] = "DCA" + (i + 1);
+                DCA_Member[i] = new bool[(Compact ? 20 : 40) * 2];
+                DCA_Gain[i] = Gain_0dB;
+            }
+        }
+
+        public static string Channel_Name(int ch)
+        {
+            return "CH" + (ch + 1);
+        }
+
+        #region 编码
+        public static byte[] Name_Bytes(string Name, int Len)
+        {
+            byte[] N = new byte[Len];
+            byte[] S = Encoding.GetEncoding("gb2312").GetBytes(Name ?? "");
+            Array.Copy(S, N, Math.Min(S.Length, Len));
+            return N;
+        }
+
+        private static void Put(byte[] BS, int Index, int Size, int V)
+        {
+            if (Size == 2)
+            {
+                BS[Index] = (byte)(V >> 8);
+                BS[Index + 1] = (byte)(V & 0xff);
+            }
+            else
+            {
+                BS[Index] = (byte)V;
+            }
+        }
+
+        private static void Pack(List<byte> P, bool[] Flags)
+        {
+            for (int i = 0; i < Flags.Length; i += 2)
+            {
+                P.Add((byte)((Flags[i] ? 1 : 0) | ((i + 1 < Flags.Length && Flags[i + 1] ? 1 : 0) << 4)));
+            }
+        }
+
+        /// <summary> One channel block, fields at the offsets the program's decoder reads </summary>
+        public byte[] Channel_Block(int ch, int Block_Num)
+        {
+            byte[] Data = new byte[Layout.Frame_Length - 1 - Send_Datas.Block_Data_Index];
+            byte[] Frame = Send_Datas.Build_Block(Send_Datas.Source_Device, Send_Datas.CMD_SETTING_BLOCK, Block_Num, Send_Datas.BLOCK_CHANNEL, Data);
+            Frame[Send_Datas.Block_Data_Index] = (byte)ch;
+            foreach (KeyValuePair<string, int[]> F in Layout.Fields)
+            {
+                if (F.Key == "Name")
+                    Array.Copy(Name_Bytes(Channel_Name_Of(ch), 8), 0, Frame, F.Value[0], 8);
+                else
+                    Put(Frame, F.Value[0], F.Value[1], Channels[ch][F.Key]);
+            }
+            return Frame;
+        }
+
+        private readonly Dictionary<int, string> Names = new Dictionary<int, string>();
+
+        private string Channel_Name_Of(int ch)
+        {
+            return Names.ContainsKey(ch) ? Names[ch] : Channel_Name(ch);
+        }
+
+        /// <summary>
+        /// The settings dump, in the block order MainViewModel.Hander_Device_Setting_Datas reads:
+        /// first, channels, effects, GEQ, mute groups, DCA, patch, layer/safe mode, system
+        /// (+ the last two channels for Appid 114/127).
+        /// </summary>
+        public List<byte[]> Settings_Dump()
+        {
+            List<KeyValuePair<byte, List<byte>>> Blocks = new List<KeyValuePair<byte, List<byte>>>();
+            List<byte[]> Frames = new List<byte[]>();
+            int Channel_Blocks = Channel_Numbers.Length - (Compact ? 2 : 0);
+            int Total = 1 + Channel_Numbers.Length + Effect_Type.Length + 6;
+            int n = 0;
+            Frames.Add(Send_Datas.Build_Block(Send_Datas.Source_Device, Send_Datas.CMD_SETTING_BLOCK, n++, Send_Datas.BLOCK_FIRST,
+                new byte[] { (byte)(Total >> 8), (byte)Total, (byte)(Appid >> 8), (byte)Appid, (byte)(Devid >> 8), (byte)Devid }));
+            for (int i = 0; i < Channel_Blocks; i++) Frames.Add(Channel_Block(Channel_Numbers[i], n++));
+            for (int i = 0; i < Effect_Type.Length; i++)
+            {
+                List<byte> P = new List<byte> { (byte)(Effect_Type[i] + 1) };
+                for (int p = 0; p < 144; p++) P.Add(Other(Send_Datas.CMD_EFFECT_PARAM, i * 256 + p));
+                P.Add(Other(Send_Datas.CMD_EFFECT_ON, i * 256));
+                Frames.Add(Send_Datas.Build_Block(Send_Datas.Source_Device, Send_Datas.CMD_SETTING_BLOCK, n++, Send_Datas.BLOCK_EFFECT, P));
+            }
+            List<byte> G = new List<byte>();
+            for (int i = 0; i < GEQ.Length; i++)
+            {
+                foreach (int V in GEQ[i]) G.Add((byte)V);
+                G.Add(0);
+                G.Add(1);
+            }
+            Frames.Add(Send_Datas.Build_Block(Send_Datas.Source_Device, Send_Datas.CMD_SETTING_BLOCK, n++, Send_Datas.BLOCK_GEQ, G));
+            List<byte> M = new List<byte>();
+            for (int i = 0; i < 8; i++)
+            {
+                M.Add((byte)(Mute_Group_On[i] ? 1 : 0));
+                M.AddRange(Name_Bytes(Mute_Group_Name[i], 8));
+                Pack(M, Mute_Group_Member[i]);
+            }
+            Frames.Add(Send_Datas.Build_Block(Send_Datas.Source_Device, Send_Datas.CMD_SETTING_BLOCK, n++, Send_Datas.BLOCK_MUTE_GROUP, M));
+            List<byte> D = new List<byte>();
+            for (int i = 0; i < DCA_Name.Length; i++)
+            {
+                D.AddRange(Name_Bytes(DCA_Name[i], 8));
+                Pack(D, DCA_Member[i]);
+                D.Add((byte)DCA_Colour[i]);
+                D.Add((byte)(DCA_Gain[i] >> 8));
+                D.Add((byte)DCA_Gain[i]);
+                D.Add((byte)(DCA_Mute[i] ? 1 : 0));
+                D.Add((byte)(DCA_Solo[i] ? 1 : 0));
+            }
+            Frames.Add(Send_Datas.Build_Block(Send_Datas.Source_Device, Send_Datas.CMD_SETTING_BLOCK, n++, Send_Datas.BLOCK_DCA, D));
+            List<byte> R = new List<byte>();
+            foreach (int[] T in Patch) foreach (int V in T) R.Add((byte)V);
+            Frames.Add(Send_Datas.Build_Block(Send_Datas.Source_Device, Send_Datas.CMD_SETTING_BLOCK, n++, Send_Datas.BLOCK_PATCH, R));
+            Frames.Add(Send_Datas.Build_Block(Send_Datas.Source_Device, Send_Datas.CMD_SETTING_BLOCK, n++, Send_Datas.BLOCK_LAYER, Layer_Data()));
+            Frames.Add(Send_Datas.Build_Block(Send_Datas.Source_Device, Send_Datas.CMD_SETTING_BLOCK, n++, Send_Datas.BLOCK_SYSTEM, System_Data()));
+            for (int i = Channel_Blocks; i < Channel_Numbers.Length; i++) Frames.Add(Channel_Block(Channel_Numbers[i], n++));
+            return Frames;
+        }
+
+        /// <summary> Layer block: 4 x 16 layer slots, 2 safe-mode bytes per channel, others at 234, safe-mode flag </summary>
+        private List<byte> Layer_Data()
+        {
+            List<byte> P = new List<byte>();
+            foreach (int V in User_Layer) P.Add((byte)V);
+            for (int Row = 0; Row < Safe_Rows; Row++)
+            {
+                byte[] F = Other_Bytes(Send_Datas.CMD_SAFE_MODE, Row * 256);
+                P.Add(F.Length > 0 ? F[0] : (byte)0);
+                P.Add(F.Length > 1 ? F[1] : (byte)0);
+            }
+            while (P.Count < 234 - Send_Datas.Block_Data_Index) P.Add(0);
+            P.Add(0);
+            P.Add(0);
+            P.Add(Other(Send_Datas.CMD_SAFE_MODE_ON, 0));
+            return P;
+        }
+
+        /// <summary> System block: the fields the program shows from it, at the offsets System__Release reads </summary>
+        private List<byte> System_Data()
+        {
+            byte[] S = new byte[357 - Send_Datas.Block_Data_Index + 1];
+            int I = 0;
+            S[I++] = (byte)Sampling_Rate;
+            I += 2;
+            I++;
+            S[I++] = (byte)(Devid / 256 - 1);
+            I += 11;
+            for (int i = 0; i < 7; i++) S[I++] = Other(Send_Datas.CMD_PANEL_SETUP, i * 256);
+            I += 9 + 13 + 3;
+            Array.Copy(MAC, 0, S, I, 6);
+            I += 6 + 4 + 4;
+            if (Appid == 50) I += 16;
+            else if (IED) I += 16;
+            I += 32;
+            S[I++] = Other(Send_Datas.CMD_OSC_FREQ, 0);
+            I += 2 + 2 + 1 + 1 + 1 + 1 + 1 + 1;
+            S[I++] = (byte)(Other(Send_Datas.CMD_MAIN_L_OR_R, 0));
+            I += 1 + 1 + 1;
+            S[I++] = (byte)(Version >> 8);
+            S[I++] = (byte)Version;
+            I += 2 + 2 + 2;
+            if (IED) I += 2 + 2 + 8 + 3;
+            else if (Appid == 50) I += Effect_Type.Length + 12;
+            S[I++] = Other(Send_Datas.CMD_SOLO_PFL, 0);
+            I += 16 + 2 + 32 * 4 + 1;
+            Array.Copy(Name_Bytes(Name, 16), 0, S, I, 16);
+            I += 16;
+            S[I++] = 1000 >> 8;
+            S[I++] = 1000 & 0xff;
+            return new List<byte>(S);
+        }
+
+        private byte[] Other_Bytes(int Code, int Key)
+        {
+            if (Others.ContainsKey(Code) && Others[Code].ContainsKey(Key)) return Others[Code][Key];
+            return new byte[0];
+        }
+
+        private byte Other(int Code, int Key)
+        {
+            byte[] V = Other_Bytes(Code, Key);
+            return V.Length > 0 ? V[0] : (byte)0;
+        }
+
+        /// <summary> Announcement datagram: type 14 at 5, MAC 6..11, Appid 42..43, Devid 44..45, name 125..140 </summary>
+        public byte[] Announcement()
+        {
+            byte[] A = new byte[141];
+            A[5] = 14;
+            Array.Copy(MAC, 0, A, 6, 6);
+            A[42] = (byte)(Appid >> 8);
+            A[43] = (byte)Appid;
+            A[44] = (byte)(Devid >> 8);
+            A[45] = (byte)Devid;
+            Array.Copy(Name_Bytes(Name, 16), 0, A, 125, 16);
+            return A;
+        }
+        #endregion
+
+        #region 改变
+        private static readonly Dictionary<int, string> Channel_Fields = new Dictionary<int, string>
+        {
+            { Send_Datas.CMD_FADER_MUTE, "Mute" }, { Send_Datas.CMD_FADER_SOLO, "Solo" }, { Send_Datas.CMD_FADER_LINK, "Link" },
+            { Send_Datas.CMD_PHASE, "Phase" }, { Send_Datas.CMD_PAN, "Pan" }, { Send_Datas.CMD_DELAY, "Delay" },
+            { Send_Datas.CMD_DELAY_ON, "Delay_On" }, { Send_Datas.CMD_PRE_AMP, "PreAmp" }, { Send_Datas.CMD_DV48, "V48" },
+            { Send_Datas.CMD_INS_POST, "Ins_Pre" }, { Send_Datas.CMD_INS_ON, "Ins_On" }, { Send_Datas.CMD_FBC_ON, "FBC" },
+            { Send_Datas.CMD_MAIN_FLAG, "Main" }, { Send_Datas.CMD_GATE_THRESHOLD, "Gate_Threshold" },
+            { Send_Datas.CMD_GATE_ATTACK, "Gate_Attack" }, { Send_Datas.CMD_GATE_RELEASE, "Gate_Release" },
+            { Send_Datas.CMD_GATE_DEPTH, "Gate_Depth" }, { Send_Datas.CMD_COMP_ATTACK, "Comp_Attack" },
+            { Send_Datas.CMD_COMP_RATIO, "Comp_Ratio" }, { Send_Datas.CMD_COMP_GAIN, "Comp_Gain" },
+            { Send_Datas.CMD_COMP_RELEASE, "Comp_Release" }, { Send_Datas.CMD_EQ_ON, "EQ_On" },
+        };
+
+        private int Get(int ch, string Field)
+        {
+            return Channels.ContainsKey(ch) && Channels[ch].TryGetValue(Field, out int V) ? V : 0;
+        }
+
+        /// <summary> Value of [13..] as sent: one byte, or two big-endian bytes when the frame has them </summary>
+        private static int Value(byte[] BS, int Width)
+        {
+            return Width == 2 ? BS[13] * 256 + BS[14] : BS[13];
+        }
+
+        private static byte[] Frame(int Code, params int[] Payload)
+        {
+            byte[] P = new byte[Payload.Length];
+            for (int i = 0; i < P.Length; i++) P[i] = (byte)Payload[i];
+            return Send_Datas.Build_Frame(Send_Datas.Source_Device, Code, P);
+        }
+
+        private static byte[] Frame(int Code, int A, int B, byte[] Tail)
+        {
+            List<byte> P = new List<byte> { (byte)A, (byte)B };
+            P.AddRange(Tail);
+            return Send_Datas.Build_Frame(Send_Datas.Source_Device, Code, P);
+        }
+
+        private int Width_Of(string Field)
+        {
+            return Layout.Fields.TryGetValue(Field, out int[] F) ? F[1] : 1;
+        }
+
+        private byte[] Channel_Echo(int Code, int ch, int Sub, string Field)
+        {
+            int V = Get(ch, Field);
+            return Width_Of(Field) == 2 ? Frame(Code, ch, Sub, V >> 8, V & 0xff) : Frame(Code, ch, Sub, V);
+        }
+
+        /// <summary>
+        /// Applies one frame from the program to the state and returns the frames to send back
+        /// (computed from the state after the change).
+        /// </summary>
+        public List<byte[]> Apply(byte[] BS)
+        {
+            List<byte[]> Out = new List<byte[]>();
+            int Code = Send_Datas.Get_Code(BS);
+            int Payload = BS.Length - 1 - Send_Datas.Payload_Index;
+            int ch = Payload > 0 ? BS[11] : 0;
+            int Sub = Payload > 1 ? BS[12] : 0;
+            bool Is_Channel = Channels.ContainsKey(ch);
+            if (Channel_Fields.ContainsKey(Code) && Is_Channel && Payload >= 3)
+            {
+                string Field = Channel_Fields[Code];
+                Channels[ch][Field] = Value(BS, Payload >= 4 ? 2 : 1);
+                Out.Add(Channel_Echo(Code, ch, Sub, Field));
+                return Out;
+            }
+            switch (Code)
+            {
+                case Send_Datas.CMD_ACK:
+                    Out.Add(Frame(Send_Datas.CMD_ACK));
+                    break;
+                case Send_Datas.CMD_READ_DEVICE_SET:
+                    Out.AddRange(Settings_Dump());
+                    break;
+                case Send_Datas.CMD_SETTING_WRITE:
+                    Setting_Write(BS);
+                    break;
+                case Send_Datas.CMD_PAGE_CHANGE:
+                    Page = ch; Page_A = Sub; Page_B = Payload > 2 ? BS[13] : 0;
+                    Out.Add(Frame(Code, Page, Page_A, Page_B));
+                    break;
+                case Send_Datas.CMD_BASE_PAGE:
+                    Page = ch; Page_A = 0; Page_B = 0;
+                    Out.Add(Frame(Code, Page));
+                    break;
+                case Send_Datas.CMD_CHANNEL_CHANGE:
+                    Current_Channel = ch;
+                    Out.Add(Frame(Code, Current_Channel));
+                    break;
+                case Send_Datas.CMD_FADER_GAIN:
+                    if (!Is_Channel) break;
+                    Channels[ch]["Gain"] = BS[13] * 256 + BS[14];
+                    Out.Add(Fader_Report(ch));
+                    break;
+                case Send_Datas.CMD_FADER_GAIN_STEP:
+                    if (!Is_Channel) break;
+                    Channels[ch]["Gain"] = Math.Max(0, Math.Min(1023, Get(ch, "Gain") + (Sub == 1 ? 1 : -1)));
+                    Out.Add(Fader_Report(ch));
+                    break;
+                case Send_Datas.CMD_FADER_MUTE_CLEAR:
+                    if (!Is_Channel) break;
+                    Channels[ch]["Mute"] = 0;
+                    Out.Add(Channel_Echo(Send_Datas.CMD_FADER_MUTE, ch, 0, "Mute"));
+                    break;
+                case Send_Datas.CMD_SOLO_CLEAR:
+                    foreach (Dictionary<string, int> C in Channels.Values) C["Solo"] = 0;
+                    for (int i = 0; i < DCA_Solo.Length; i++) DCA_Solo[i] = false;
+                    Out.Add(Frame(Code));
+                    break;
+                case Send_Datas.CMD_CHANNEL_NAME:
+                    if (!Is_Channel) break;
+                    Names[ch] = Encoding.GetEncoding("gb2312").GetString(BS, 13, 8).TrimEnd('\0', ' ');
+                    Out.Add(Frame(Code, ch, 0, Name_Bytes(Names[ch], 8)));
+                    break;
+                case Send_Datas.CMD_BUS_ASSIGN:
+                case Send_Datas.CMD_LEVEL_BUS:
+                    if (!Is_Channel) break;
+                    string Bus_Field = (Code == Send_Datas.CMD_BUS_ASSIGN ? "Level_On" : "Bus") + Sub;
+                    Channels[ch][Bus_Field] = BS[13];
+                    Out.Add(Channel_Echo(Code, ch, Sub, Bus_Field));
+                    break;
+                case Send_Datas.CMD_COMP_THRESHOLD:
+                    if (!Is_Channel) break;
+                    Channels[ch]["Comp_Threshold"] = BS[13];
+                    if (Sub != 0xff) Channels[ch]["Comp_On"] = (Get(ch, "Comp_On") & 0xf) | ((Sub == 0 ? 0 : 1) << 4);
+                    Out.Add(Frame(Code, ch, Sub, Get(ch, "Comp_Threshold")));
+                    break;
+                case Send_Datas.CMD_COMP_SIDE_CHAIN:
+                    if (!Is_Channel) break;
+                    string[] SC = { "Comp_SC", "SC_Q", "SC_Gain", "SC_Freq", "SC_Type" };
+                    if (Sub >= SC.Length) break;
+                    Channels[ch][SC[Sub]] = BS[13] * 256 + BS[14];
+                    Out.Add(Frame(Code, ch, Sub, Get(ch, SC[Sub]) >> 8, Get(ch, SC[Sub]) & 0xff));
+                    break;
+                case Send_Datas.CMD_GATE_COMP_ON:
+                    if (!Is_Channel) break;
+                    string On_Field = Sub == 0 ? "Gate_On" : "Comp_On";
+                    Channels[ch][On_Field] = (Get(ch, On_Field) & 0xf0) | (BS[13] != 0 ? 1 : 0);
+                    Out.Add(Frame(Code, ch, Sub, Get(ch, On_Field) & 0xf));
+                    break;
+                case Send_Datas.CMD_EQ_FREQ:
+                case Send_Datas.CMD_EQ_GAIN:
+                case Send_Datas.CMD_EQ_Q_TYPE:
+                    if (!Is_Channel || Sub > 5) break;
+                    string EQ_Field = "EQ" + Sub + (Code == Send_Datas.CMD_EQ_FREQ ? "_F" : Code == Send_Datas.CMD_EQ_GAIN ? "_G" : (Sub < 2 ? "_T" : "_Q"));
+                    Channels[ch][EQ_Field] = Code == Send_Datas.CMD_EQ_FREQ ? BS[13] * 256 + BS[14] : BS[13];
+                    Out.Add(Channel_Echo(Code, ch, Sub, EQ_Field));
+                    break;
+                case Send_Datas.CMD_EQ_FLAT:
+                    if (!Is_Channel) break;
+                    Out.Add(Frame(Code, ch));
+                    for (int b = 2; b < 6; b++)
+                    {
+                        Channels[ch]["EQ" + b + "_G"] = EQ_Flat;
+                        Out.Add(Channel_Echo(Send_Datas.CMD_EQ_GAIN, ch, b, "EQ" + b + "_G"));
+                    }
+                    break;
+                case Send_Datas.CMD_DCA_RECORD:
+                    if (ch >= DCA_Name.Length || Payload < 15) break;
+                    DCA_Gain[ch] = BS[13] * 256 + BS[14];
+                    DCA_Mute[ch] = BS[15] != 0;
+                    DCA_Solo[ch] = BS[16] != 0;
+                    DCA_Colour[ch] = BS[17];
+                    DCA_Name[ch] = Encoding.GetEncoding("gb2312").GetString(BS, 18, 8).TrimEnd('\0', ' ');
+                    List<byte> Rec = new List<byte> { (byte)(DCA_Gain[ch] >> 8), (byte)DCA_Gain[ch], (byte)(DCA_Mute[ch] ? 1 : 0), (byte)(DCA_Solo[ch] ? 1 : 0), (byte)DCA_Colour[ch] };
+                    Rec.AddRange(Name_Bytes(DCA_Name[ch], 8));
+                    Out.Add(Frame(Code, ch, 0, Rec.ToArray()));
+                    break;
+                case Send_Datas.CMD_DCA_SOLO:
+                    if (ch >= DCA_Solo.Length) break;
+                    DCA_Solo[ch] = BS[13] != 0;
+                    Out.Add(Frame(Code, ch, 0, DCA_Solo[ch] ? 1 : 0));
+                    break;
+                case Send_Datas.CMD_DCA_MEMBER:
+                case Send_Datas.CMD_MUTE_GROUP_MEMBER:
+                    bool[][] Members = Code == Send_Datas.CMD_DCA_MEMBER ? DCA_Member : Mute_Group_Member;
+                    if (ch >= Members.Length || Sub >= Members[ch].Length) break;
+                    Members[ch][Sub] = BS[13] != 0;
+                    Out.Add(Frame(Code, ch, Sub, Members[ch][Sub] ? 1 : 0));
+                    break;
+                case Send_Datas.CMD_DCA_DATAS:
+                case Send_Datas.CMD_MUTE_GROUP_DATAS:
+                    bool[][] All = Code == Send_Datas.CMD_DCA_DATAS ? DCA_Member : Mute_Group_Member;
+                    if (ch >= All.Length) break;
+                    for (int i = 0; i < All[ch].Length && 13 + i / 2 < BS.Length - 1; i++)
+                        All[ch][i] = ((i % 2 == 0 ? BS[13 + i / 2] & 0xf : BS[13 + i / 2] >> 4)) != 0;
+                    List<byte> Packed = new List<byte>();
+                    Pack(Packed, All[ch]);
+                    Out.Add(Frame(Code, ch, 0, Packed.ToArray()));
+                    break;
+                case Send_Datas.CMD_MUTE_GROUP_NAME:
+                    if (ch >= 8) break;
+                    Mute_Group_Name[ch] = Encoding.GetEncoding("gb2312").GetString(BS, 13, 8).TrimEnd('\0', ' ');
+                    Out.Add(Frame(Code, ch, 0, Name_Bytes(Mute_Group_Name[ch], 8)));
+                    break;
+                case Send_Datas.CMD_MUTE_GROUP_ON:
+                    if (ch >= 8) break;
+                    Mute_Group_On[ch] = BS[13] != 0;
+                    Out.Add(Frame(Code, ch, 0, Mute_Group_On[ch] ? 1 : 0));
+                    break;
+                case Send_Datas.CMD_EFFECT_TYPE:
+                    if (ch >= Effect_Type.Length) break;
+                    Effect_Type[ch] = BS[13] - 1;
+                    Out.Add(Frame(Code, ch, 0, Effect_Type[ch] + 1));
+                    break;
+                case Send_Datas.CMD_EFFECT_PARAM:
+                    if (ch >= Effect_Type.Length || Payload < 4) break;
+                    Store(Code, ch * 256 + BS[12] * 12 + BS[13], new[] { BS[14] });
+                    Out.Add(Frame(Code, ch, BS[12], BS[13], Other(Code, ch * 256 + BS[12] * 12 + BS[13])));
+                    break;
+                case Send_Datas.CMD_GEQ_FLAT:
+                    if (ch >= GEQ.Length) break;
+                    Out.Add(Frame(Code, ch));
+                    for (int b = 0; b < 31; b++)
+                    {
+                        GEQ[ch][b] = GEQ_Flat;
+                        Out.Add(Frame(Send_Datas.CMD_GEQ_GAIN, ch, b, GEQ[ch][b]));
+                    }
+                    break;
+                case Send_Datas.CMD_PATCH:
+                case Send_Datas.CMD_PATCH_INS:
+                    if (ch >= Patch.Length || Sub >= Patch[ch].Length) break;
+                    Patch[ch][Sub] = BS[13];
+                    Out.Add(Frame(Code, ch, Sub, Patch[ch][Sub]));
+                    break;
+                case Send_Datas.CMD_USER_LAYER:
+                    for (int i = 0; i < 64 && 13 + i < BS.Length - 1; i++) User_Layer[i] = BS[13 + i];
+                    byte[] Layer = new byte[64];
+                    for (int i = 0; i < 64; i++) Layer[i] = (byte)User_Layer[i];
+                    Out.Add(Frame(Code, 0, 0, Layer));
+                    break;
+                case Send_Datas.CMD_COPY_CHANNEL:
+                    // [11] source, one byte per target channel from [13].
+                    if (!Is_Channel) break;
+                    for (int i = 0; 13 + i < BS.Length - 1; i++)
+                    {
+                        if (BS[13 + i] != 0 && Channels.ContainsKey(i) && i != ch) Channels[i] = new Dictionary<string, int>(Channels[ch]);
+                    }
+                    Out.Add(Frame(Code, ch));
+                    break;
+                case Send_Datas.CMD_BUS_MIX_ALL:
+                    // On the bus of the bus mixer page (page 4, [12] the bus): 0 pre/post, 1 gains to 0 dB, 2 on (0) / off (1).
+                    string[] Bus_Fields = { "Post", "Level", "Level_On" };
+                    if (ch > 2) break;
+                    int Bus_Value = ch == 0 ? BS[13] : ch == 1 ? Gain_0dB : (BS[13] == 0 ? 1 : 0);
+                    foreach (Dictionary<string, int> C in Channels.Values)
+                    {
+                        if (C.ContainsKey(Bus_Fields[ch] + Page_A)) C[Bus_Fields[ch] + Page_A] = Bus_Value;
+                    }
+                    Out.Add(Frame(Code, ch, 0, BS[13]));
+                    break;
+                case Send_Datas.CMD_PRESET_SAVE:
+                    // [11] type, [12] index, [13..28] name; an empty name deletes.
+                    string Preset_Name = Encoding.GetEncoding("gb2312").GetString(BS, 13, 16).TrimEnd('\0', ' ');
+                    if (Preset_Name.Length == 0) Presets.Remove(ch * 256 + Sub);
+                    else Presets[ch * 256 + Sub] = Snapshot();
+                    Out.Add(Frame(Code, ch, Sub, Name_Bytes(Preset_Name, 16)));
+                    break;
+                case Send_Datas.CMD_PRESET_LOAD:
+                    if (Presets.ContainsKey(ch * 256 + Sub))
+                    {
+                        foreach (KeyValuePair<int, Dictionary<string, int>> C in Presets[ch * 256 + Sub]) Channels[C.Key] = new Dictionary<string, int>(C.Value);
+                    }
+                    Out.Add(Frame(Code, ch, Sub));
+                    break;
+                case Send_Datas.CMD_EFFECT_DEFAULT:
+                    if (Others.ContainsKey(Send_Datas.CMD_EFFECT_PARAM))
+                    {
+                        foreach (int Key in new List<int>(Others[Send_Datas.CMD_EFFECT_PARAM].Keys))
+                        {
+                            if (Key / 256 == ch) Others[Send_Datas.CMD_EFFECT_PARAM].Remove(Key);
+                        }
+                    }
+                    Out.Add(Frame(Code, ch));
+                    break;
+                default:
+                    // Anything else is kept by (code, index, sub) and echoed from what was kept.
+                    byte[] V = new byte[Math.Max(0, Payload - 2)];
+                    Array.Copy(BS, 13, V, 0, V.Length);
+                    Store(Code, ch * 256 + Sub, V);
+                    Out.Add(Frame(Code, ch, Sub, Other_Bytes(Code, ch * 256 + Sub)));
+                    break;
+            }
+            return Out;
+        }
+
+        /// <summary> Saved presets: (type, index) -> copy of every channel </summary>
+        private readonly Dictionary<int, Dictionary<int, Dictionary<string, int>>> Presets = new Dictionary<int, Dictionary<int, Dictionary<string, int>>>();
+
+        private Dictionary<int, Dictionary<string, int>> Snapshot()
+        {
+            Dictionary<int, Dictionary<string, int>> S = new Dictionary<int, Dictionary<string, int>>();
+            foreach (KeyValuePair<int, Dictionary<string, int>> C in Channels) S[C.Key] = new Dictionary<string, int>(C.Value);
+            return S;
+        }
+
+        private void Store(int Code, int Key, byte[] V)
+        {
+            if (!Others.ContainsKey(Code)) Others[Code] = new Dictionary<int, byte[]>();
+            Others[Code][Key] = V;
+        }
+
+        /// <summary> What the console reports when a fader moves: [12] the channel colour, [13..14] the gain </summary>
+        public byte[] Fader_Report(int ch)
+        {
+            int G = Get(ch, "Gain");
+            return Frame(Send_Datas.CMD_FADER_GAIN, ch, Get(ch, "Colour"), G >> 8, G & 0xff);
+        }
+
+        /// <summary> An uploaded settings file: channel blocks are read back into the channel state </summary>
+        private void Setting_Write(byte[] BS)
+        {
+            if (BS.Length <= Send_Datas.Block_Data_Index || BS[13] != Send_Datas.BLOCK_CHANNEL || BS.Length != Layout.Frame_Length) return;
+            int ch = BS[Send_Datas.Block_Data_Index];
+            if (!Channels.ContainsKey(ch)) return;
+            foreach (KeyValuePair<string, int[]> F in Layout.Fields)
+            {
+                if (F.Key == "Name")
+                    Names[ch] = Encoding.GetEncoding("gb2312").GetString(BS, F.Value[0], 8).TrimEnd('\0', ' ');
+                else
+                    Channels[ch][F.Key] = F.Value[1] == 2 ? BS[F.Value[0]] * 256 + BS[F.Value[0] + 1] : BS[F.Value[0]];
+            }
+        }
+        #endregion
+    }
+}
