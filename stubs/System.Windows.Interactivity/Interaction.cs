@@ -3,6 +3,7 @@
 // on the element, so bindings on the actions resolve against the element's DataContext.
 using System.Collections.Specialized;
 using System.Reflection;
+using System.Windows.Markup;
 using System.Windows.Media.Animation;
 
 namespace System.Windows.Interactivity
@@ -36,6 +37,7 @@ namespace System.Windows.Interactivity
     {
     }
 
+    [ContentProperty("Actions")]
     public class EventTrigger : Animatable
     {
         private static readonly DependencyPropertyKey ActionsPropertyKey =

@@ -50,7 +50,9 @@ namespace Dm48.Bean
                 ECC[i] = new ObservableCollection<Effect_Ctrl_Class> { };
                 for (int ii = 0; ii < 12; ii++)
                 {
-                    ECC[i].Add(new Effect_Ctrl_Class { Mark_Num = ii, Group_Num = i, Parent_Channel = this });
+                    // Name and visibility from the effect's parameter list; unused slots are hidden.
+                    bool Used = ii < Const_P.Effect_Items_Type[i].Length;
+                    ECC[i].Add(new Effect_Ctrl_Class { Mark_Num = ii, Group_Num = i, Parent_Channel = this, Effect_Name = Used ? Const_P.Effect_Items_Type[i][ii] : "", Ctrl_Visibility = Used ? Visibility.Visible : Visibility.Collapsed });
                 }
                 
             }
@@ -230,6 +232,8 @@ namespace Dm48.Bean
         public void Slider_ArcSegment_Value_Change(Object sender, RoutedEventArgs e)
         {
             User_Ctrl.Slider_ArcSegment sas = (User_Ctrl.Slider_ArcSegment)sender;
+            // A parameter with no value list reports -1, which is no value to send.
+            if (sas.Send_Num < 0) return;
             if (Dm48.ViewModel.MainViewModel.Is_Connect)
             {
                 Send_Datas.SD.Send_Effect(Mark_Num, sas.Send_Num);

@@ -13,7 +13,7 @@ namespace Dm48.Bean
         /// <summary>
         /// The strip that sends; null for the placeholders the bus mixer page pads its list with.
         /// </summary>
-        public Channel_Page_ViewModel Parent_Channel;
+        public Channel_Page_ViewModel Parent_Channel { get; set; }
         public int Num;
         public Channel_Type CT = Channel_Type.BUS;
         public int Channel_Type_Num = 0;

@@ -57,6 +57,18 @@ namespace Dm48.View
                     B1.Converter = new Bool_To_STR_Converter6();
                     BindingOperations.SetBinding(New_Ctrl.Bus_Ctrl.Is_ON_BTN, Button.ContentProperty, B1);
 
+                    // The rest shows the send (a Level_Class) of one source strip to the selected
+                    // bus. Is_ON and Is_POST are two way only because BusMixer_Ctrl writes back
+                    // the value it shows; the view model offers no per-send change.
+                    BindingOperations.SetBinding(New_Ctrl.Bus_Ctrl, BusMixer_Ctrl.Gain_Num_Property, new Binding("Level_Gain_Num") { Mode = BindingMode.OneWay, FallbackValue = 0 });
+                    BindingOperations.SetBinding(New_Ctrl.Bus_Ctrl, BusMixer_Ctrl.Is_ON_Property, new Binding("Level_On") { Mode = BindingMode.TwoWay });
+                    BindingOperations.SetBinding(New_Ctrl.Bus_Ctrl, BusMixer_Ctrl.Is_POST_Property, new Binding("Level_POST") { Mode = BindingMode.TwoWay });
+                    BindingOperations.SetBinding(New_Ctrl.Bus_Ctrl.Is_Post_BTN, Button.ContentProperty, new Binding("Level_POST_STR") { Mode = BindingMode.OneWay });
+                    BindingOperations.SetBinding(New_Ctrl.Bus_Ctrl, BusMixer_Ctrl.Is_POST_Visibility_Property, new Binding("Level_POST_Set_Visibility") { Mode = BindingMode.OneWay });
+                    BindingOperations.SetBinding(New_Ctrl.Bus_Ctrl, BusMixer_Ctrl.Channel_Name_Property, new Binding("Parent_Channel.Channel_Stand_Names") { Mode = BindingMode.OneWay });
+                    BindingOperations.SetBinding(New_Ctrl.Bus_Ctrl, BusMixer_Ctrl.Is_SelectProperty, new Binding("BUS_Select") { Mode = BindingMode.OneWay });
+                    BindingOperations.SetBinding(New_Ctrl, VisibilityProperty, new Binding("Level_Set_Visibility") { Mode = BindingMode.OneWay });
+
                     // The indexer path is built as a string, so the collection must already hold
                     // an item at every index up to 52 or the binding finds nothing.
                     Binding B2 = new Binding("Channel_Data_DataContext[" + (i * 12 + j).ToString() + "]");

@@ -4,6 +4,7 @@ namespace Dm48.View
     using Library_For_All;
     using static Library_For_All.Communication_Class;
     using System;
+    using System.Linq;
     using System.Text;
     using System.Windows;
     using System.Windows.Controls;
@@ -21,12 +22,27 @@ namespace Dm48.View
         private MainViewModel MVM => MainViewModel.VM;
 
         /// <summary>
+        /// Item text of the value boxes whose console value is a plain byte (pre-amp, gate,
+        /// compressor, side chain, oscillator level): index n shows "n".
+        /// </summary>
+        public static readonly string[] Raw_Values = Enumerable.Range(0, 256).Select(n => n.ToString()).ToArray();
+
+        /// <summary>
+        /// Item text of the oscillator frequency box: SOscillator_Freq indexes Const_P.SOscillator_adjst_Freq_Dou.
+        /// </summary>
+        public static readonly string[] SOscillator_Freq_STR = Dm48.Bean.Const_P.SOscillator_adjst_Freq_Dou.Select(f => f + "Hz").ToArray();
+
+        /// <summary>
         /// Builds both assignment grids in code. Each toggle gets a two-way binding and a
         /// Click_Change trigger bound to the shared click command.
         /// </summary>
         public ChannelPage()
         {
             InitializeComponent();
+
+            // Channel_Value_Change and Channel_Name_Change_ACT read the fader's Tag as its place in
+            // the fader bank, which for this page is the selected fader.
+            BindingOperations.SetBinding(Strip_Fader.FUC, TagProperty, new Binding("Select_Channel_Num") { Source = GainViewModel.GVM });
 
             // The 16-input grid labels its buttons CH17 to CH32 but binds them to input slots 0 to
             // 15. For example, cnt 0 shows "CH17" and binds TB_OSC_Assign_Inputs[0].

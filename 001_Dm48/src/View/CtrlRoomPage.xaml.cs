@@ -2,6 +2,7 @@ using Library_For_All;
 using static Library_For_All.Communication_Class.Messenger;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -25,6 +26,7 @@ namespace Dm48.View
             InitializeComponent();
 
             Init_Page();
+            OSC_Freq_UD.ItemsSource = Bean.Const_P.SOscillator_adjst_Freq_Dou.Select(F => F + "Hz").ToList();
 
             // Registered only after Init_Page, so the handlers, which index LBMC, never see a
             // partly built list.
@@ -137,6 +139,13 @@ namespace Dm48.View
                         Mode = BindingMode.TwoWay,
                     };
                     BindingOperations.SetBinding(BMC, DataContextProperty, binding_3);
+
+                    // A click goes to the strip's Bool_P_Change_Command, which reads the "Solo" tag.
+                    EventCommand Solo_Command = new EventCommand { CommandParameter = BMC.Channel_ON_OFF_BTN };
+                    BindingOperations.SetBinding(Solo_Command, EventCommand.CommandProperty, new Binding("Bool_P_Change_Command"));
+                    EventTriggerCollection Solo_Triggers = new EventTriggerCollection { new System.Windows.Interactivity.EventTrigger { EventName = "Click_Change" } };
+                    Solo_Triggers[0].Actions.Add(Solo_Command);
+                    BMC.Channel_ON_OFF_BTN.SetValue(UIBehaviors.AttachedTriggersProperty, Solo_Triggers);
                     
                     BMC.Margin = new Thickness(15, 0, 15, 5);
                     Grid.SetColumn(BMC, i);

@@ -8,6 +8,8 @@ using global::Dm48.Bean;
 using global::Dm48.UserCtrl;
 using global::Dm48.ViewModel;
 using static Library_For_All.Communication_Class.Messenger;
+using Library_For_All;
+using Microsoft.Expression.Interactivity.Core;
 using User_Ctrl;
 
 namespace Dm48.View
@@ -111,6 +113,25 @@ namespace Dm48.View
 
 
         }
+        /// <summary>
+        /// NumNameControl has no content of its own. Each gets a select button (the group's
+        /// standard name, pressed while the group is the one shown) and a rename button (its
+        /// name), bound to the DCA_Class or Mute_Group_Class in its DataContext.
+        /// </summary>
+        private static void Fill_Group_Control(NumNameControl Ctrl)
+        {
+            Button_bool Select_BTN = new Button_bool();
+            BindingOperations.SetBinding(Select_BTN, ContentControl.ContentProperty, new Binding("Channel_Stand_Names") { Mode = BindingMode.OneWay });
+            BindingOperations.SetBinding(Select_BTN, Button_bool.Is_PressProperty, new Binding("Is_Select") { Mode = BindingMode.OneWay });
+            BindingOperations.SetBinding(Select_BTN, Button.CommandProperty, new Binding("DCA_Channel_Select_Change_Command"));
+            Button Name_BTN = new Button();
+            BindingOperations.SetBinding(Name_BTN, ContentControl.ContentProperty, new Binding("Channel_Names") { Mode = BindingMode.OneWay });
+            BindingOperations.SetBinding(Name_BTN, Button.CommandProperty, new Binding("DCA_Channel_Name_Change_Command"));
+            StackPanel Panel = new StackPanel();
+            Panel.Children.Add(Select_BTN);
+            Panel.Children.Add(Name_BTN);
+            Ctrl.Content = Panel;
+        }
         private void InitPage()
         {
             int dca_count = 0;
@@ -125,6 +146,7 @@ namespace Dm48.View
                 System.Windows.Data.Binding binding = new System.Windows.Data.Binding("DCA_ClassS[" + i.ToString() + "]");
                 binding.Mode = System.Windows.Data.BindingMode.TwoWay;
                 System.Windows.Data.BindingOperations.SetBinding(dca, System.Windows.FrameworkElement.DataContextProperty, binding);
+                Fill_Group_Control(dca);
                 System.Windows.Controls.Grid.SetColumn(dca, 0);
                 System.Windows.Controls.Grid.SetRow(dca, ((i < 8) ? i : (i - 8)));
                 dca.Margin = new System.Windows.Thickness(15, 5, 15, 5);
@@ -178,6 +200,7 @@ namespace Dm48.View
                 System.Windows.Data.Binding binding = new System.Windows.Data.Binding("Mute_ClassS[" + i.ToString() + "]");
                 binding.Mode = System.Windows.Data.BindingMode.TwoWay;
                 System.Windows.Data.BindingOperations.SetBinding(mute, System.Windows.FrameworkElement.DataContextProperty, binding);
+                Fill_Group_Control(mute);
                 System.Windows.Controls.Grid.SetColumn(mute, 0);
                 System.Windows.Controls.Grid.SetRow(mute, i);
                 mute.Margin = new System.Windows.Thickness(15, 5, 15, 5);
@@ -243,6 +266,13 @@ namespace Dm48.View
                 bindin2.Mode = System.Windows.Data.BindingMode.TwoWay;
 
                 System.Windows.Data.BindingOperations.SetBinding(BCR, System.Windows.FrameworkElement.DataContextProperty, bindin2);
+                // A click switches the group through Mute_Group_Class.Active_Change(sender, e).
+                CallMethodAction Active_Action = new CallMethodAction { MethodName = "Active_Change" };
+                System.Windows.Data.BindingOperations.SetBinding(Active_Action, CallMethodAction.TargetObjectProperty, new System.Windows.Data.Binding());
+                EventTriggerCollection Active_Triggers = new EventTriggerCollection();
+                Active_Triggers.Add(new System.Windows.Interactivity.EventTrigger { EventName = "Click_Change" });
+                Active_Triggers[0].Actions.Add(Active_Action);
+                BCR.SetValue(UIBehaviors.AttachedTriggersProperty, Active_Triggers);
                 // Only the row is set, so each button sits in column 0 of Active_Grid, row i.
                 System.Windows.Controls.Grid.SetRow(dca, i);
                 dca.Margin = new System.Windows.Thickness(15);

@@ -179,7 +179,8 @@ namespace Dm48.ViewModel
             {
                 for (int i = 0; i < DCA_ClassS.Count; i++)
                 {
-                    DCA_ClassS[i] = MVM.Current_Dev.DCA_Classes[i];
+                    // Appid 114 and 127 have 8 DCA groups; their other slots stay empty.
+                    DCA_ClassS[i] = i < MVM.Current_Dev.DCA_Classes.Count ? MVM.Current_Dev.DCA_Classes[i] : null;
                 }
 
                 for (int i = 0; i < Mute_ClassS.Count; i++)
@@ -204,20 +205,18 @@ namespace Dm48.ViewModel
             Is_Editor_DCA = !Is_Editor_DCA;
             if (!Is_Editor_DCA)
             {
-                // Online, the selected group is sent without copying the edited flags into the
-                // device model here. Offline, the flags are copied in and the local views are
-                // refreshed.
+                // Send_DCA_Datas sends the group as the device model holds it, so the edited
+                // flags are copied in first. Offline the local views are refreshed as well.
+                for (int i = 0; i < DCA_Channel_Select.Count; i++)
+                {
+                    MVM.Current_Dev.DCA_Classes[Current_Num].DCA_Group_Data[i] = DCA_Channel_Select[i];
+                }
                 if (MainViewModel.Is_Connect)
                 {
                     SD.Send_DCA_Datas(DCA_Select_Num);
                 }
                 else
                 {
-                    for (int i = 0; i < DCA_Channel_Select.Count; i++)
-                    {
-                        MVM.Current_Dev.DCA_Classes[Current_Num].DCA_Group_Data[i] = DCA_Channel_Select[i];
-                 
-                    }
                     GainViewModel.GVM.Current_Channel_Data.Refersh_DCA_Mute();
                     this.MVM.Current_Dev.Refresh_DCA_Mute_Group_To_Channel();
                     
@@ -260,19 +259,18 @@ namespace Dm48.ViewModel
             Is_Editor_Mute = !Is_Editor_Mute;
             if (!Is_Editor_Mute)
             {
+                // Send_Mute_Group_Data sends the group as the device model holds it, so all 76
+                // edited flags are copied in first; the group data needs at least that many.
+                for (int i = 0; i < Mute_Group_Select.Count; i++)
+                {
+                    MVM.Current_Dev.Mute_Group_Classes[Current_Mute_Num].Mute_Group_Data[i] = Mute_Group_Select[i];
+                }
                 if (MainViewModel.Is_Connect)
                 {
                     SD.Send_Mute_Group_Data(Mute_Select_Num);
                 }
                 else
                 {
-                    // The offline commit copies all 76 flags; the group data needs at least that
-                    // many entries.
-                    for (int i = 0; i < Mute_Group_Select.Count; i++)
-                    {
-                        MVM.Current_Dev.Mute_Group_Classes[Current_Mute_Num].Mute_Group_Data[i] = Mute_Group_Select[i];
-                                            
-                   }
                     GainViewModel.GVM.Current_Channel_Data.Refersh_DCA_Mute();
 
 

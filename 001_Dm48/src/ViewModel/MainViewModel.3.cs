@@ -369,6 +369,7 @@ namespace Dm48.ViewModel
                 DM_Messenger_Comm.Notify("DCA_Change_Channel", DCA_Mute_Group_Page_ViewModel.VM.Current_Num);
                 DM_Messenger_Comm.Notify("Mute_Change_Group", DCA_Mute_Group_Page_ViewModel.VM.Current_Mute_Num);
                 DM_Messenger_Comm.Notify("Refresh_User_Layer_Win");
+                DM_Messenger_Comm.Notify("Effect_Refresh");
 
                 // Pages are refreshed after the notifications so they read the freshly loaded
                 // data.

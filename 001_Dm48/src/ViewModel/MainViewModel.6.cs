@@ -339,6 +339,9 @@ namespace Dm48.ViewModel
                     }
                     Messenger.DM_Messenger_Comm.Notify("Refresh_User_Layer_Win");
                     break;
+                case CMD_USER_KEY:
+                    if (ch < System_ViewModel.VM.User_Key_Datas.Count) System_ViewModel.VM.User_Key_Datas[ch].Key_Str = Name_Of(BS, 13, 8);
+                    break;
                 case CMD_EFFECT_PARAM:
                     if (BS.Length < 16) return;
                     Current_Dev.Effect_Channel_Classes[ch].ECC[Sub][BS[13]].Select_Num = BS[14] - Const_P.Effect_D[Sub][BS[13]];

@@ -662,6 +662,8 @@ namespace Dm48.ViewModel
             Messenger.DM_Messenger_Comm.Register("Clear_Mute", Clear_Mute);
             Messenger.DM_Messenger_Comm.Register("Change_Sample_Rate", Change_Sample_Rate);
             Messenger.Messenger_Comm.Register("Language_Change", Language_Change);
+            // The channel page follows the selected channel (fader select, console channel change, bank change).
+            GainViewModel.GVM.PropertyChanged += (s, e) => { if (e.PropertyName == "Current_Channel_Data") Change_Channel_Page_DataContext(); };
 
             BotPage = gainPage;
             // Posted to the UI thread, so it runs after the caller has stored this instance in VM,
@@ -696,6 +698,7 @@ namespace Dm48.ViewModel
             Messenger.DM_Messenger_Comm.Notify("Rest_Meter_Page_V1");
             Messenger.DM_Messenger_Comm.Notify("Rest_Digital_Page");
             Messenger.DM_Messenger_Comm.Notify("Rest_DCA_MuteGroup_Page");
+            Messenger.DM_Messenger_Comm.Notify("Effect_Refresh");
         }
     }
 }
