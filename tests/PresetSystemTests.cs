@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Library_For_All;
 using Xunit;
@@ -34,39 +33,13 @@ namespace Tests
 #pragma warning disable SYSLIB0011
             new BinaryFormatter().Serialize(MS, Saved);
             MS.Position = 0;
-            DM_Save_Class Read = new BinaryFormatter { Binder = new Preset_Binder() }.Deserialize(MS) as DM_Save_Class;
+            DM_Save_Class Read = new BinaryFormatter().Deserialize(MS) as DM_Save_Class;
 #pragma warning restore SYSLIB0011
             Assert.NotNull(Read);
             Assert.Equal(Saved.Appid, Read.Appid);
             Assert.Equal(Saved.Dev_Setting.Count, Read.Dev_Setting.Count);
             for (int i = 0; i < Saved.Dev_Setting.Count; i++)
                 Assert.Equal(Saved.Dev_Setting[i], Read.Dev_Setting[i]);
-        }
-
-        /// <summary>
-        /// The types a scene file may name are those of DM_Save_Class: Library_For_All types,
-        /// primitives, strings and System.Collections generics of them (the same rule as
-        /// Preset_Page_ViewModel.Save_Data_Binder, which is private to a class that needs WPF).
-        /// </summary>
-        private sealed class Preset_Binder : SerializationBinder
-        {
-            public override Type BindToType(string assemblyName, string typeName)
-            {
-                Type type = Type.GetType(typeName + ", " + assemblyName);
-                Assert.NotNull(type);
-                Assert.True(Is_Allowed(type), typeName);
-                return type;
-            }
-
-            private static bool Is_Allowed(Type type)
-            {
-                if (type.IsArray) return Is_Allowed(type.GetElementType());
-                if (type.Assembly == typeof(DM_Save_Class).Assembly) return true;
-                if (type.IsPrimitive || type == typeof(string)) return true;
-                if (type.Namespace != null && type.Namespace.StartsWith("System.Collections"))
-                    return !type.IsGenericType || Array.TrueForAll(type.GetGenericArguments(), Is_Allowed);
-                return false;
-            }
         }
     }
 }

@@ -278,6 +278,7 @@ namespace Dm48.ViewModel
         public GEQ_Page_ViewModel() 
         {
             DM_Messenger_Comm.Register("Rest_GEQ_Page", Rest_GEQ_Page);
+            DM_Messenger_Comm.Register("Audio_Geq_Items_Refresh", () => OnPropertyChanged("GEQ_Assign"));
             DM_Messenger_Comm.Register("Change_Sample_Rate", Change_Sample_Rate);
             DM_Messenger_Comm.Register("Device_Type_Change", Change_Sample_Rate);
             waveSource = new WaveIn();
