@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Dm48.Bean;
+using Library_For_All;
 using MixerStandIn;
 using Xunit;
 
@@ -7,8 +8,9 @@ namespace Tests
 {
     /// <summary>
     /// The answers the dialogs (clear mute, patch, safe mode) rest on, from the stand-in mixer's
-    /// state alone (no socket, no Send_Datas.SD, so these run beside ProtocolTests). Payloads are
-    /// the ones Send_Datas builds; offsets are the ones Echo_Release and the block decoders read.
+    /// state (the safe-mode global flags through Send_Datas.SD and a socket, as ProtocolTests).
+    /// Payloads are the ones Send_Datas builds; offsets are the ones Echo_Release and the block
+    /// decoders read.
     /// </summary>
     public class DialogTests
     {
@@ -60,10 +62,39 @@ namespace Tests
             byte[] Layer = Block(M, Send_Datas.BLOCK_LAYER);
             // Custom_Layer_Release: 64 layer bytes from 14, then two bytes per row.
             Assert.Equal(new byte[] { 0x05, 0x04 }, new[] { Layer[14 + 64 + 6], Layer[14 + 64 + 7] });
+            // Send_Safe_Mode_All_APPLY(2, 3): row 0 takes row 3's flags.
+            M.Apply(Frame(Send_Datas.CMD_SAFE_MODE_APPLY, 2, 3));
+            Layer = Block(M, Send_Datas.BLOCK_LAYER);
+            Assert.Equal(new byte[] { 0x05, 0x04 }, new[] { Layer[14 + 64], Layer[14 + 64 + 1] });
             // Send_Safe_Mode_All(1): the echo's [11] is what Handler_D passes to "Safe_Mode_All_Operate".
             byte[] All = Assert.Single(M.Apply(Frame(Send_Datas.CMD_SAFE_MODE_ALL, 1)));
             Assert.Equal(Send_Datas.CMD_SAFE_MODE_ALL, Send_Datas.Get_Code(All));
             Assert.Equal(1, All[11]);
+            Layer = Block(M, Send_Datas.BLOCK_LAYER);
+            Assert.Equal(new byte[] { 0xff, 0x07, 0xff, 0x01 }, new[] { Layer[14 + 64], Layer[14 + 64 + 1], Layer[234], Layer[235] });
+        }
+
+        [Fact]
+        public void Safe_mode_global_flags_sent_through_SD_are_echoed_and_dumped_at_234()
+        {
+            using (var Mixer = new Mixer_Stand_In("127.0.0.2", "127.0.0.1", 50, null, 0, 9))
+            {
+                Mixer.Start();
+                var Frames = ProtocolTests.Connect(Mixer);
+                // Select_Check_Change -> Send_Safe_Mode(Data_Num) with global flags 1 and 8 ticked.
+                var Others = new bool[9];
+                Others[1] = Others[8] = true;
+                Send_Datas.SD.Send_Safe_Mode(3, new bool[11], Others);
+                byte[] Echo = ProtocolTests.Next(Frames, Send_Datas.CMD_SAFE_MODE);
+                // Echo_Release CMD_SAFE_MODE: global flags from [15] bits 0..7 and [16] bit 8.
+                Assert.Equal(0x102, Echo[15] | (Echo[16] << 8));
+                Send_Datas.SD.Send_Safe_Mode(3, true);
+                ProtocolTests.Next(Frames, Send_Datas.CMD_SAFE_MODE_ON);
+                byte[] Layer = ProtocolTests.Read_Settings(Frames).Find(B => B[13] == Send_Datas.BLOCK_LAYER);
+                // Custom_Layer_Release: global flags at 234..235, safe mode on at 236.
+                Assert.Equal(new byte[] { 0x02, 0x01, 1 }, new[] { Layer[234], Layer[235], Layer[236] });
+                Communication_Class.TCP_Comm_Client.TCPCC.TCP_Close_Without_Event();
+            }
         }
     }
 }

@@ -20,67 +20,38 @@ namespace Tests
         private const string Program_IP = "127.0.0.1";
         private const string Mixer_IP = "127.0.0.2";
 
-        private static BlockingCollection<byte[]> Connect(Mixer_Stand_In Mixer)
-        {
-            var Frames = new BlockingCollection<byte[]>();
-            var Rec = new List<byte>();
-            var Connected = new System.Threading.ManualResetEventSlim();
-            TCP_Comm_Client.TCPCC = new TCP_Comm_Client(IPAddress.Parse(Mixer_IP), Mixer.Bound_Port);
-            TCP_Comm_Client.TCPCC.Connect_Handle_Event += T => Connected.Set();
-            TCP_Comm_Client.TCPCC.Rec_Data_Handle += (ip, Data) =>
-            {
-                foreach (byte B in Data)
-                {
-                    byte[] F = Mixer_Stand_In.Next_Frame(Rec, B);
-                    if (F != null) Frames.Add(F);
-                }
-            };
-            TCP_Comm_Client.TCPCC.TCP_BeginConnect();
-            Assert.True(Connected.Wait(5000));
-            return Frames;
-        }
-
-        private static byte[] Next(BlockingCollection<byte[]> Frames, int Code)
-        {
-            while (Frames.TryTake(out byte[] F, 5000))
-            {
-                if (Send_Datas.Get_Code(F) == Code) return F;
-            }
-            throw new TimeoutException("no frame 0x" + Code.ToString("X4"));
-        }
-
         [Fact]
         public void Effect_control_room_and_auto_mix_sends_come_back_where_Echo_Release_reads_them()
         {
             using (var Mixer = new Mixer_Stand_In(Mixer_IP, Program_IP, 50, null, 0, 9))
             {
                 Mixer.Start();
-                var Frames = Connect(Mixer);
+                var Frames = ProtocolTests.Connect(Mixer);
 
                 // Effect_Channel_Class.Bool_BTN_Change "Link": unit 1 linked.
                 Send_Datas.SD.Send_Effect_Link(1, true);
-                byte[] Link = Next(Frames, Send_Datas.CMD_EFFECT_LINK);
+                byte[] Link = ProtocolTests.Next(Frames, Send_Datas.CMD_EFFECT_LINK);
                 Assert.Equal(new byte[] { 1, 1 }, new[] { Link[11], Link[13] });
 
                 // Oscillator_Change: pink noise is mode 2, shown as Oscillator_On[4].
                 Send_Datas.SD.Send_OSC_Freq(2);
-                Assert.Equal(2, Next(Frames, Send_Datas.CMD_OSC_FREQ)[13]);
+                Assert.Equal(2, ProtocolTests.Next(Frames, Send_Datas.CMD_OSC_FREQ)[13]);
 
                 // "MAIN-L" sends 0, which Echo_Release turns back into Main_L_OR_R = true.
                 Send_Datas.SD.Send_MAIN_L_OR_R(true);
-                Assert.Equal(0, Next(Frames, Send_Datas.CMD_MAIN_L_OR_R)[13]);
+                Assert.Equal(0, ProtocolTests.Next(Frames, Send_Datas.CMD_MAIN_L_OR_R)[13]);
 
                 // Local_Input_Change: the button tagged "4" is input 3.
                 Send_Datas.SD.Send_Auto_Mix_Setup(3, true);
-                byte[] Input = Next(Frames, Send_Datas.CMD_AUTO_MIX_SETUP);
+                byte[] Input = ProtocolTests.Next(Frames, Send_Datas.CMD_AUTO_MIX_SETUP);
                 Assert.Equal(new byte[] { 3, 1 }, new[] { Input[11], Input[13] });
 
                 // Textbox_UD_Change "REL. Time" is duck kind 1; DUCK_Select_Change for input 7.
                 Send_Datas.SD.Send_DUCK_Setup(1, 20);
-                byte[] Rel = Next(Frames, Send_Datas.CMD_DUCK_SETUP);
+                byte[] Rel = ProtocolTests.Next(Frames, Send_Datas.CMD_DUCK_SETUP);
                 Assert.Equal(new byte[] { 1, 20 }, new[] { Rel[11], Rel[13] });
                 Send_Datas.SD.Send_DUCK_Select_Setup(7, 2);
-                byte[] Select = Next(Frames, Send_Datas.CMD_DUCK_SELECT);
+                byte[] Select = ProtocolTests.Next(Frames, Send_Datas.CMD_DUCK_SELECT);
                 Assert.Equal(new byte[] { 7, 2 }, new[] { Select[11], Select[13] });
                 TCP_Comm_Client.TCPCC.TCP_Close_Without_Event();
             }

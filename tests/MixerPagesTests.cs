@@ -24,54 +24,25 @@ namespace Tests
         private const string Program_IP = "127.0.0.1";
         private const string Mixer_IP = "127.0.0.2";
 
-        private static BlockingCollection<byte[]> Connect(Mixer_Stand_In Mixer)
-        {
-            var Frames = new BlockingCollection<byte[]>();
-            var Rec = new List<byte>();
-            var Connected = new System.Threading.ManualResetEventSlim();
-            TCP_Comm_Client.TCPCC = new TCP_Comm_Client(IPAddress.Parse(Mixer_IP), Mixer.Bound_Port);
-            TCP_Comm_Client.TCPCC.Connect_Handle_Event += T => Connected.Set();
-            TCP_Comm_Client.TCPCC.Rec_Data_Handle += (ip, Data) =>
-            {
-                foreach (byte B in Data)
-                {
-                    byte[] F = Mixer_Stand_In.Next_Frame(Rec, B);
-                    if (F != null) Frames.Add(F);
-                }
-            };
-            TCP_Comm_Client.TCPCC.TCP_BeginConnect();
-            Assert.True(Connected.Wait(5000));
-            return Frames;
-        }
-
-        private static byte[] Next(BlockingCollection<byte[]> Frames, int Code)
-        {
-            while (Frames.TryTake(out byte[] F, 5000))
-            {
-                if (Send_Datas.Get_Code(F) == Code) return F;
-            }
-            throw new TimeoutException("no frame 0x" + Code.ToString("X4"));
-        }
-
         [Fact]
         public void Bus_mixer_all_buttons_act_on_the_bus_chosen_by_page_4()
         {
             using (var Mixer = new Mixer_Stand_In(Mixer_IP, Program_IP, 50, null, 0, 9))
             {
                 Mixer.Start();
-                var Frames = Connect(Mixer);
+                var Frames = ProtocolTests.Connect(Mixer);
                 // BusMixer_Page_ViewModel.Channel_Select_Change: page 4, the bus index.
                 Send_Datas.SD.Send_Bytes_Change_Page(4, 3, 0);
-                Next(Frames, Send_Datas.CMD_PAGE_CHANGE);
+                ProtocolTests.Next(Frames, Send_Datas.CMD_PAGE_CHANGE);
 
                 // Function_Click "All_To_0dB", "All_Pre" (to post) and "All_OFF" (off = 1).
                 Send_Datas.SD.Send_BUS_Mix_Operate_All(1, 1);
-                Next(Frames, Send_Datas.CMD_BUS_MIX_ALL);
+                ProtocolTests.Next(Frames, Send_Datas.CMD_BUS_MIX_ALL);
                 Send_Datas.SD.Send_BUS_Mix_Operate_All(0, 1);
-                Next(Frames, Send_Datas.CMD_BUS_MIX_ALL);
+                ProtocolTests.Next(Frames, Send_Datas.CMD_BUS_MIX_ALL);
                 Mixer.State.Channels[7]["Level_On3"] = 1;
                 Send_Datas.SD.Send_BUS_Mix_Operate_All(2, 1);
-                Next(Frames, Send_Datas.CMD_BUS_MIX_ALL);
+                ProtocolTests.Next(Frames, Send_Datas.CMD_BUS_MIX_ALL);
 
                 Assert.Equal(Mixer_State.Gain_0dB, Mixer.State.Channels[7]["Level3"]);
                 Assert.Equal(1, Mixer.State.Channels[7]["Post3"]);
@@ -84,16 +55,43 @@ namespace Tests
         }
 
         [Fact]
+        public void One_send_level_and_post_come_back_and_reach_the_channel_block()
+        {
+            using (var Mixer = new Mixer_Stand_In(Mixer_IP, Program_IP, 50, null, 0, 9))
+            {
+                Mixer.Start();
+                var Frames = ProtocolTests.Connect(Mixer);
+
+                // Level_Class.Level_Change "G" and "P": channel 7, send 3.
+                Send_Datas.SD.Send_Level_Gain(7, 3, 700);
+                byte[] Gain = ProtocolTests.Next(Frames, Send_Datas.CMD_LEVEL_GAIN);
+                // Echo_Release: [11] channel, [12] send, [13..14] level.
+                Assert.Equal(new byte[] { 7, 3, 700 >> 8, 700 & 0xff }, new[] { Gain[11], Gain[12], Gain[13], Gain[14] });
+                Send_Datas.SD.Send_Level_POST(7, 3, true);
+                byte[] Post = ProtocolTests.Next(Frames, Send_Datas.CMD_LEVEL_POST);
+                Assert.Equal(new byte[] { 7, 3, 1 }, new[] { Post[11], Post[12], Post[13] });
+
+                // The settings dump carries them where the channel-block decoder reads them.
+                byte[] Block = Mixer.State.Channel_Block(7, 1);
+                int L = Mixer.State.Layout.Fields["Level3"][0];
+                Assert.Equal(700, Block[L] * 256 + Block[L + 1]);
+                Assert.Equal(1, Block[Mixer.State.Layout.Fields["Post3"][0]]);
+                Assert.Equal(0, Mixer.State.Channels[7]["Level2"]);
+                TCP_Comm_Client.TCPCC.TCP_Close_Without_Event();
+            }
+        }
+
+        [Fact]
         public void Group_rename_and_assign_come_back_where_Handler_D_reads_them()
         {
             using (var Mixer = new Mixer_Stand_In(Mixer_IP, Program_IP, 50, null, 0, 9))
             {
                 Mixer.Start();
-                var Frames = Connect(Mixer);
+                var Frames = ProtocolTests.Connect(Mixer);
 
                 // DCA_Class.DCA_Channel_Name_Change: the whole DCA record with the new name.
                 Send_Datas.SD.Send_DCA_Name(3, "KICK", 700, true, false, 2);
-                byte[] Dca = Next(Frames, Send_Datas.CMD_DCA_RECORD);
+                byte[] Dca = ProtocolTests.Next(Frames, Send_Datas.CMD_DCA_RECORD);
                 // DCA_Record_Received: [11] DCA, [13..14] gain, [15] mute, [17] colour, name from 18.
                 Assert.Equal(3, Dca[11]);
                 Assert.Equal(700, Dca[13] * 256 + Dca[14]);
@@ -104,14 +102,14 @@ namespace Tests
 
                 // Mute_Group_Class.DCA_Channel_Name_Change; Echo_Release reads the name from 13.
                 Send_Datas.SD.Send_Mute_Group_Name(1, "DRUMS");
-                byte[] Mute = Next(Frames, Send_Datas.CMD_MUTE_GROUP_NAME);
+                byte[] Mute = ProtocolTests.Next(Frames, Send_Datas.CMD_MUTE_GROUP_NAME);
                 Assert.Equal(1, Mute[11]);
                 Assert.Equal("DRUMS", Name_At(Mute, 13));
                 Assert.Equal("DRUMS", Mixer.State.Mute_Group_Name[1]);
 
                 // A member button of the channel page: [11] group, [12] channel, [13] on.
                 Send_Datas.SD.Send_DCA_Change_Channel_Datas(2, 5, true);
-                byte[] Member = Next(Frames, Send_Datas.CMD_DCA_MEMBER);
+                byte[] Member = ProtocolTests.Next(Frames, Send_Datas.CMD_DCA_MEMBER);
                 Assert.Equal(new byte[] { 2, 5, 1 }, new[] { Member[11], Member[12], Member[13] });
                 Assert.True(Mixer.State.DCA_Member[2][5]);
                 TCP_Comm_Client.TCPCC.TCP_Close_Without_Event();

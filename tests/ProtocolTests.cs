@@ -21,7 +21,7 @@ namespace Tests
         private const string Mixer_IP = "127.0.0.2";
 
         /// <summary> Connects TCPCC to the stand-in and cuts what arrives into frames, as the program does </summary>
-        private static BlockingCollection<byte[]> Connect(Mixer_Stand_In Mixer)
+        internal static BlockingCollection<byte[]> Connect(Mixer_Stand_In Mixer)
         {
             var Frames = new BlockingCollection<byte[]>();
             var Rec = new List<byte>();
@@ -41,7 +41,7 @@ namespace Tests
             return Frames;
         }
 
-        private static byte[] Next(BlockingCollection<byte[]> Frames, int Code)
+        internal static byte[] Next(BlockingCollection<byte[]> Frames, int Code)
         {
             while (Frames.TryTake(out byte[] F, 5000))
             {
@@ -50,7 +50,7 @@ namespace Tests
             throw new TimeoutException("no frame 0x" + Code.ToString("X4"));
         }
 
-        private static List<byte[]> Read_Settings(BlockingCollection<byte[]> Frames)
+        internal static List<byte[]> Read_Settings(BlockingCollection<byte[]> Frames)
         {
             Send_Datas.SD.Read_Device_Set();
             byte[] First = Next(Frames, Send_Datas.CMD_SETTING_BLOCK);
@@ -148,6 +148,29 @@ namespace Tests
         }
 
         [Fact]
+        public void Meter_frames_arrive_and_a_channel_level_follows_its_fader()
+        {
+            using (var Mixer = new Mixer_Stand_In(Mixer_IP, Program_IP, 50, null, 0, 9))
+            {
+                Mixer.Start();
+                var Frames = Connect(Mixer);
+                // Meter_Release: [11] n, then level, gain reduction, gate per channel, then 8 device bytes.
+                byte[] M = Next(Frames, Send_Datas.CMD_METER);
+                Assert.Equal(76, M[11]);
+                Assert.Equal(11 + 1 + 76 * 3 + 8 + 1, M.Length);
+                Assert.Equal(Mixer_State.Gain_0dB * 70 / 1023, M[12 + 5 * 3]);
+
+                Send_Datas.SD.Send_Fader_Gain(5, 1023);
+                Next(Frames, Send_Datas.CMD_FADER_GAIN);
+                M = Next(Frames, Send_Datas.CMD_METER);
+                // One meter computed just before the change may still be on its way.
+                if (M[12 + 5 * 3] != 70) M = Next(Frames, Send_Datas.CMD_METER);
+                Assert.Equal(70, M[12 + 5 * 3]);
+                TCP_Comm_Client.TCPCC.TCP_Close_Without_Event();
+            }
+        }
+
+        [Fact]
         public void A_frame_with_a_wrong_trailer_is_dropped()
         {
             using (var Mixer = new Mixer_Stand_In(Mixer_IP, Program_IP, 50, null, 0, 9))
@@ -158,9 +181,9 @@ namespace Tests
                 Bad[Bad.Length - 1] = 0x41;
                 TCP_Comm_Client.TCPCC.Send(Bad);
                 Send_Datas.SD.Send_Fader_Solo(7, true);
-                // The first answer is the solo echo: the muting frame never reached the state.
+                // The first answer (meters aside) is the solo echo: the muting frame never reached the state.
                 byte[] First;
-                Assert.True(Frames.TryTake(out First, 5000));
+                do Assert.True(Frames.TryTake(out First, 5000)); while (Send_Datas.Get_Code(First) == Send_Datas.CMD_METER);
                 Assert.Equal(Send_Datas.CMD_FADER_SOLO, Send_Datas.Get_Code(First));
                 List<byte[]> Blocks = Read_Settings(Frames);
                 byte[] Ch7 = Blocks.Find(B => B[13] == Send_Datas.BLOCK_CHANNEL && B[14] == 7);

@@ -20,7 +20,7 @@ namespace MixerStandIn
         public readonly int Port;
         private TcpListener Listener;
         private UdpClient Udp;
-        private Timer Announce_Timer;
+        private Timer Announce_Timer, Meter_Timer;
         private readonly List<Socket> Clients = new List<Socket>();
         private readonly object State_Lock = new object();
         private volatile bool Running;
@@ -33,7 +33,7 @@ namespace MixerStandIn
             State = new Mixer_State(Appid, Name ?? ("STAND-IN " + Appid));
         }
 
-        /// <summary> Starts listening and announcing (once a second) </summary>
+        /// <summary> Starts listening, announcing (once a second) and sending meters to connected programs (every 100 ms) </summary>
         public void Start()
         {
             Running = true;
@@ -42,6 +42,7 @@ namespace MixerStandIn
             new Thread(Accept_Loop) { IsBackground = true, Name = "MixerStandIn accept" }.Start();
             Udp = new UdpClient(new IPEndPoint(IP, 0));
             Announce_Timer = new Timer(_ => Announce(), null, 0, 1000);
+            Meter_Timer = new Timer(_ => { byte[] M; lock (State_Lock) M = State.Meter(); Report(M); }, null, 100, 100);
         }
 
         /// <summary> The TCP port actually bound (Port may be 0 for any free port) </summary>
@@ -93,7 +94,7 @@ namespace MixerStandIn
                         if (Frame == null) continue;
                         List<byte[]> Answers;
                         lock (State_Lock) Answers = State.Apply(Frame);
-                        foreach (byte[] A in Answers) S.Send(A);
+                        lock (S) foreach (byte[] A in Answers) S.Send(A);
                     }
                 }
             }
@@ -135,7 +136,7 @@ namespace MixerStandIn
             {
                 foreach (Socket S in Clients)
                 {
-                    try { S.Send(Frame); } catch (Exception) { }
+                    try { lock (S) S.Send(Frame); } catch (Exception) { }
                 }
             }
         }
@@ -144,6 +145,7 @@ namespace MixerStandIn
         {
             Running = false;
             if (Announce_Timer != null) Announce_Timer.Dispose();
+            if (Meter_Timer != null) Meter_Timer.Dispose();
             if (Listener != null) Listener.Stop();
             if (Udp != null) Udp.Close();
             lock (Clients)

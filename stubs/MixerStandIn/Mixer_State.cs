@@ -39,6 +39,9 @@ namespace MixerStandIn
         public readonly bool[] DCA_Mute, DCA_Solo;
         public readonly int[][] Patch = { new int[49], new int[20], new int[18], new int[32], new int[32], new int[32] };
         public readonly int[] User_Layer = new int[64];
+        /// <summary> Safe mode: the 9 global flags (bit i = flag i) and the on flag </summary>
+        public int Safe_Others;
+        public bool Safe_Mode_On;
         /// <summary> Settings without a place in the dump model: code -> (index, sub) -> value bytes </summary>
         public readonly Dictionary<int, Dictionary<int, byte[]>> Others = new Dictionary<int, Dictionary<int, byte[]>>();
 
@@ -236,9 +239,9 @@ namespace MixerStandIn
                 P.Add(F.Length > 1 ? F[1] : (byte)0);
             }
             while (P.Count < 234 - Send_Datas.Block_Data_Index) P.Add(0);
-            P.Add(0);
-            P.Add(0);
-            P.Add(Other(Send_Datas.CMD_SAFE_MODE_ON, 0));
+            P.Add((byte)Safe_Others);
+            P.Add((byte)(Safe_Others >> 8));
+            P.Add((byte)(Safe_Mode_On ? 1 : 0));
             return P;
         }
 
@@ -423,9 +426,13 @@ namespace MixerStandIn
                     break;
                 case Send_Datas.CMD_BUS_ASSIGN:
                 case Send_Datas.CMD_LEVEL_BUS:
+                case Send_Datas.CMD_LEVEL_GAIN:
+                case Send_Datas.CMD_LEVEL_POST:
                     if (!Is_Channel) break;
-                    string Bus_Field = (Code == Send_Datas.CMD_BUS_ASSIGN ? "Level_On" : "Bus") + Sub;
-                    Channels[ch][Bus_Field] = BS[13];
+                    string Bus_Field = (Code == Send_Datas.CMD_BUS_ASSIGN ? "Level_On" : Code == Send_Datas.CMD_LEVEL_BUS ? "Bus" : Code == Send_Datas.CMD_LEVEL_GAIN ? "Level" : "Post") + Sub;
+                    // A send the channel block has no place for is not kept.
+                    if (!Channels[ch].ContainsKey(Bus_Field)) break;
+                    Channels[ch][Bus_Field] = Value(BS, Width_Of(Bus_Field));
                     Out.Add(Channel_Echo(Code, ch, Sub, Bus_Field));
                     break;
                 case Send_Datas.CMD_COMP_THRESHOLD:
@@ -558,6 +565,35 @@ namespace MixerStandIn
                     }
                     Out.Add(Frame(Code, ch, 0, BS[13]));
                     break;
+                case Send_Datas.CMD_SAFE_MODE:
+                    // [11] row, [13..14] its flags, [15..16] the global flags when sent.
+                    if (ch >= Safe_Rows || Payload < 4) break;
+                    Store(Code, ch * 256, new[] { BS[13], BS[14] });
+                    if (Payload >= 6) Safe_Others = BS[15] | (BS[16] << 8);
+                    byte[] Safe_Row = Other_Bytes(Code, ch * 256);
+                    Out.Add(Frame(Code, ch, 0, Safe_Row[0], Safe_Row[1], Safe_Others & 0xff, Safe_Others >> 8));
+                    break;
+                case Send_Datas.CMD_SAFE_MODE_ON:
+                    if (Payload < 3) break;
+                    Safe_Mode_On = BS[13] != 0;
+                    Out.Add(Frame(Code, ch, 0, Safe_Mode_On ? 1 : 0));
+                    break;
+                case Send_Datas.CMD_SAFE_MODE_ALL:
+                    // [11] 0 clears, 1 sets every row's 11 flags and the 9 global flags.
+                    if (ch < 2)
+                    {
+                        for (int r = 0; r < Safe_Rows; r++) Store(Send_Datas.CMD_SAFE_MODE, r * 256, new[] { (byte)(ch * 0xff), (byte)(ch * 0x07) });
+                        Safe_Others = ch * 0x1ff;
+                    }
+                    Out.Add(Frame(Code, ch));
+                    break;
+                case Send_Datas.CMD_SAFE_MODE_APPLY:
+                    // [12] the row whose flags every row takes.
+                    if (Sub >= Safe_Rows) break;
+                    byte[] Source_Row = Other_Bytes(Send_Datas.CMD_SAFE_MODE, Sub * 256);
+                    for (int r = 0; r < Safe_Rows; r++) Store(Send_Datas.CMD_SAFE_MODE, r * 256, Source_Row);
+                    Out.Add(Frame(Code, ch, Sub));
+                    break;
                 case Send_Datas.CMD_PRESET_SAVE:
                     // [11] type, [12] index, [13..28] name; an empty name deletes.
                     string Preset_Name = Encoding.GetEncoding("gb2312").GetString(BS, 13, 16).TrimEnd('\0', ' ');
@@ -607,6 +643,27 @@ namespace MixerStandIn
         {
             if (!Others.ContainsKey(Code)) Others[Code] = new Dictionary<int, byte[]>();
             Others[Code][Key] = V;
+        }
+
+        /// <summary>
+        /// The meter frame (layout at Send_Datas.CMD_METER): channels 0..n-1 with their fader level,
+        /// no gain reduction and the gate on flag; then TB and OSC (the TB/OSC channel), main L and
+        /// R, gain reduction L and R (0), main gate L and R.
+        /// </summary>
+        public byte[] Meter()
+        {
+            List<byte> P = new List<byte> { 0 };
+            for (int ch = 0; Channels.ContainsKey(ch); ch++, P[0]++) P.AddRange(new[] { Meter_Level(ch), (byte)0, (byte)(Get(ch, "Gate_On") & 0xf) });
+            int Main = IED ? 40 : 129, TB = IED ? 41 : 128;
+            byte Gate = (byte)(Get(Main, "Gate_On") & 0xf);
+            P.AddRange(new[] { Meter_Level(TB), Meter_Level(TB), Meter_Level(Main), Meter_Level(Main), (byte)0, (byte)0, Gate, Gate });
+            return Send_Datas.Build_Frame(Send_Datas.Source_Device, Send_Datas.CMD_METER, P);
+        }
+
+        /// <summary> Meter level 0..70: the fader position on that scale, 0 when muted </summary>
+        public byte Meter_Level(int ch)
+        {
+            return (byte)(Get(ch, "Mute") != 0 ? 0 : Get(ch, "Gain") * 70 / 1023);
         }
 
         /// <summary> What the console reports when a fader moves: [12] the channel colour, [13..14] the gain </summary>

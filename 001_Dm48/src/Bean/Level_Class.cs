@@ -1,4 +1,6 @@
+using Dm48.UserCtrl;
 using Dm48.ViewModel;
+using Library_For_All;
 using System.Windows;
 
 namespace Dm48.Bean
@@ -25,6 +27,16 @@ namespace Dm48.Bean
         private bool _Level_POST = false;
         private Visibility _Level_Set_Visibility = Visibility.Collapsed;
         private Visibility _Level_POST_Set_Visibility = Visibility.Collapsed;
+
+        /// <summary>
+        /// Value_Change of the bus mixer page's BusMixer_Ctrl_V showing this send.
+        /// </summary>
+        public My_Command<object> Level_Change_Command { get; set; }
+
+        public Level_Class()
+        {
+            Level_Change_Command = new My_Command<object>(Level_Change);
+        }
 
         /// <summary>
         /// Name of the destination, e.g. "BUS3" or "FX01".
@@ -141,6 +153,39 @@ namespace Dm48.Bean
         public void Refresh_Link()
         {
             OnPropertyChanged("Is_Link");
+        }
+        /// <summary>
+        /// "G" the send level, "O" on/off, "P" pre/post. While connected only the message is sent
+        /// and the echo writes the value back; offline the value is set here.
+        /// </summary>
+        public void Level_Change(object Obj)
+        {
+            if (Parent_Channel == null) return;
+            BusMixer_Ctrl_V BusMixer_Ctrl = (BusMixer_Ctrl_V)Obj;
+            int ch = Parent_Channel.Channel_Local;
+            switch (BusMixer_Ctrl.Bus_Ctrl.Change_Type)
+            {
+                case "G":
+                    if (MainViewModel.Is_Connect)
+                        Send_Datas.SD.Send_Level_Gain(ch, Num, BusMixer_Ctrl.Bus_Ctrl.Slider_Ctrl.Send_Num);
+                    else
+                        Level_Gain_Num = Send_Level_Gain_Num = BusMixer_Ctrl.Bus_Ctrl.Slider_Ctrl.Send_Num;
+                    break;
+                case "O":
+                    if (MainViewModel.Is_Connect)
+                        Send_Datas.SD.Send_BUS_Assign(ch, Num, BusMixer_Ctrl.Bus_Ctrl.Is_ON_BTN.Send_Bool);
+                    else
+                        Level_On = BusMixer_Ctrl.Bus_Ctrl.Is_ON_BTN.Send_Bool;
+                    break;
+                case "P":
+                    if (MainViewModel.Is_Connect)
+                        Send_Datas.SD.Send_Level_POST(ch, Num, BusMixer_Ctrl.Bus_Ctrl.Is_Post_BTN.Send_Bool);
+                    else
+                        Level_POST = BusMixer_Ctrl.Bus_Ctrl.Is_Post_BTN.Send_Bool;
+                    break;
+                default:
+                    break;
+            }
         }
 
         /// <summary>

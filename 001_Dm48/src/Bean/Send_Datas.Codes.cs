@@ -65,6 +65,10 @@ namespace Dm48.Bean
         public const int CMD_BUS_ASSIGN = 0x0213;
         public const int CMD_LEVEL_BUS = 0x0214;
         public const int CMD_CHANNEL_NAME = 0x0215;
+        /// <summary> one send: [12] Level_Class.Num, [13..14] level (BE); its on/off is CMD_BUS_ASSIGN </summary>
+        public const int CMD_LEVEL_GAIN = 0x0216;
+        /// <summary> one send: [12] Level_Class.Num, [13] 1 = post </summary>
+        public const int CMD_LEVEL_POST = 0x0217;
         // dynamics
         public const int CMD_GATE_THRESHOLD = 0x0301;
         public const int CMD_GATE_ATTACK = 0x0302;
@@ -125,6 +129,7 @@ namespace Dm48.Bean
         // routing and safe mode
         public const int CMD_PATCH = 0x0A01;
         public const int CMD_PATCH_INS = 0x0A02;
+        /// <summary> [11] row, [13..14] its 11 flags, [15..16] the 9 global flags (layer block 234..235) </summary>
         public const int CMD_SAFE_MODE = 0x0A03;
         public const int CMD_SAFE_MODE_ON = 0x0A04;
         public const int CMD_SAFE_MODE_ALL = 0x0A05;

@@ -269,6 +269,17 @@ namespace Dm48.Bean
             Send_Cmd(CMD_LEVEL_BUS, ch, Bus, Pan + 16);
         }
 
+        /// <summary> 一路发送（Level_Class.Num）的电平，2 字节（同设定块）；开关用 Send_BUS_Assign </summary>
+        public void Send_Level_Gain(int ch, int Num, int Gain)
+        {
+            Send_Cmd(CMD_LEVEL_GAIN, ch, Num, Gain >> 8, Gain & 0xff);
+        }
+
+        public void Send_Level_POST(int ch, int Num, bool Post)
+        {
+            Send_Cmd(CMD_LEVEL_POST, ch, Num, B(Post));
+        }
+
         public void Send_Channel_Name(int ch, string Name)
         {
             Send_Cmd(CMD_CHANNEL_NAME, Name_Payload(ch, 0, Name, 8));
@@ -593,16 +604,24 @@ namespace Dm48.Bean
             Send_Cmd(CMD_PATCH_INS, Type, Num, V);
         }
 
-        /// <summary> 一行的 11 个标志：[13] 位 0..7, [14] 位 8..10（同自定义层块） </summary>
+        /// <summary> 一行的 11 个标志：[13] 位 0..7, [14] 位 8..10（同自定义层块）；其他 9 个标志：[15] 位 0..7, [16] 位 8（同层块 234..235） </summary>
         public void Send_Safe_Mode(int Row)
         {
-            int V = 0;
-            IList<bool> Flags = Dev.Safe_Channel_Setup_Datas[Row];
+            Send_Safe_Mode(Row, Dev.Safe_Channel_Setup_Datas[Row], Dev.Safe_Others_Setup_Datas);
+        }
+
+        public void Send_Safe_Mode(int Row, IList<bool> Flags, IList<bool> Others)
+        {
+            int V = 0, O = 0;
             for (int i = 0; i < Flags.Count; i++)
             {
                 if (Flags[i]) V |= 1 << i;
             }
-            Send_Cmd(CMD_SAFE_MODE, Row, 0, V & 0xff, V >> 8);
+            for (int i = 0; i < Others.Count; i++)
+            {
+                if (Others[i]) O |= 1 << i;
+            }
+            Send_Cmd(CMD_SAFE_MODE, Row, 0, V & 0xff, V >> 8, O & 0xff, O >> 8);
         }
 
         public void Send_Safe_Mode(int Row, bool On)

@@ -59,7 +59,7 @@ namespace Dm48.View
 
                     // The rest shows the send (a Level_Class) of one source strip to the selected
                     // bus. Is_ON and Is_POST are two way only because BusMixer_Ctrl writes back
-                    // the value it shows; the view model offers no per-send change.
+                    // the value it shows; a change goes through Level_Change_Command below.
                     BindingOperations.SetBinding(New_Ctrl.Bus_Ctrl, BusMixer_Ctrl.Gain_Num_Property, new Binding("Level_Gain_Num") { Mode = BindingMode.OneWay, FallbackValue = 0 });
                     BindingOperations.SetBinding(New_Ctrl.Bus_Ctrl, BusMixer_Ctrl.Is_ON_Property, new Binding("Level_On") { Mode = BindingMode.TwoWay });
                     BindingOperations.SetBinding(New_Ctrl.Bus_Ctrl, BusMixer_Ctrl.Is_POST_Property, new Binding("Level_POST") { Mode = BindingMode.TwoWay });
@@ -74,6 +74,17 @@ namespace Dm48.View
                     Binding B2 = new Binding("Channel_Data_DataContext[" + (i * 12 + j).ToString() + "]");
                     B2.Mode = BindingMode.TwoWay;
                     BindingOperations.SetBinding(New_Ctrl, DataContextProperty, B2);
+
+                    // As in the grid below: Value_Change runs the send's Level_Change_Command
+                    // with the whole control.
+                    EventCommand E1 = new EventCommand();
+                    E1.CommandParameter = New_Ctrl;
+                    BindingOperations.SetBinding(E1, EventCommand.CommandProperty, new Binding("Level_Change_Command") { Mode = BindingMode.OneWay });
+                    EventTriggerCollection E_TC1 = new EventTriggerCollection();
+                    E_TC1.Add(new System.Windows.Interactivity.EventTrigger());
+                    E_TC1[0].EventName = "Value_Change";
+                    E_TC1[0].Actions.Add(E1);
+                    New_Ctrl.Bus_Ctrl.SetValue(UIBehaviors.AttachedTriggersProperty, E_TC1);
 
                     Grid.SetColumn(New_Ctrl, j);
                     Grid.SetRow(New_Ctrl, i);

@@ -243,6 +243,11 @@ namespace Dm48.ViewModel
                     if (Level != null) Level.Level_On = On;
                     break;
                 case CMD_LEVEL_BUS: Echo_Channel(ch).Level_Bus_Gain_Num[Sub] = V - 16; break;
+                case CMD_LEVEL_GAIN:
+                    Level_Class Send = Echo_Channel(ch).Get_Level_DataContent_by_Num(Sub);
+                    Send.Level_Gain_Num = Send.Send_Level_Gain_Num = V16;
+                    break;
+                case CMD_LEVEL_POST: Echo_Channel(ch).Get_Level_DataContent_by_Num(Sub).Level_POST = On; break;
                 case CMD_CHANNEL_NAME:
                     Echo_Channel(ch).Channel_Names = Name_Of(BS, 13, 8);
                     Messenger.DM_Messenger_Comm.Notify("Refresh_Preset_Name");
@@ -374,6 +379,11 @@ namespace Dm48.ViewModel
                     int Flags = BS[13] | (BS[14] << 8);
                     for (int i = 0; i < Current_Dev.Safe_Channel_Setup_Datas[ch].Count; i++)
                         Current_Dev.Safe_Channel_Setup_Datas[ch][i] = ((Flags >> i) & 1) != 0;
+                    // [15..16]: the 9 global flags, as in the layer block at 234..235.
+                    if (BS.Length < 18) return;
+                    int Global = BS[15] | (BS[16] << 8);
+                    for (int i = 0; i < Current_Dev.Safe_Others_Setup_Datas.Count; i++)
+                        Current_Dev.Safe_Others_Setup_Datas[i] = ((Global >> i) & 1) != 0;
                     break;
                 case CMD_SAFE_MODE_ON: Current_Dev.Safe_Mode_On = On; break;
                 case CMD_SAFE_MODE_ALL: Messenger.DM_Messenger_Comm.Notify("Safe_Mode_All_Operate", ch); break;
