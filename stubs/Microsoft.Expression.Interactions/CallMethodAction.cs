@@ -22,8 +22,16 @@ namespace Microsoft.Expression.Interactivity.Core
         protected override void Invoke(object parameter)
         {
             object target = TargetObject ?? AssociatedObject;
-            MethodInfo method = target == null ? null : target.GetType().GetMethod(MethodName, BindingFlags.Public | BindingFlags.Instance);
-            if (method != null) method.Invoke(target, new object[] { AssociatedObject, parameter });
+            if (target == null) return;
+            foreach (MethodInfo method in target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
+            {
+                ParameterInfo[] p = method.GetParameters();
+                if (method.Name == MethodName && p.Length == 2 && p[1].ParameterType.IsInstanceOfType(parameter))
+                {
+                    method.Invoke(target, new object[] { AssociatedObject, parameter });
+                    return;
+                }
+            }
         }
     }
 }

@@ -81,6 +81,8 @@ namespace MixerStandIn
                 }
                 C["EQ1_F"] = 480;
                 C["Colour"] = ch % 8;
+                // The main strip's right-side sends (28..35 on Appid 50, 16..21 on the others) are kept too.
+                if (ch == (IED ? 40 : 129)) for (int n = 16; n < 36; n++) C.TryAdd("Level_On" + n, 0);
                 Channels[ch] = C;
             }
             Effect_Type = new int[IED ? 2 : 4];
@@ -158,7 +160,21 @@ namespace MixerStandIn
                 else
                     Put(Frame, F.Value[0], F.Value[1], Channels[ch][F.Key]);
             }
+            foreach (int[] N in Nibble_Pairs(ch)) Frame[Layout.Fields["Level_On" + N[0]][0]] |= (byte)(Get(ch, "Level_On" + N[1]) << 4);
             return Frame;
+        }
+
+        /// <summary>
+        /// Sends whose on flag rides in the high nibble of another send's on byte, as the decoder reads
+        /// them: 28..35 over 20..27 (Appid 50/93/94), and on the main strip 16..21 over 10..15 (114/127).
+        /// </summary>
+        private IEnumerable<int[]> Nibble_Pairs(int ch)
+        {
+            for (int i = 0; i < 8; i++)
+            {
+                if (!Compact) yield return new[] { 20 + i, 28 + i };
+                else if (ch == 40 && i < 6) yield return new[] { 10 + i, 16 + i };
+            }
         }
 
         private readonly Dictionary<int, string> Names = new Dictionary<int, string>();
@@ -685,6 +701,11 @@ namespace MixerStandIn
                     Names[ch] = Encoding.GetEncoding("gb2312").GetString(BS, F.Value[0], 8).TrimEnd('\0', ' ');
                 else
                     Channels[ch][F.Key] = F.Value[1] == 2 ? BS[F.Value[0]] * 256 + BS[F.Value[0] + 1] : BS[F.Value[0]];
+            }
+            foreach (int[] N in Nibble_Pairs(ch))
+            {
+                if (Channels[ch].ContainsKey("Level_On" + N[1])) Channels[ch]["Level_On" + N[1]] = Channels[ch]["Level_On" + N[0]] >> 4;
+                Channels[ch]["Level_On" + N[0]] &= 0xf;
             }
         }
         #endregion

@@ -73,7 +73,7 @@ namespace Dm48.Bean
         /// Every channel strip of the device, main and TB/OSC included; see the class comment for
         /// the order.
         /// </summary>
-        public Channel_Page_ViewModel[] Channel_DataS;
+        public Channel_Page_ViewModel[] Channel_DataS { get; set; }
         /// <summary>
         /// One strip per DCA group (16, or 8 on Appid 114 and 127); Channel_Local is the DCA index.
         /// Same length as DCA_Classes.

@@ -545,6 +545,8 @@ namespace Dm48.Bean
             int Hz = D.TB_CPV.SOscillator_Freq < Const_P.SOscillator_adjst_Freq_Dou.Count ? (int)Const_P.SOscillator_adjst_Freq_Dou[D.TB_CPV.SOscillator_Freq] : 0;
             P.Add((byte)(Hz >> 8));
             P.Add((byte)(Hz & 0xff));
+            // Appid 50 ends one byte later (329), but System__Release reads the duck bytes from 328 on every model.
+            if (P.Count > 328 - Block_Data_Index) P.RemoveRange(328 - Block_Data_Index, P.Count - (328 - Block_Data_Index));
             while (P.Count < 328 - Block_Data_Index) P.Add(0);
             for (int i = 0; i < 24; i++)
             {

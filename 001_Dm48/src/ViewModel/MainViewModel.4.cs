@@ -58,7 +58,7 @@ namespace Dm48.ViewModel
                 //GATE 阈值
                 Dev_Num_Data.GATE_Show_Threshold = Dev_Num_Data.GATE_Send_Threshold = Datas[Indexs++];
                 //GATE 缓冲
-                Dev_Num_Data.GATE_Show_Release = Dev_Num_Data.GATE_Show_Release = Datas[Indexs++];
+                Dev_Num_Data.GATE_Show_Release = Dev_Num_Data.GATE_Send_Release = Datas[Indexs++];
                 //GATE 攻击
                 Dev_Num_Data.GATE_Show_Attack = Dev_Num_Data.GATE_Send_Attack = Datas[Indexs++];
                 int V = Datas[Indexs++];
@@ -321,7 +321,7 @@ namespace Dm48.ViewModel
                 //GATE 阈值
                 Dev_Num_Data.GATE_Show_Threshold = Dev_Num_Data.GATE_Send_Threshold = Datas[Indexs++];
                 //GATE 缓冲
-                Dev_Num_Data.GATE_Show_Release = Dev_Num_Data.GATE_Show_Release = Datas[Indexs++];
+                Dev_Num_Data.GATE_Show_Release = Dev_Num_Data.GATE_Send_Release = Datas[Indexs++];
                 //GATE 攻击
                 Dev_Num_Data.GATE_Show_Attack = Dev_Num_Data.GATE_Send_Attack = Datas[Indexs++];
                 int V = Datas[Indexs++];

@@ -781,8 +781,8 @@ namespace Dm48.ViewModel
             // that are bound to the view.
             Dispatcher_BeginInvoke.Make_Action(() =>
             {
-                // Byte 11 of the packet is the selected device channel. It is used directly as an
-                // index into Channel_DataS.
+                // Byte 11 of the packet is the selected device channel (main 129 and TB/OSC 128
+                // on Appid 50 lie past the end of Channel_DataS, so it is looked up by number).
                 int Channel_Num = Rec_Data[11];
                 if (Page_Type == 4)//資料流處理
                 {
@@ -791,8 +791,8 @@ namespace Dm48.ViewModel
                     {
                         Current_Dev.Channel_DataS[i].Channel_Select = false;
                     }
-                    Current_Dev.Channel_DataS[Channel_Num].Channel_Select = true;
-                    if (Current_Dev.Channel_DataS[Channel_Num].Is_Link)
+                    Current_Dev.Get_Channel_Data_By_Dev_Num(Channel_Num).Channel_Select = true;
+                    if (Current_Dev.Get_Channel_Data_By_Dev_Num(Channel_Num).Is_Link)
                     {
                         // Linked channels work as even/odd pairs, so selecting 5 also selects 4
                         // and 5.
