@@ -179,6 +179,25 @@ namespace Tests
         }
 
         [Fact]
+        public void System_settings_sent_through_SD_land_in_the_dump_where_System__Release_reads_them()
+        {
+            using (var Mixer = new Mixer_Stand_In(Mixer_IP, Program_IP, 50, null, 0, 9))
+            {
+                Mixer.Start();
+                var Frames = Connect(Mixer);
+                Send_Datas.SD.Send_Digital_Gain_Setup(3, 1, 17);
+                Send_Datas.SD.Send_Auto_Mix_Setup(16, true);
+                Send_Datas.SD.Send_Auto_Mix_Time_Setup(9);
+                Send_Datas.SD.Send_DUCK_Select_Setup(1, 5);
+                List<byte[]> Blocks = Read_Settings(Frames);
+                byte[] S = Blocks.Find(B => B[13] == Send_Datas.BLOCK_SYSTEM);
+                // Appid 50: auto mix on 180, time 181, digital out gain 246 + ch, duck select from 328 (two per byte).
+                Assert.Equal(new byte[] { 1, 9, 17, 0x50 }, new[] { S[180], S[181], S[246 + 3], S[328] });
+                TCP_Comm_Client.TCPCC.TCP_Close_Without_Event();
+            }
+        }
+
+        [Fact]
         public void Meter_frames_arrive_and_a_channel_level_follows_its_fader()
         {
             using (var Mixer = new Mixer_Stand_In(Mixer_IP, Program_IP, 50, null, 0, 9))

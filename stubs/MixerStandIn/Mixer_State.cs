@@ -110,6 +110,8 @@ namespace MixerStandIn
                 DCA_Member[i] = new bool[(Compact ? 20 : 40) * 2];
                 DCA_Gain[i] = Gain_0dB;
             }
+            // Oscillator level 0, 1000 Hz
+            Store(Send_Datas.CMD_OSC_LEVEL_FREQ, 0, new byte[] { 0, 0, 1000 >> 8, 1000 & 0xff });
         }
 
         public static string Channel_Name(int ch)
@@ -275,24 +277,41 @@ namespace MixerStandIn
             I += 9 + 13 + 3;
             Array.Copy(MAC, 0, S, I, 6);
             I += 6 + 4 + 4;
-            if (Appid == 50) I += 16;
-            else if (IED) I += 16;
-            I += 32;
+            // Audio setup from 76: 12 bytes (+4 spare) on Appid 50, 7 (+9) on the others.
+            for (int i = 0; i < (IED ? 7 : 12); i++) S[I + i] = Other(Send_Datas.CMD_AUDIO_SETUP, i * 256);
+            I += 16 + 32;
             S[I++] = Other(Send_Datas.CMD_OSC_FREQ, 0);
-            I += 2 + 2 + 1 + 1 + 1 + 1 + 1 + 1;
+            S[I++] = Other(Send_Datas.CMD_OSC_LEVEL_FREQ, 0, 0);
+            S[I++] = Other(Send_Datas.CMD_OSC_LEVEL_FREQ, 0, 1);
+            I += 2 + 1 + 1 + 1 + 1 + 1 + 1;
             S[I++] = (byte)(Other(Send_Datas.CMD_MAIN_L_OR_R, 0));
             I += 1 + 1 + 1;
             S[I++] = (byte)(Version >> 8);
             S[I++] = (byte)Version;
             I += 2 + 2 + 2;
-            if (IED) I += 2 + 2 + 8 + 3;
-            else if (Appid == 50) I += Effect_Type.Length + 12;
+            // 147: duck depth and threshold (IED only), effect links, then 8 + MP3 version 3 (IED) or 12 spare (Appid 50).
+            if (IED) for (int k = 2; k < 4; k++) S[I++] = Other(Send_Datas.CMD_DUCK_SETUP, k * 256);
+            for (int i = 0; i < Effect_Type.Length; i++) S[I++] = Other(Send_Datas.CMD_EFFECT_LINK, i * 256);
+            I += IED ? 8 + 3 : 12;
             S[I++] = Other(Send_Datas.CMD_SOLO_PFL, 0);
-            I += 16 + 2 + 32 * 4 + 1;
+            // Auto mix: 16 inputs then on (CMD_AUTO_MIX_SETUP 0..16), time.
+            for (int i = 0; i < 17; i++) S[I++] = Other(Send_Datas.CMD_AUTO_MIX_SETUP, i * 256);
+            S[I++] = Other(Send_Datas.CMD_AUTO_MIX_TIME, 0);
+            // Digital in gain, in on, out gain, out on: 32 channels each, [12] 0 in / 1 out.
+            for (int k = 0; k < 4; k++)
+                for (int i = 0; i < 32; i++) S[I++] = Other(k % 2 == 0 ? Send_Datas.CMD_DIGITAL_GAIN : Send_Datas.CMD_DIGITAL_ON, i * 256 + k / 2);
+            I++;
             Array.Copy(Name_Bytes(Name, 16), 0, S, I, 16);
             I += 16;
-            S[I++] = 1000 >> 8;
-            S[I++] = 1000 & 0xff;
+            S[I++] = Other(Send_Datas.CMD_OSC_LEVEL_FREQ, 0, 2);
+            S[I++] = Other(Send_Datas.CMD_OSC_LEVEL_FREQ, 0, 3);
+            // Duck select, two per byte, hold, release, on from 328 on every model: on Appid 50 the first
+            // byte takes the place of the frequency's low byte, as Send_Datas.Encode_System writes it.
+            I = 328 - Send_Datas.Block_Data_Index;
+            for (int i = 0; i < 48; i += 2) S[I++] = (byte)((Other(Send_Datas.CMD_DUCK_SELECT, i * 256) & 15) | (Other(Send_Datas.CMD_DUCK_SELECT, (i + 1) * 256) << 4));
+            S[I++] = Other(Send_Datas.CMD_DUCK_SETUP, 0);
+            S[I++] = Other(Send_Datas.CMD_DUCK_SETUP, 256);
+            S[I++] = Other(Send_Datas.CMD_DUCK_ON, 0);
             return new List<byte>(S);
         }
 
@@ -302,10 +321,10 @@ namespace MixerStandIn
             return new byte[0];
         }
 
-        private byte Other(int Code, int Key)
+        private byte Other(int Code, int Key, int At = 0)
         {
             byte[] V = Other_Bytes(Code, Key);
-            return V.Length > 0 ? V[0] : (byte)0;
+            return V.Length > At ? V[At] : (byte)0;
         }
 
         /// <summary> Announcement datagram: type 14 at 5, MAC 6..11, Appid 42..43, Devid 44..45, name 125..140 </summary>
