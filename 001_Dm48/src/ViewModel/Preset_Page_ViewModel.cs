@@ -10,6 +10,7 @@ namespace Dm48.ViewModel
     public class Preset_Page_ViewModel : Ctrl_PropertyChanged
     {
         private MainViewModel MVM { get { return MainViewModel.VM; } }
+        private bool Name_Refresh_Queued;
         public static Preset_Page_ViewModel PPVM = new Preset_Page_ViewModel();
 
 
@@ -183,8 +184,15 @@ namespace Dm48.ViewModel
             Library_For_All.Communication_Class.Messenger.DM_Messenger_Comm.Register("Change_Sample_Rate", new Action(Change_Sample_Rate));
             Library_For_All.Communication_Class.Messenger.DM_Messenger_Comm.Register("Device_Type_Change", new Action(Device_Type_Change));
             Library_For_All.Communication_Class.Messenger.DM_Messenger_Comm.Register("Refresh_Preset_Name", new Action(Refresh_Preset_Name));
-            // A renamed channel renames its copy-channel entry; strips built before the main view model exists are skipped.
-            Library_For_All.Communication_Class.Messenger.DM_Messenger_Comm.Register("UpDate_Channel_Name", () => Dispatcher_BeginInvoke.Make_Action(() => { if (MVM != null) Refresh_Preset_Name(); }));
+            // A renamed channel renames its copy-channel entry, once for a burst of renames (a new
+            // device or a settings read renames every strip); strips built before the main view
+            // model exists are skipped.
+            Library_For_All.Communication_Class.Messenger.DM_Messenger_Comm.Register("UpDate_Channel_Name", () =>
+            {
+                if (Name_Refresh_Queued) return;
+                Name_Refresh_Queued = true;
+                Dispatcher_BeginInvoke.Make_Action(() => { Name_Refresh_Queued = false; if (MVM != null) Refresh_Preset_Name(); });
+            });
         }
 
         public void Refresh_Preset_Name()
