@@ -1,3 +1,4 @@
+// Part of the stand-in for the mixer device (see Program.cs).
 using System.Collections.Generic;
 
 namespace MixerStandIn
