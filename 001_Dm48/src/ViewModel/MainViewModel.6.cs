@@ -193,8 +193,8 @@ namespace Dm48.ViewModel
                     Patch_Num = A;
                     break;
                 case 16:
-                    if (A == 0) Messenger.DM_Messenger_Comm.Notify("DCA_Change_Channel", B);
-                    else Messenger.DM_Messenger_Comm.Notify("Mute_Change_Group", B);
+                    // Runs on the page timer's thread; the group pages change bound lists, so on the UI thread.
+                    Dispatcher_BeginInvoke.Make_Action(() => Messenger.DM_Messenger_Comm.Notify(A == 0 ? "DCA_Change_Channel" : "Mute_Change_Group", B));
                     break;
             }
         }
