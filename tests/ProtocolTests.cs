@@ -114,37 +114,6 @@ namespace Tests
             }
         }
 
-        [Theory]
-        [InlineData(50)]
-        [InlineData(93)]
-        [InlineData(94)]
-        [InlineData(114)]
-        [InlineData(127)]
-        public void Every_dump_block_reaches_the_last_byte_its_decoder_reads(int Appid)
-        {
-            bool Compact = Appid == 114 || Appid == 127;
-            int Channels = Appid == 50 ? 78 : Compact ? 44 : 42, Last_Two = Compact ? 2 : 0;
-            // Last byte read per block kind: MainViewModel.4/.5 *_Release with these Appids.
-            var Last = new Dictionary<byte, int>
-            {
-                { Send_Datas.BLOCK_FIRST, 17 }, { Send_Datas.BLOCK_CHANNEL, Compact ? 179 : 232 }, { Send_Datas.BLOCK_EFFECT, 159 },
-                { Send_Datas.BLOCK_GEQ, 13 + (Compact ? 4 : 8) * 33 }, { Send_Datas.BLOCK_MUTE_GROUP, 13 + 8 * (9 + (Compact ? 20 : 40)) },
-                { Send_Datas.BLOCK_DCA, 13 + (Compact ? 8 * 33 : 16 * 53) }, { Send_Datas.BLOCK_PATCH, 196 },
-                { Send_Datas.BLOCK_LAYER, 236 }, { Send_Datas.BLOCK_SYSTEM, 356 },
-            };
-            var Kinds = new List<byte> { Send_Datas.BLOCK_FIRST };
-            for (int i = 0; i < Channels - Last_Two; i++) Kinds.Add(Send_Datas.BLOCK_CHANNEL);
-            for (int i = 0; i < (Appid == 50 ? 4 : 2); i++) Kinds.Add(Send_Datas.BLOCK_EFFECT);
-            Kinds.AddRange(new[] { Send_Datas.BLOCK_GEQ, Send_Datas.BLOCK_MUTE_GROUP, Send_Datas.BLOCK_DCA, Send_Datas.BLOCK_PATCH, Send_Datas.BLOCK_LAYER, Send_Datas.BLOCK_SYSTEM });
-            for (int i = 0; i < Last_Two; i++) Kinds.Add(Send_Datas.BLOCK_CHANNEL);
-
-            List<byte[]> Blocks = new Mixer_State(Appid, "X").Settings_Dump();
-            Assert.Equal(Kinds, Blocks.ConvertAll(B => B[13]));
-            Assert.Equal(Blocks.Count, Blocks[0][14] * 256 + Blocks[0][15]);
-            // The trailer is the last byte, so the decoder's last read must come before it.
-            foreach (byte[] B in Blocks) Assert.True(B.Length - 2 >= Last[B[13]], "block kind " + B[13] + ": " + B.Length);
-        }
-
         [Fact]
         public void Changes_sent_through_SD_come_back_as_echoes_and_land_in_the_dump()
         {

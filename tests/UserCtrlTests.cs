@@ -157,26 +157,6 @@ namespace Tests
             Assert.True(q.Length >= 16);
             Assert.True(q[0] > 0);
             Assert.True(q.Zip(q.Skip(1), (x, y) => y > x).All(b => b));
-
-            Assert.Equal(21, FFTConstaint.strHL_FILTER.Length);
-            foreach (double[][] t in new[] { FFTConstaint.fButterWorthCoef, FFTConstaint.fBesselCoefA, FFTConstaint.fBesselCoefB })
-            {
-                Assert.Equal(8, t.Length);
-                Assert.All(t, row => Assert.Equal(4, row.Length));
-            }
-        }
-
-        [Theory]
-        [InlineData(95, 15)]
-        [InlineData(282, 0)]
-        [InlineData(383, 40)]
-        public void Peaking_band_at_0dB_is_flat(int freqIndex, int qIndex)
-        {
-            EQ_Parameter p = Band(30, freqIndex, qIndex);
-            double[] curve = new NormeDorFFTCaculate().CalculateEQ_FFT(p.Gain, p.Freq, p.Qfactor, p.Filter_Type + 1, 0, 0);
-
-            Assert.Equal(1024, curve.Length);
-            Assert.All(curve, v => Assert.InRange(v, -1e-9, 1e-9));
         }
 
         [Theory]

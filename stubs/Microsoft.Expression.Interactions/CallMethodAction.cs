@@ -22,7 +22,6 @@ namespace Microsoft.Expression.Interactivity.Core
         protected override void Invoke(object parameter)
         {
             object target = TargetObject ?? AssociatedObject;
-            if (target == null) return;
             foreach (MethodInfo method in target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
             {
                 ParameterInfo[] p = method.GetParameters();

@@ -227,10 +227,7 @@ namespace Dm48.Bean
             {
                 _Customer = value;
                 OnPropertyChanged("Customer");
-                if (Channel_DataS != null)
-                {
-                    foreach (var item in Channel_DataS) item.Refresh_EQ_HL_ON_BTN_Visibility();
-                }
+                foreach (var item in Channel_DataS) item.Refresh_EQ_HL_ON_BTN_Visibility();
             }
         }
         public bool Is_Talk_BackDimmer { get { return _Is_Talk_BackDimmer; } set { _Is_Talk_BackDimmer = value; OnPropertyChanged("Is_Talk_BackDimmer"); } }
@@ -640,7 +637,6 @@ namespace Dm48.Bean
         /// </summary>
         public void Refresh_Mute_Group_To_Channel(int Num)
         {
-            if (Num < 0 || Num >= Mute_Group_Classes.Count) return;
             Mute_Group_Class MG = Mute_Group_Classes[Num];
             foreach (var item in Group_Member_Channels())
             {
@@ -665,7 +661,6 @@ namespace Dm48.Bean
         /// </summary>
         public void Refresh_SOLO_Group_To_Channel(int Num)
         {
-            if (Num < 0 || Num >= DCA_Channel_DataS.Length) return;
             bool Solo = DCA_Channel_DataS[Num].Channel_Solo;
             foreach (var item in Group_Member_Channels())
             {

@@ -160,7 +160,6 @@ namespace Dm48.Bean
         /// </summary>
         public void Level_Change(object Obj)
         {
-            if (Parent_Channel == null) return;
             BusMixer_Ctrl_V BusMixer_Ctrl = (BusMixer_Ctrl_V)Obj;
             int ch = Parent_Channel.Channel_Local;
             switch (BusMixer_Ctrl.Bus_Ctrl.Change_Type)

@@ -92,33 +92,21 @@ namespace Dm48.Bean
             return A;
         }
 
-        private static Level_Class Level(Channel_Page_ViewModel C, int Num)
-        {
-            foreach (Level_Class L in C.Level_DataContent)
-            {
-                if (L.Num == Num) return L;
-            }
-            return null;
-        }
-
         private static void Add_Level_Gain(List<byte> P, Channel_Page_ViewModel C, int Num)
         {
-            Level_Class L = Level(C, Num);
-            int G = L == null ? 0 : L.Level_Gain_Num;
+            int G = C.Get_Level_DataContent_by_Num(Num).Level_Gain_Num;
             P.Add((byte)(G >> 8));
             P.Add((byte)(G & 0xff));
         }
 
         private static int Level_On(Channel_Page_ViewModel C, int Num)
         {
-            Level_Class L = Level(C, Num);
-            return L != null && L.Level_On ? 1 : 0;
+            return C.Get_Level_DataContent_by_Num(Num).Level_On ? 1 : 0;
         }
 
         private static int Level_POST(Channel_Page_ViewModel C, int Num)
         {
-            Level_Class L = Level(C, Num);
-            return L != null && L.Level_POST ? 1 : 0;
+            return C.Get_Level_DataContent_by_Num(Num).Level_POST ? 1 : 0;
         }
 
         /// <summary> 主输出通道在非 DM36 上把 16..21 放在 10..15 的高 4 位 </summary>
@@ -438,7 +426,6 @@ namespace Dm48.Bean
         private static string Digits(string S)
         {
             string R = "";
-            if (S == null) return R;
             foreach (char c in S)
             {
                 if (c >= '0' && c <= '9') R += c;
@@ -462,12 +449,12 @@ namespace Dm48.Bean
             Add_Zero(P, 9);
             for (int i = 0; i < 13; i++) P.Add((byte)D.USER_SETUP_Dates[i]);
             Add_Zero(P, 3);
-            string[] MAC = (D.MAC_ADDRESS ?? "").Split('-');
+            string[] MAC = D.MAC_ADDRESS.Split('-');
             for (int i = 0; i < 6; i++)
             {
                 P.Add(i < MAC.Length && MAC[i].Length == 2 ? Convert.ToByte(MAC[i], 16) : (byte)0);
             }
-            string[] IP = (D.IP_STR ?? "").Split('.');
+            string[] IP = D.IP_STR.Split('.');
             for (int i = 0; i < 4; i++)
             {
                 byte V = 0;
@@ -487,7 +474,7 @@ namespace Dm48.Bean
             }
             for (int i = 0; i < 16; i++) P.Add((byte)D.KEY_ITEM[i]);
             for (int i = 0; i < 16; i++) P.Add((byte)D.KEY_DES[i]);
-            int OSC = D.TB_CPV.Oscillator_On[0] ? 1 : (D.TB_CPV.Oscillator_On.Count > 4 && D.TB_CPV.Oscillator_On[4] ? 2 : 0);
+            int OSC = D.TB_CPV.Oscillator_On[0] ? 1 : (D.TB_CPV.Oscillator_On[4] ? 2 : 0);
             P.Add((byte)OSC);
             P.Add((byte)(D.TB_CPV.TBOSC_Level_Show_Threshold >> 8));
             P.Add((byte)(D.TB_CPV.TBOSC_Level_Show_Threshold & 0xff));

@@ -46,7 +46,7 @@ namespace Dm48.Bean
             {
                 ACK_Timer.Stop();
                 ACK_Count = 0;
-                if (MainViewModel.VM != null) MainViewModel.VM.Lost_Connect();
+                MainViewModel.VM.Lost_Connect();
                 return;
             }
             ACK_Count++;
@@ -126,7 +126,7 @@ namespace Dm48.Bean
 
         private static Channel_Page_ViewModel CH(int ch)
         {
-            return MainViewModel.VM.Current_Dev.Get_Channel_Data_By_Dev_Num(ch);
+            return Dev.Get_Channel_Data_By_Dev_Num(ch);
         }
 
         private static int B(bool V)

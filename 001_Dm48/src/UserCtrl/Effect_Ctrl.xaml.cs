@@ -10,7 +10,7 @@ namespace Dm48.UserCtrl
     {
         public Effect_Ctrl()
         {
-            // Builds the XAML layout, which holds only an empty Grid.
+            // Builds the XAML layout: the parameter name over its knob.
             InitializeComponent();
         }
     }

@@ -8,7 +8,7 @@ namespace Dm48.UserCtrl
     public partial class PATCH_CTRL : UserControl
     {
         /// <summary>
-        /// Only loads its XAML, which declares no child elements.
+        /// Only loads its XAML: the channel name over its source list.
         /// </summary>
         public PATCH_CTRL()
         {

@@ -2,7 +2,6 @@ using Library_For_All;
 using static Library_For_All.Communication_Class.Messenger;
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -26,7 +25,6 @@ namespace Dm48.View
             InitializeComponent();
 
             Init_Page();
-            OSC_Freq_UD.ItemsSource = Bean.Const_P.SOscillator_adjst_Freq_Dou.Select(F => F + "Hz").ToList();
 
             // Registered only after Init_Page, so the handlers, which index LBMC, never see a
             // partly built list.

@@ -39,18 +39,6 @@ namespace Dm48.View
             // page was not shown.
             Language_Change();
         }
-        /// <summary>
-        /// The combos of a user key row; their DataContext is the row. System_Set_Class has an
-        /// overload of each handler, so they are called from here rather than by name.
-        /// </summary>
-        private void Key_Item_Change(object sender, RoutedEventArgs e)
-        {
-            ((Bean.System_Set_Class)((FrameworkElement)sender).DataContext).Key_Item_Select_Index_SelectionChanged(sender, e);
-        }
-        private void Key_Des_Change(object sender, RoutedEventArgs e)
-        {
-            ((Bean.System_Set_Class)((FrameworkElement)sender).DataContext).Key_Des_Select_Index_SelectionChanged(sender, e);
-        }
         private void System_Viewer_GotFocus(object sender, MouseEventArgs e)
         {
             ScrollViewer sc = sender as ScrollViewer;

@@ -2783,8 +2783,8 @@ namespace Dm48.ViewModel
             Textbox_UD_V1 TEMP = (Textbox_UD_V1)OBJ;
             if (MainViewModel.Is_Connect)
             {
-                // The level change takes its frequency from SOscillator_Freq, which is only
-                // updated offline, so while connected it has to be kept current elsewhere.
+                // The level change takes its frequency from SOscillator_Freq, which while
+                // connected follows the mixer's echo (Echo_Release).
                 Dm48.Bean.Send_Datas.SD.Send_OSC_Level_Freq(TEMP.Send_Num, Const_P.SOscillator_adjst_Freq_Dou[SOscillator_Freq]);
             }
             else

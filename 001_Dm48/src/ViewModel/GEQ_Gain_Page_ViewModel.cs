@@ -64,13 +64,10 @@ namespace Dm48.ViewModel
         }
 
         /// <summary>
-        /// Selects a band again, e.g. after Gain_Num was replaced; an index outside the 31 bands
-        /// is clamped to the nearest band.
+        /// Selects a band again, e.g. after Gain_Num was replaced.
         /// </summary>
         public void Set_Current_Select(int Select)
         {
-            if (Select < 0) Select = 0;
-            if (Select > _Gain_Num.Count - 1) Select = _Gain_Num.Count - 1;
             Current_Select = Select;
         }
     }

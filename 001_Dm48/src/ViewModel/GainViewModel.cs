@@ -119,7 +119,6 @@ namespace Dm48.ViewModel
             if (Type > 6)
             {
                 int Layer = Type - 7;
-                if (Layer >= D.User_Layer.Length || Num >= D.User_Layer[Layer].Length) return null;
                 int Value = D.User_Layer[Layer][Num];
                 if (Value < 0) return null;
                 // A layer slot holds a device channel number; on Appid 50 the value 72 stands for

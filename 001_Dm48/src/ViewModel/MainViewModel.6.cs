@@ -58,7 +58,6 @@ namespace Dm48.ViewModel
                     int Fader = Rec_Data[11];
                     if (Fader < Channel_Show_Data_Items.Length)
                     {
-                        if (Channel_Show_Data_Items[Fader] == null) Channel_Show_Data_Items[Fader] = new List<Gain_Data_Item>();
                         Channel_Show_Data_Items[Fader].Add(Item);
                         Channel_Show_Last_Data_Timers.Start();
                     }
@@ -67,8 +66,8 @@ namespace Dm48.ViewModel
                         // Main (129) and TB/OSC (128) are past the 80 queues: shown at once.
                         Dispatcher_BeginInvoke.Make_Action(() =>
                         {
-                            Echo_Channel(Fader).Channel_Show_Gain_Num = Item.Gain;
-                            Echo_Channel(Fader).Channel_Color_Num = Item.Color_Num;
+                            Get_Channel_Data_By_Dev_Num(Fader).Channel_Show_Gain_Num = Item.Gain;
+                            Get_Channel_Data_By_Dev_Num(Fader).Channel_Color_Num = Item.Color_Num;
                         });
                     }
                     break;
@@ -129,7 +128,6 @@ namespace Dm48.ViewModel
             if (Rec_Data.Length < 27) return;
             int Num = Rec_Data[11];
             if (Num >= DCA_Show_Data_Items.Length || Num >= Current_Dev.DCA_Channel_DataS.Length) return;
-            if (DCA_Show_Data_Items[Num] == null) DCA_Show_Data_Items[Num] = new List<Gain_Data_Item>();
             DCA_Show_Data_Items[Num].Add(new Gain_Data_Item { Gain = Rec_Data[13] * 256 + Rec_Data[14], Color_Num = Rec_Data[17] });
             DCA_Show_Last_Data_Timers.Start();
             Dispatcher_BeginInvoke.Make_Action(() =>
@@ -214,77 +212,76 @@ namespace Dm48.ViewModel
             switch (Code)
             {
                 case CMD_FADER_MUTE:
-                    Echo_Channel(ch).Channel_Mute = On;
+                    Get_Channel_Data_By_Dev_Num(ch).Channel_Mute = On;
                     if (Current_Dev.TBOSC_Channel_Num == ch) Current_Dev.Is_Talk_Back = !On;
                     break;
-                case CMD_FADER_SOLO: Echo_Channel(ch).Channel_Solo = On; break;
+                case CMD_FADER_SOLO: Get_Channel_Data_By_Dev_Num(ch).Channel_Solo = On; break;
                 case CMD_SOLO_CLEAR:
                     for (int i = 0; i < Current_Dev.Channel_DataS.Length; i++) Current_Dev.Channel_DataS[i].Channel_Solo = false;
                     for (int i = 0; i < Current_Dev.DCA_Channel_DataS.Length; i++) Current_Dev.DCA_Channel_DataS[i].Channel_Solo = false;
                     break;
                 case CMD_SOLO_PFL: Current_Dev.Solo_PFL = On; break;
-                case CMD_FADER_LINK: Echo_Channel(ch).Is_Link = On; break;
-                case CMD_PHASE: Echo_Channel(ch).Is_Phase = On; break;
-                case CMD_PAN: Echo_Channel(ch).Channel_Show_PAN_Num = Echo_Channel(ch).Channel_Send_PAN_Num = V - 16; break;
-                case CMD_DELAY: Echo_Channel(ch).Delay = V16; break;
+                case CMD_FADER_LINK: Get_Channel_Data_By_Dev_Num(ch).Is_Link = On; break;
+                case CMD_PHASE: Get_Channel_Data_By_Dev_Num(ch).Is_Phase = On; break;
+                case CMD_PAN: Get_Channel_Data_By_Dev_Num(ch).Channel_Show_PAN_Num = Get_Channel_Data_By_Dev_Num(ch).Channel_Send_PAN_Num = V - 16; break;
+                case CMD_DELAY: Get_Channel_Data_By_Dev_Num(ch).Delay = V16; break;
                 case CMD_DELAY_ON:
-                    Echo_Channel(ch).Is_Delay_ON = (V & 0xf) != 0;
+                    Get_Channel_Data_By_Dev_Num(ch).Is_Delay_ON = (V & 0xf) != 0;
                     if (Current_Dev.Appid == 50 && ch > 15 && ch < 32) Current_Dev.TB_CPV.TB_OSC_Assign_Inputs[ch - 16] = (V >> 4) != 0;
                     else if (Current_Dev.Appid != 50 && ch < 24) Current_Dev.TB_CPV.TB_OSC_Assign_Inputs[ch] = (V >> 4) != 0;
                     break;
-                case CMD_PRE_AMP: Echo_Channel(ch).PRE_AMP = Echo_Channel(ch).Send_PRE_AMP = V; break;
-                case CMD_DV48: Echo_Channel(ch).Is_48V = On; break;
-                case CMD_INS_POST: Echo_Channel(ch).Is_INS_Pre = On; break;
-                case CMD_INS_ON: Echo_Channel(ch).Is_INS_ON = On; break;
-                case CMD_FBC_ON: Echo_Channel(ch).FBC_ON_OFF = On; break;
-                case CMD_MAIN_FLAG: Echo_Channel(ch).Is_MainAss = On; break;
+                case CMD_PRE_AMP: Get_Channel_Data_By_Dev_Num(ch).PRE_AMP = Get_Channel_Data_By_Dev_Num(ch).Send_PRE_AMP = V; break;
+                case CMD_DV48: Get_Channel_Data_By_Dev_Num(ch).Is_48V = On; break;
+                case CMD_INS_POST: Get_Channel_Data_By_Dev_Num(ch).Is_INS_Pre = On; break;
+                case CMD_INS_ON: Get_Channel_Data_By_Dev_Num(ch).Is_INS_ON = On; break;
+                case CMD_FBC_ON: Get_Channel_Data_By_Dev_Num(ch).FBC_ON_OFF = On; break;
+                case CMD_MAIN_FLAG: Get_Channel_Data_By_Dev_Num(ch).Is_MainAss = On; break;
                 case CMD_BUS_ASSIGN:
-                    Level_Class Level = Echo_Channel(ch).Get_Level_DataContent_by_Num(Sub);
-                    if (Level != null) Level.Level_On = On;
+                    Get_Channel_Data_By_Dev_Num(ch).Get_Level_DataContent_by_Num(Sub).Level_On = On;
                     break;
-                case CMD_LEVEL_BUS: Echo_Channel(ch).Level_Bus_Gain_Num[Sub] = V - 16; break;
+                case CMD_LEVEL_BUS: Get_Channel_Data_By_Dev_Num(ch).Level_Bus_Gain_Num[Sub] = V - 16; break;
                 case CMD_LEVEL_GAIN:
-                    Level_Class Send = Echo_Channel(ch).Get_Level_DataContent_by_Num(Sub);
+                    Level_Class Send = Get_Channel_Data_By_Dev_Num(ch).Get_Level_DataContent_by_Num(Sub);
                     Send.Level_Gain_Num = Send.Send_Level_Gain_Num = V16;
                     break;
-                case CMD_LEVEL_POST: Echo_Channel(ch).Get_Level_DataContent_by_Num(Sub).Level_POST = On; break;
+                case CMD_LEVEL_POST: Get_Channel_Data_By_Dev_Num(ch).Get_Level_DataContent_by_Num(Sub).Level_POST = On; break;
                 case CMD_CHANNEL_NAME:
-                    Echo_Channel(ch).Channel_Names = Name_Of(BS, 13, 8);
+                    Get_Channel_Data_By_Dev_Num(ch).Channel_Names = Name_Of(BS, 13, 8);
                     Messenger.DM_Messenger_Comm.Notify("Refresh_Preset_Name");
                     break;
-                case CMD_GATE_THRESHOLD: Echo_Channel(ch).GATE_Show_Threshold = Echo_Channel(ch).GATE_Send_Threshold = V; break;
-                case CMD_GATE_ATTACK: Echo_Channel(ch).GATE_Show_Attack = Echo_Channel(ch).GATE_Send_Attack = V; break;
-                case CMD_GATE_RELEASE: Echo_Channel(ch).GATE_Show_Release = Echo_Channel(ch).GATE_Send_Release = V; break;
-                case CMD_GATE_DEPTH: Echo_Channel(ch).GATE_Depth = V; break;
+                case CMD_GATE_THRESHOLD: Get_Channel_Data_By_Dev_Num(ch).GATE_Show_Threshold = Get_Channel_Data_By_Dev_Num(ch).GATE_Send_Threshold = V; break;
+                case CMD_GATE_ATTACK: Get_Channel_Data_By_Dev_Num(ch).GATE_Show_Attack = Get_Channel_Data_By_Dev_Num(ch).GATE_Send_Attack = V; break;
+                case CMD_GATE_RELEASE: Get_Channel_Data_By_Dev_Num(ch).GATE_Show_Release = Get_Channel_Data_By_Dev_Num(ch).GATE_Send_Release = V; break;
+                case CMD_GATE_DEPTH: Get_Channel_Data_By_Dev_Num(ch).GATE_Depth = V; break;
                 case CMD_COMP_THRESHOLD:
-                    if (Sub != 0xff) Echo_Channel(ch).COMP_Mode_Select = Sub == 0;
-                    Echo_Channel(ch).COMP_Show_Threshold = Echo_Channel(ch).COMP_Send_Threshold = V;
+                    if (Sub != 0xff) Get_Channel_Data_By_Dev_Num(ch).COMP_Mode_Select = Sub == 0;
+                    Get_Channel_Data_By_Dev_Num(ch).COMP_Show_Threshold = Get_Channel_Data_By_Dev_Num(ch).COMP_Send_Threshold = V;
                     break;
-                case CMD_COMP_ATTACK: Echo_Channel(ch).COMP_Show_Attack = Echo_Channel(ch).COMP_Send_Attack = V; break;
-                case CMD_COMP_RATIO: Echo_Channel(ch).COMP_Show_Ratio = Echo_Channel(ch).COMP_Send_Ratio = V; break;
-                case CMD_COMP_GAIN: Echo_Channel(ch).COMP_Show_Gain = Echo_Channel(ch).COMP_Send_Gain = V; break;
-                case CMD_COMP_RELEASE: Echo_Channel(ch).COMP_Show_Release = Echo_Channel(ch).COMP_Send_Release = V; break;
+                case CMD_COMP_ATTACK: Get_Channel_Data_By_Dev_Num(ch).COMP_Show_Attack = Get_Channel_Data_By_Dev_Num(ch).COMP_Send_Attack = V; break;
+                case CMD_COMP_RATIO: Get_Channel_Data_By_Dev_Num(ch).COMP_Show_Ratio = Get_Channel_Data_By_Dev_Num(ch).COMP_Send_Ratio = V; break;
+                case CMD_COMP_GAIN: Get_Channel_Data_By_Dev_Num(ch).COMP_Show_Gain = Get_Channel_Data_By_Dev_Num(ch).COMP_Send_Gain = V; break;
+                case CMD_COMP_RELEASE: Get_Channel_Data_By_Dev_Num(ch).COMP_Show_Release = Get_Channel_Data_By_Dev_Num(ch).COMP_Send_Release = V; break;
                 case CMD_COMP_SIDE_CHAIN:
-                    Channel_Page_ViewModel SC = Echo_Channel(ch);
+                    Channel_Page_ViewModel SC = Get_Channel_Data_By_Dev_Num(ch);
                     if (Sub == 0) SC.COMP_Show_Side_Chain = SC.COMP_Send_Side_Chain = V16 - Side_Chain_Base(Current_Dev, ch);
                     if (Sub == 1) SC.COMP_Show_Side_Chain_Q = V16;
                     if (Sub == 2) SC.COMP_Show_Side_Chain_Gain = V16;
                     if (Sub == 3) SC.COMP_Show_Side_Chain_Freq = V16;
                     if (Sub == 4) SC.COMP_Show_Side_Chain_Type = V16;
                     break;
-                case CMD_DYN_ON: Echo_Channel(ch).Is_Dyn_ON = On; break;
+                case CMD_DYN_ON: Get_Channel_Data_By_Dev_Num(ch).Is_Dyn_ON = On; break;
                 case CMD_GATE_COMP_ON:
-                    if (Sub == 0) Echo_Channel(ch).Is_GATE_ON = On;
-                    else Echo_Channel(ch).Is_COMP_ON = On;
+                    if (Sub == 0) Get_Channel_Data_By_Dev_Num(ch).Is_GATE_ON = On;
+                    else Get_Channel_Data_By_Dev_Num(ch).Is_COMP_ON = On;
                     break;
                 case CMD_EQ_Q_TYPE:
-                    User_Ctrl.EQ_Ctrl_P.EQ_Parameter EQ = Echo_Channel(ch).Show_EQS[Sub];
+                    User_Ctrl.EQ_Ctrl_P.EQ_Parameter EQ = Get_Channel_Data_By_Dev_Num(ch).Show_EQS[Sub];
                     if (Sub < 2) EQ.Set_T_By_Index(V);
                     else if (V < 2) EQ.Filter_Type = V + 1;
                     else EQ.Set_Q_By_Index(V - 2);
                     break;
-                case CMD_EQ_ON: Echo_Channel(ch).Is_EQ_ON = On; break;
-                case CMD_HL_BYPASS: Echo_Channel(ch).Show_EQS[Sub].If_Disable_Channel = On; break;
+                case CMD_EQ_ON: Get_Channel_Data_By_Dev_Num(ch).Is_EQ_ON = On; break;
+                case CMD_HL_BYPASS: Get_Channel_Data_By_Dev_Num(ch).Show_EQS[Sub].If_Disable_Channel = On; break;
                 case CMD_DCA_SOLO: Current_Dev.DCA_Channel_DataS[ch].Channel_Solo = On; break;
                 case CMD_DCA_MEMBER:
                     Current_Dev.DCA_Classes[ch].DCA_Group_Data[Sub] = On;
@@ -326,12 +323,12 @@ namespace Dm48.ViewModel
                 case CMD_PANEL_SETUP: Current_Dev.Panel_SETUP_Dates[ch] = BS[13]; break;
                 case CMD_AUDIO_SETUP: Current_Dev.Audio_Data[ch] = BS[13]; break;
                 case CMD_DIGITAL_GAIN:
-                    if (Sub == 0) Echo_Channel(ch).Digital_Input_Num = V;
-                    else Echo_Channel(ch).Digital_Output_Num = V;
+                    if (Sub == 0) Get_Channel_Data_By_Dev_Num(ch).Digital_Input_Num = V;
+                    else Get_Channel_Data_By_Dev_Num(ch).Digital_Output_Num = V;
                     break;
                 case CMD_DIGITAL_ON:
-                    if (Sub == 0) Echo_Channel(ch).Digital_Input_On_OFF = On;
-                    else Echo_Channel(ch).Digital_Output_On_OFF = On;
+                    if (Sub == 0) Get_Channel_Data_By_Dev_Num(ch).Digital_Input_On_OFF = On;
+                    else Get_Channel_Data_By_Dev_Num(ch).Digital_Output_On_OFF = On;
                     break;
                 case CMD_USER_LAYER:
                     for (int i = 0; i < 4; i++)
@@ -414,17 +411,12 @@ namespace Dm48.ViewModel
                 case CMD_CHANNEL_PRESET_DATA:
                     byte[] Preset = new byte[BS.Length - 13];
                     Array.Copy(BS, 12, Preset, 0, Preset.Length);
-                    Handler_Channel_Preset_Datas(Preset, Echo_Channel(ch));
+                    Handler_Channel_Preset_Datas(Preset, Get_Channel_Data_By_Dev_Num(ch));
                     break;
                 default:
                     Console.WriteLine("未处理的命令 0x{0:X4}", Code);
                     break;
             }
-        }
-
-        private Channel_Page_ViewModel Echo_Channel(int ch)
-        {
-            return Current_Dev.Get_Channel_Data_By_Dev_Num(ch);
         }
 
         /// <summary> 每字节两个标志（低 4 位在前），数据从 [13] 起 </summary>

@@ -108,8 +108,7 @@ namespace Dm48.ViewModel
         private List<byte[]> Fre_Byte = new List<byte[]>();
         private GridLength _Device_Search_P_Width = new GridLength(1, GridUnitType.Star);
         /// <summary>
-        /// One queue per channel (80) and per DCA group (16). Each slot must hold a list before the
-        /// matching display timer fires, or reading Count throws.
+        /// One queue per channel (80) and per DCA group (16); InitParam gives each slot its list.
         /// </summary>
         private List<Gain_Data_Item>[] Channel_Show_Data_Items = new List<Gain_Data_Item>[80];
         private List<Gain_Data_Item>[] DCA_Show_Data_Items = new List<Gain_Data_Item>[16];

@@ -41,7 +41,7 @@ namespace Dm48.ViewModel
         /// </summary>
         public object User_Key_Startup_DataContext
         {
-            get { return MVM == null ? null : MVM.Current_Dev; }
+            get { return MVM.Current_Dev; }
             set { OnPropertyChanged("User_Key_Startup_DataContext"); }
         }
 
@@ -72,7 +72,6 @@ namespace Dm48.ViewModel
         /// </summary>
         public void Set_DATA_Key()
         {
-            if (MVM == null) return;
             Device D = MVM.Current_Dev;
             for (int i = 0; i < User_Key_Datas.Count && i < D.KEY_ITEM.Count; i++)
             {
@@ -91,7 +90,6 @@ namespace Dm48.ViewModel
 
         private void Refresh_User_Keys()
         {
-            if (MVM == null) return;
             Device D = MVM.Current_Dev;
             for (int i = 0; i < User_Key_Datas.Count && i < D.KEY_ITEM.Count; i++)
             {
@@ -112,7 +110,6 @@ namespace Dm48.ViewModel
         {
             Dispatcher_BeginInvoke.Make_Action(() =>
             {
-                if (MVM == null) return;
                 Build_User_Keys(MVM.Current_Dev.Appid);
                 Refresh_User_Keys();
             });
@@ -122,7 +119,6 @@ namespace Dm48.ViewModel
         {
             Dispatcher_BeginInvoke.Make_Action(() =>
             {
-                if (MVM == null) return;
                 foreach (var Key in User_Key_Datas) Key.Sample_Rate_Change();
             });
         }
