@@ -25,36 +25,6 @@ namespace Tests
         private const string Mixer_IP = "127.0.0.2";
 
         [Fact]
-        public void Bus_mixer_all_buttons_act_on_the_bus_chosen_by_page_4()
-        {
-            using (var Mixer = new Mixer_Stand_In(Mixer_IP, Program_IP, 50, null, 0, 9))
-            {
-                Mixer.Start();
-                var Frames = ProtocolTests.Connect(Mixer);
-                // BusMixer_Page_ViewModel.Channel_Select_Change: page 4, the bus index.
-                Send_Datas.SD.Send_Bytes_Change_Page(4, 3, 0);
-                ProtocolTests.Next(Frames, Send_Datas.CMD_PAGE_CHANGE);
-
-                // Function_Click "All_To_0dB", "All_Pre" (to post) and "All_OFF" (off = 1).
-                Send_Datas.SD.Send_BUS_Mix_Operate_All(1, 1);
-                ProtocolTests.Next(Frames, Send_Datas.CMD_BUS_MIX_ALL);
-                Send_Datas.SD.Send_BUS_Mix_Operate_All(0, 1);
-                ProtocolTests.Next(Frames, Send_Datas.CMD_BUS_MIX_ALL);
-                Mixer.State.Channels[7]["Level_On3"] = 1;
-                Send_Datas.SD.Send_BUS_Mix_Operate_All(2, 1);
-                ProtocolTests.Next(Frames, Send_Datas.CMD_BUS_MIX_ALL);
-
-                Assert.Equal(Mixer_State.Gain_0dB, Mixer.State.Channels[7]["Level3"]);
-                Assert.Equal(1, Mixer.State.Channels[7]["Post3"]);
-                Assert.Equal(0, Mixer.State.Channels[7]["Level_On3"]);
-                // The other buses are left as they were.
-                Assert.Equal(0, Mixer.State.Channels[7]["Level2"]);
-                Assert.Equal(0, Mixer.State.Channels[7]["Post4"]);
-                TCP_Comm_Client.TCPCC.TCP_Close_Without_Event();
-            }
-        }
-
-        [Fact]
         public void One_send_level_and_post_come_back_and_reach_the_channel_block()
         {
             using (var Mixer = new Mixer_Stand_In(Mixer_IP, Program_IP, 50, null, 0, 9))

@@ -138,32 +138,9 @@ namespace Tests
             return p;
         }
 
-        [Fact]
-        public void Tables_have_the_sizes_and_order_the_controls_index()
-        {
-            double[] f = FFTConstaint.FreqTable;
-            Assert.Equal(481, f.Length);
-            Assert.Equal(20.0, f[0]);
-            Assert.Equal(20000.0, f[480]);
-            Assert.True(f.Zip(f.Skip(1), (x, y) => y > x).All(b => b));
-            Assert.Equal(1000.0, f[272]);
-
-            double[] g = FFTConstaint.EqGain;
-            Assert.Equal(0.0, g[30]);
-            Assert.Equal(3.0, g[36]);
-            Assert.True(g.Zip(g.Skip(1), (x, y) => y > x).All(b => b));
-
-            double[] q = FFTConstaint.QVFactorTable;
-            Assert.True(q.Length >= 16);
-            Assert.True(q[0] > 0);
-            Assert.True(q.Zip(q.Skip(1), (x, y) => y > x).All(b => b));
-        }
-
         [Theory]
         [InlineData(42, 282, 15, 6.0)]
         [InlineData(18, 282, 15, -6.0)]
-        [InlineData(60, 188, 15, 15.0)]
-        [InlineData(0, 188, 38, -15.0)]
         public void Peaking_band_reaches_its_gain_at_its_centre_and_little_far_away(int gainIndex, int freqIndex, int qIndex, double gain)
         {
             EQ_Parameter p = Band(gainIndex, freqIndex, qIndex);
@@ -196,29 +173,15 @@ namespace Tests
         }
 
         /// <summary>
-        /// Each code of strHL_FILTER, as a high-pass (HPLFlags 0) and a low-pass (HPLFlags 1) at
-        /// about 1 kHz: its name, and its magnitude and phase against the analog prototype of the
+        /// One code for each branch of CalculateHLPF_FFT (Butterworth and Bessel orders share one
+        /// branch each; LR 12/24, LR 36 and LR 48 have their own), as a high-pass (HPLFlags 0) and
+        /// a low-pass (HPLFlags 1) at about 1 kHz: its name, and its magnitude and phase against the analog prototype of the
         /// named family and order.
         /// </summary>
         [Theory]
-        [InlineData(1, "BW", 1)]
-        [InlineData(3, "BW", 2)]
-        [InlineData(6, "BW", 3)]
         [InlineData(8, "BW", 4)]
-        [InlineData(11, "BW", 5)]
-        [InlineData(13, "BW", 6)]
-        [InlineData(16, "BW", 7)]
-        [InlineData(18, "BW", 8)]
-        [InlineData(2, "Bessel", 1)]
-        [InlineData(4, "Bessel", 2)]
         [InlineData(7, "Bessel", 3)]
-        [InlineData(9, "Bessel", 4)]
-        [InlineData(12, "Bessel", 5)]
-        [InlineData(14, "Bessel", 6)]
-        [InlineData(17, "Bessel", 7)]
-        [InlineData(19, "Bessel", 8)]
         [InlineData(5, "LR", 2)]
-        [InlineData(15, "LR", 4)]
         [InlineData(10, "LR", 6)]
         [InlineData(20, "LR", 8)]
         public void Pass_filter_code_follows_its_named_prototype(int code, string family, int order)

@@ -169,7 +169,6 @@ namespace Dm48.ViewModel
                 case 7: return presetPage;
                 case 8: return roomPage;
                 case 9: return digGainPage;
-                case 12: return meterPage;
                 default: return null;
             }
         }
