@@ -53,6 +53,10 @@ namespace Tests
                 Send_Datas.SD.Send_DUCK_Select_Setup(7, 2);
                 byte[] Select = ProtocolTests.Next(Frames, Send_Datas.CMD_DUCK_SELECT);
                 Assert.Equal(new byte[] { 7, 2 }, new[] { Select[11], Select[13] });
+
+                // Auto_Clear_All, the ducker's Clear (Tag 2); Echo_Release reads the settings again.
+                Send_Datas.SD.Send_Auto_Mix_Clear_Setup(2);
+                Assert.Equal(2, ProtocolTests.Next(Frames, Send_Datas.CMD_AUTO_MIX_CLEAR)[11]);
                 TCP_Comm_Client.TCPCC.TCP_Close_Without_Event();
             }
         }

@@ -280,7 +280,14 @@ namespace MixerStandIn
             I += 6 + 4 + 4;
             // Audio setup from 76: 12 bytes (+4 spare) on Appid 50, 7 (+9) on the others.
             for (int i = 0; i < (IED ? 7 : 12); i++) S[I + i] = Other(Send_Datas.CMD_AUDIO_SETUP, i * 256);
-            I += 16 + 32;
+            I += 16;
+            // User keys: 16 functions, then 16 targets ([13] and [14] of CMD_USER_KEY).
+            for (int i = 0; i < 16; i++)
+            {
+                S[I + i] = Other(Send_Datas.CMD_USER_KEY, i * 256, 0);
+                S[I + 16 + i] = Other(Send_Datas.CMD_USER_KEY, i * 256, 1);
+            }
+            I += 32;
             S[I++] = Other(Send_Datas.CMD_OSC_FREQ, 0);
             S[I++] = Other(Send_Datas.CMD_OSC_LEVEL_FREQ, 0, 0);
             S[I++] = Other(Send_Datas.CMD_OSC_LEVEL_FREQ, 0, 1);
@@ -652,6 +659,11 @@ namespace MixerStandIn
                             if (Key / 256 == ch) Others[Send_Datas.CMD_EFFECT_PARAM].Remove(Key);
                         }
                     }
+                    Out.Add(Frame(Code, ch));
+                    break;
+                case Send_Datas.CMD_AUTO_MIX_CLEAR:
+                    // [11] 1: the 16 auto-mix inputs off; otherwise the 48 duck selects to 0.
+                    for (int i = 0; i < (ch == 1 ? 16 : 48); i++) Store(ch == 1 ? Send_Datas.CMD_AUTO_MIX_SETUP : Send_Datas.CMD_DUCK_SELECT, i * 256, new byte[] { 0 });
                     Out.Add(Frame(Code, ch));
                     break;
                 default:

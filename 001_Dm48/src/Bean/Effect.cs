@@ -173,7 +173,12 @@ namespace Dm48.Bean
                 OnPropertyChanged("Items_Str");
             }
         }
-        private ObservableCollection<string> _Items_Str = new ObservableCollection<string> { };
+        /// <summary>
+        /// Item text of every other control: its device value is a plain step, index n shows "n"
+        /// (256 steps, as long as the room-size tables that the decay list indexes).
+        /// </summary>
+        private static readonly ObservableCollection<string> Raw_Items = new ObservableCollection<string>(Dm48.View.ChannelPage.Raw_Values);
+        private ObservableCollection<string> _Items_Str = Raw_Items;
         private ObservableCollection<double> _Items_Str_double = new ObservableCollection<double> { };
         public ObservableCollection<double> Items_Str_double
         {
@@ -232,8 +237,6 @@ namespace Dm48.Bean
         public void Slider_ArcSegment_Value_Change(Object sender, RoutedEventArgs e)
         {
             User_Ctrl.Slider_ArcSegment sas = (User_Ctrl.Slider_ArcSegment)sender;
-            // A parameter with no value list reports -1, which is no value to send.
-            if (sas.Send_Num < 0) return;
             if (Dm48.ViewModel.MainViewModel.Is_Connect)
             {
                 Send_Datas.SD.Send_Effect(Mark_Num, sas.Send_Num);

@@ -514,9 +514,12 @@ namespace Dm48.Bean
             Send_Cmd(CMD_USER_LAYER, P);
         }
 
+        /// <summary> [11] 键 [13] 功能 (KEY_ITEM) [14] 目标 (KEY_DES) [15..30] 名称 </summary>
         public void Send_User_Key(int Key, string Name)
         {
-            Send_Cmd(CMD_USER_KEY, Name_Payload(Key, 0, Name, 8));
+            List<byte> P = new List<byte> { (byte)Key, 0, (byte)Dev.KEY_ITEM[Key], (byte)Dev.KEY_DES[Key] };
+            P.AddRange(Byte_Str_Change.StringToBytes(Name, 16));
+            Send_Cmd(CMD_USER_KEY, P);
         }
         #endregion
 

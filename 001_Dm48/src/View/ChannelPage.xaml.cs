@@ -201,6 +201,30 @@ namespace Dm48.View
                 toggle_bus.SetValue(UIBehaviors.AttachedTriggersProperty, events_bus);
             }
 
+            // DCA 1-16 and mute groups 1-8 of this strip. Group_Bool_Btn_Click reads the Tag as
+            // "D_n" / "M_n" and the button from the click's event args, so no parameter is set.
+            for (var cnt = 0; cnt < 24; cnt++)
+            {
+                bool Is_DCA = cnt < 16;
+                int Group = Is_DCA ? cnt : cnt - 16;
+                Button_bool group_btn = new Button_bool();
+                group_btn.Tag = (Is_DCA ? "D_" : "M_") + Group;
+                group_btn.FontSize = 8;
+                group_btn.Content = (Is_DCA ? "DCA" : "MUTE") + (Group + 1);
+                group_btn.Margin = new Thickness(3, 1, 3, 1);
+                BindingOperations.SetBinding(group_btn, Button_bool.Is_PressProperty, new Binding((Is_DCA ? "DCAGroup_Is_DCA[" : "MuteGroup_Is_Mute[") + Group + "]") { Mode = BindingMode.OneWay });
+                if (Is_DCA) BindingOperations.SetBinding(group_btn, VisibilityProperty, new Binding("DCA_Visibilities[" + Group + "]"));
+                DCA_Mute_Group_Grid.Children.Add(group_btn);
+
+                EventCommand group_Command = new EventCommand();
+                BindingOperations.SetBinding(group_Command, EventCommand.CommandProperty, new Binding("Group_Bool_Btn_ChangeCommand"));
+                EventTriggerCollection events_group = new EventTriggerCollection();
+                events_group.Add(new System.Windows.Interactivity.EventTrigger());
+                events_group[0].EventName = "Click_Change";
+                events_group[0].Actions.Add(group_Command);
+                group_btn.SetValue(UIBehaviors.AttachedTriggersProperty, events_group);
+            }
+
             // Device changes come through DM_Messenger_Comm and language changes through
             // Messenger_Comm, so both registrations are needed.
             Library_For_All.Communication_Class.Messenger.DM_Messenger_Comm.Register("Device_Type_Change", new Action(Device_Type_Change));

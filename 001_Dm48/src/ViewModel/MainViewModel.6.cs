@@ -99,6 +99,8 @@ namespace Dm48.ViewModel
             if (Num == 0)
             {
                 int Appid = Rec_Data[16] * 256 + Rec_Data[17];
+                // As in the announcement (Udp_broadcast_Data_Handler), Appid 0 is the 50 model.
+                if (Appid == 0) Appid = 50;
                 if (Appid != Current_Dev.Appid)
                 {
                     Console.WriteLine("设定块 Appid {0} 与当前设备 {1} 不符", Appid, Current_Dev.Appid);
@@ -342,7 +344,11 @@ namespace Dm48.ViewModel
                     Messenger.DM_Messenger_Comm.Notify("Refresh_User_Layer_Win");
                     break;
                 case CMD_USER_KEY:
-                    if (ch < System_ViewModel.VM.User_Key_Datas.Count) System_ViewModel.VM.User_Key_Datas[ch].Key_Str = Name_Of(BS, 13, 8);
+                    if (ch >= System_ViewModel.VM.User_Key_Datas.Count || BS.Length < 32) return;
+                    Current_Dev.KEY_ITEM[ch] = BS[13];
+                    Current_Dev.KEY_DES[ch] = BS[14];
+                    System_ViewModel.VM.User_Key_Datas[ch].Key_Str = Name_Of(BS, 15, 16);
+                    System_ViewModel.VM.System_Page_Refresh();
                     break;
                 case CMD_EFFECT_PARAM:
                     if (BS.Length < 16) return;
@@ -406,6 +412,7 @@ namespace Dm48.ViewModel
                 case CMD_COPY_CHANNEL:
                 case CMD_EFFECT_DEFAULT:
                 case CMD_BUS_MIX_ALL:
+                case CMD_AUTO_MIX_CLEAR:
                     SD.Read_Device_Set();
                     break;
                 case CMD_CHANNEL_PRESET_DATA:

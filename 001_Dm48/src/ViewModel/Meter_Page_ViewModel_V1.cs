@@ -238,7 +238,7 @@ namespace Dm48.ViewModel
                 {
                     Channel_Page_ViewModel C = D.Get_Channel_Data_By_Dev_Num(ch);
                     if (C == null) continue;
-                    C.Channel_Meter = BS[Index];
+                    C.Channel_Meter = C.Channel_Meter1 = BS[Index];
                     C.Channel_GRMeter = BS[Index + 1];
                     C.Is_GATE_B_ON = BS[Index + 2] != 0;
                 }
@@ -246,6 +246,12 @@ namespace Dm48.ViewModel
                 for (int i = 0; i < 4; i++) D.Another_Meter[i] = BS[Index++];
                 for (int i = 0; i < 2; i++) D.GR_Another_Meter[i] = BS[Index++];
                 for (int i = 0; i < 2; i++) D.MainLR_Gate_On[i] = BS[Index++] != 0;
+                // The faders of the TB/OSC strip (TB, OSC) and the main strip (L, R) show the device part.
+                D.TB_CPV.Channel_Meter = D.Another_Meter[0];
+                D.TB_CPV.Channel_Meter1 = D.Another_Meter[1];
+                D.Main_CPV.Channel_Meter = D.Another_Meter[2];
+                D.Main_CPV.Channel_Meter1 = D.Another_Meter[3];
+                D.Main_CPV.Channel_GRMeter = System.Math.Max(D.GR_Another_Meter[0], D.GR_Another_Meter[1]);
             });
         }
     }
