@@ -34,7 +34,7 @@ namespace MixerStandIn
             State = new Mixer_State(Appid, Name ?? ("STAND-IN " + Appid));
         }
 
-        /// <summary> Starts listening, announcing (once a second) and sending meters to connected programs (every 100 ms) </summary>
+        /// <summary> Starts listening, announcing (four times a second, so the program's one-second listen after Refresh always hears it) and sending meters to connected programs (every 100 ms) </summary>
         public void Start()
         {
             Running = true;
@@ -42,7 +42,7 @@ namespace MixerStandIn
             Listener.Start();
             new Thread(Accept_Loop) { IsBackground = true, Name = "MixerStandIn accept" }.Start();
             Udp = new UdpClient(new IPEndPoint(IP, 0));
-            Announce_Timer = new Timer(_ => Announce(), null, 0, 1000);
+            Announce_Timer = new Timer(_ => Announce(), null, 0, 250);
             Meter_Timer = new Timer(_ => { byte[] M; lock (State_Lock) M = State.Meter(); Report(M); }, null, 100, 100);
         }
 
