@@ -24,6 +24,8 @@ namespace MixerStandIn
         public int Version = 310;
         public int Sampling_Rate = 0;
         public int Page, Page_A, Page_B, Current_Channel;
+        /// <summary> The GEQ chosen on the GEQ page (page 3) and the effect unit of the last effect frame: what GEQ and effect presets act on </summary>
+        public int Current_GEQ, Current_Effect;
 
         public readonly Channel_Layout Layout;
         /// <summary> Device channel numbers, as the program's Device numbers its strips </summary>
@@ -81,11 +83,16 @@ namespace MixerStandIn
                     C["EQ" + b + "_G"] = EQ_Flat;
                 }
                 C["EQ1_F"] = 480;
+                // Compressor threshold at the top of its 113 steps (-50..+6 dB, User_Ctrl.EXGATE_COMP_P), above any gate threshold.
+                C["Comp_Threshold"] = 112;
                 C["Colour"] = ch % 8;
-                // The main strip's right-side sends (28..35 on Appid 50, 16..21 on the others) are kept too.
-                if (ch == (IED ? 40 : 129)) for (int n = 16; n < 36; n++) C.TryAdd("Level_On" + n, 0);
+                // The main strip's right-side sends (28..35 on Appid 50, 16..21 on the others) are kept too,
+                // and the levels 16..21 the compact block has no place for.
+                if (ch == (IED ? 40 : 129)) for (int n = 16; n < 36; n++) { C.TryAdd("Level_On" + n, 0); if (n < 22) C.TryAdd("Level" + n, 0); }
                 Channels[ch] = C;
             }
+            // Every user layer slot empty.
+            Array.Fill(User_Layer, 0xFF);
             Effect_Type = new int[IED ? 2 : 4];
             GEQ = new int[Compact ? 4 : 8][];
             for (int i = 0; i < GEQ.Length; i++)
@@ -150,6 +157,12 @@ namespace MixerStandIn
             }
         }
 
+        /// <summary> Pack's reverse: two flags a byte from BS[At], the low nibble first </summary>
+        private static void Unpack(bool[] Flags, byte[] BS, int At)
+        {
+            for (int i = 0; i < Flags.Length && At + i / 2 < BS.Length - 1; i++) Flags[i] = (i % 2 == 0 ? BS[At + i / 2] & 0xf : BS[At + i / 2] >> 4) != 0;
+        }
+
         /// <summary> One channel block, fields at the offsets the program's decoder reads </summary>
         public byte[] Channel_Block(int ch, int Block_Num)
         {
@@ -196,19 +209,12 @@ namespace MixerStandIn
         {
             List<KeyValuePair<byte, List<byte>>> Blocks = new List<KeyValuePair<byte, List<byte>>>();
             List<byte[]> Frames = new List<byte[]>();
-            int Channel_Blocks = Channel_Numbers.Length - (Compact ? 2 : 0);
             int Total = 1 + Channel_Numbers.Length + Effect_Type.Length + 6;
             int n = 0;
             Frames.Add(Send_Datas.Build_Block(Send_Datas.Source_Device, Send_Datas.CMD_SETTING_BLOCK, n++, Send_Datas.BLOCK_FIRST,
                 new byte[] { (byte)(Total >> 8), (byte)Total, (byte)(Appid >> 8), (byte)Appid, (byte)(Devid >> 8), (byte)Devid }));
             for (int i = 0; i < Channel_Blocks; i++) Frames.Add(Channel_Block(Channel_Numbers[i], n++));
-            for (int i = 0; i < Effect_Type.Length; i++)
-            {
-                List<byte> P = new List<byte> { (byte)(Effect_Type[i] + 1) };
-                for (int p = 0; p < 144; p++) P.Add(Other(Send_Datas.CMD_EFFECT_PARAM, i * 256 + p));
-                P.Add(Other(Send_Datas.CMD_EFFECT_ON, i * 256));
-                Frames.Add(Send_Datas.Build_Block(Send_Datas.Source_Device, Send_Datas.CMD_SETTING_BLOCK, n++, Send_Datas.BLOCK_EFFECT, P));
-            }
+            for (int i = 0; i < Effect_Type.Length; i++) Frames.Add(Send_Datas.Build_Block(Send_Datas.Source_Device, Send_Datas.CMD_SETTING_BLOCK, n++, Send_Datas.BLOCK_EFFECT, Effect_Data(i)));
             List<byte> G = new List<byte>();
             for (int i = 0; i < GEQ.Length; i++)
             {
@@ -244,6 +250,18 @@ namespace MixerStandIn
             Frames.Add(Send_Datas.Build_Block(Send_Datas.Source_Device, Send_Datas.CMD_SETTING_BLOCK, n++, Send_Datas.BLOCK_SYSTEM, System_Data()));
             for (int i = Channel_Blocks; i < Channel_Numbers.Length; i++) Frames.Add(Channel_Block(Channel_Numbers[i], n++));
             return Frames;
+        }
+
+        /// <summary> Channel blocks before the effect blocks (the last two come after the system block on Appid 114/127) </summary>
+        private int Channel_Blocks => Channel_Numbers.Length - (Compact ? 2 : 0);
+
+        /// <summary> Effect block: type + 1, the 12 x 12 parameters (type x 12 + parameter), on </summary>
+        private List<byte> Effect_Data(int Unit)
+        {
+            List<byte> P = new List<byte> { (byte)(Effect_Type[Unit] + 1) };
+            for (int p = 0; p < 144; p++) P.Add(Other(Send_Datas.CMD_EFFECT_PARAM, Unit * 256 + p));
+            P.Add(Other(Send_Datas.CMD_EFFECT_ON, Unit * 256));
+            return P;
         }
 
         /// <summary> Layer block: 4 x 16 layer slots, 2 safe-mode bytes per channel, others at 234, safe-mode flag </summary>
@@ -384,7 +402,8 @@ namespace MixerStandIn
 
         private int Width_Of(string Field)
         {
-            return Layout.Fields.TryGetValue(Field, out int[] F) ? F[1] : 1;
+            // A kept send the compact block has no place for has its width in the full block.
+            return Layout.Fields.TryGetValue(Field, out int[] F) || Channel_Layout.Full.Fields.TryGetValue(Field, out F) ? F[1] : 1;
         }
 
         private byte[] Channel_Echo(int Code, int ch, int Sub, string Field)
@@ -405,6 +424,7 @@ namespace MixerStandIn
             int ch = Payload > 0 ? BS[11] : 0;
             int Sub = Payload > 1 ? BS[12] : 0;
             bool Is_Channel = Channels.ContainsKey(ch);
+            if (Code >> 8 == Send_Datas.CMD_EFFECT_PARAM >> 8 && ch < Effect_Type.Length) Current_Effect = ch;
             if (Channel_Fields.ContainsKey(Code) && Is_Channel && Payload >= 3)
             {
                 string Field = Channel_Fields[Code];
@@ -425,6 +445,7 @@ namespace MixerStandIn
                     break;
                 case Send_Datas.CMD_PAGE_CHANGE:
                     Page = ch; Page_A = Sub; Page_B = Payload > 2 ? BS[13] : 0;
+                    if (Page == 3) Current_GEQ = Page_A;
                     Out.Add(Frame(Code, Page, Page_A, Page_B));
                     break;
                 case Send_Datas.CMD_BASE_PAGE:
@@ -534,8 +555,7 @@ namespace MixerStandIn
                 case Send_Datas.CMD_MUTE_GROUP_DATAS:
                     bool[][] All = Code == Send_Datas.CMD_DCA_DATAS ? DCA_Member : Mute_Group_Member;
                     if (ch >= All.Length) break;
-                    for (int i = 0; i < All[ch].Length && 13 + i / 2 < BS.Length - 1; i++)
-                        All[ch][i] = ((i % 2 == 0 ? BS[13 + i / 2] & 0xf : BS[13 + i / 2] >> 4)) != 0;
+                    Unpack(All[ch], BS, 13);
                     List<byte> Packed = new List<byte>();
                     Pack(Packed, All[ch]);
                     Out.Add(Frame(Code, ch, 0, Packed.ToArray()));
@@ -582,22 +602,22 @@ namespace MixerStandIn
                     Out.Add(Frame(Code, 0, 0, Layer));
                     break;
                 case Send_Datas.CMD_COPY_CHANNEL:
-                    // [11] source, one byte per target channel from [13].
+                    // [11] source, [12] the parts (bit i: Copy_Parts[i]), one byte per target channel from [13].
                     if (!Is_Channel) break;
                     for (int i = 0; 13 + i < BS.Length - 1; i++)
                     {
-                        if (BS[13 + i] != 0 && Channels.ContainsKey(i) && i != ch) Channels[i] = new Dictionary<string, int>(Channels[ch]);
+                        if (BS[13 + i] != 0 && Channels.ContainsKey(i) && i != ch) Copy_Fields(Channels[ch], Channels[i], Sub);
                     }
                     Out.Add(Frame(Code, ch));
                     break;
                 case Send_Datas.CMD_BUS_MIX_ALL:
-                    // On the bus of the bus mixer page (page 4, [12] the bus): 0 pre/post, 1 gains to 0 dB, 2 on (0) / off (1).
+                    // On the sends the bus mixer page shows (page 4, [12] its entry): 0 pre/post, 1 gains to 0 dB, 2 on (0) / off (1).
                     string[] Bus_Fields = { "Post", "Level", "Level_On" };
                     if (ch > 2) break;
                     int Bus_Value = ch == 0 ? BS[13] : ch == 1 ? Gain_0dB : (BS[13] == 0 ? 1 : 0);
-                    foreach (Dictionary<string, int> C in Channels.Values)
+                    foreach (KeyValuePair<int, Dictionary<string, int>> C in Channels)
                     {
-                        if (C.ContainsKey(Bus_Fields[ch] + Page_A)) C[Bus_Fields[ch] + Page_A] = Bus_Value;
+                        foreach (string F in Bus_Mix_Fields(C.Key, Bus_Fields[ch])) if (C.Value.ContainsKey(F)) C.Value[F] = Bus_Value;
                     }
                     Out.Add(Frame(Code, ch, 0, BS[13]));
                     break;
@@ -634,14 +654,11 @@ namespace MixerStandIn
                     // [11] type, [12] index, [13..28] name; an empty name deletes.
                     string Preset_Name = Encoding.GetEncoding("gb2312").GetString(BS, 13, 16).TrimEnd('\0', ' ');
                     if (Preset_Name.Length == 0) Presets.Remove(ch * 256 + Sub);
-                    else Presets[ch * 256 + Sub] = Snapshot();
+                    else Presets[ch * 256 + Sub] = Preset(ch);
                     Out.Add(Frame(Code, ch, Sub, Name_Bytes(Preset_Name, 16)));
                     break;
                 case Send_Datas.CMD_PRESET_LOAD:
-                    if (Presets.ContainsKey(ch * 256 + Sub))
-                    {
-                        foreach (KeyValuePair<int, Dictionary<string, int>> C in Presets[ch * 256 + Sub]) Channels[C.Key] = new Dictionary<string, int>(C.Value);
-                    }
+                    if (Presets.ContainsKey(ch * 256 + Sub)) Presets[ch * 256 + Sub]();
                     Out.Add(Frame(Code, ch, Sub));
                     break;
                 case Send_Datas.CMD_EFFECT_DEFAULT:
@@ -665,14 +682,75 @@ namespace MixerStandIn
             return Out;
         }
 
-        /// <summary> Saved presets: (type, index) -> copy of every channel </summary>
-        private readonly Dictionary<int, Dictionary<int, Dictionary<string, int>>> Presets = new Dictionary<int, Dictionary<int, Dictionary<string, int>>>();
+        /// <summary> Saved presets: (type, index) -> what puts the preset back </summary>
+        private readonly Dictionary<int, Action> Presets = new Dictionary<int, Action>();
 
-        private Dictionary<int, Dictionary<string, int>> Snapshot()
+        /// <summary>
+        /// What a preset of Type (Preset_Page_ViewModel: 0 channel, 1 GEQ, 2 effect, 3 scene) keeps, as what
+        /// loads it: the selected channel's settings onto the selected channel, the GEQ page's GEQ, the
+        /// current effect unit, or all the settings dump holds.
+        /// </summary>
+        private Action Preset(int Type)
         {
-            Dictionary<int, Dictionary<string, int>> S = new Dictionary<int, Dictionary<string, int>>();
-            foreach (KeyValuePair<int, Dictionary<string, int>> C in Channels) S[C.Key] = new Dictionary<string, int>(C.Value);
-            return S;
+            if (Type == 0)
+            {
+                Dictionary<string, int> C = new Dictionary<string, int>(Channels[Current_Channel]);
+                return () => Copy_Fields(C, Channels[Current_Channel], 0xff);
+            }
+            if (Type == 1)
+            {
+                int[] G = (int[])GEQ[Current_GEQ].Clone();
+                return () => G.CopyTo(GEQ[Current_GEQ], 0);
+            }
+            if (Type == 2)
+            {
+                List<byte> E = Effect_Data(Current_Effect);
+                return () => Effect_Write(Current_Effect, E, 0);
+            }
+            List<byte[]> Scene = Settings_Dump();
+            return () => Scene.ForEach(Setting_Write);
+        }
+
+        /// <summary>
+        /// The parts of a channel copy (the preset page's Part 1..8 = bits 0..7 of [12]) by field name start,
+        /// in the channel page's order: fader, input, inserts and FBC, gate, compressor and side chain, EQ,
+        /// sends, colour.
+        /// </summary>
+        private static readonly string[][] Copy_Parts =
+        {
+            new[] { "Gain", "Mute", "Solo", "Pan", "Main" }, new[] { "Phase", "PreAmp", "V48", "Delay", "Link" }, new[] { "Ins", "FBC" },
+            new[] { "Gate" }, new[] { "Comp", "SC" }, new[] { "EQ" }, new[] { "Level", "Post", "Bus" }, new[] { "Colour" },
+        };
+
+        /// <summary> Copies the fields of the chosen parts (bit i: Copy_Parts[i]) that the target keeps </summary>
+        private static void Copy_Fields(Dictionary<string, int> From, Dictionary<string, int> To, int Parts)
+        {
+            foreach (KeyValuePair<string, int> F in From)
+            {
+                int Part = Array.FindIndex(Copy_Parts, P => Array.Exists(P, S => F.Key.StartsWith(S)));
+                if (Part >= 0 && (Parts >> Part & 1) != 0 && To.ContainsKey(F.Key)) To[F.Key] = F.Value;
+            }
+        }
+
+        /// <summary>
+        /// The fields (Field + send row) the bus mixer page shows on strip ch for its entry Page_A, as
+        /// BusMixer_Page_ViewModel.BUSMixer_Page_Refresh picks them. Appid 50: BUS1-16, FX1-4 (rows 0-19 of
+        /// 0-47 and 64-67), MTX1-8 (rows 20-27 of 48-63 and of the main strip, with its row + 8), MAIN (28);
+        /// the others: FX1-2 (rows 8-9 of 0-23), BUS1-8 (rows 0-7 of 0-25), MTX1-6 (rows 10-15 of 26-33 and
+        /// of the main strip, with its row + 6), MAIN (16). MAIN switches the main assigns of 0-67 / 0-33.
+        /// </summary>
+        private IEnumerable<string> Bus_Mix_Fields(int ch, string Field)
+        {
+            int MTX = IED ? 10 : 20, Main = IED ? 40 : 129;
+            if (Page_A >= (IED ? 16 : 28))
+            {
+                if (Field == "Level_On" && ch < (IED ? 34 : 68)) yield return "Main";
+                yield break;
+            }
+            int Row = !IED || Page_A >= MTX ? Page_A : Page_A < 2 ? Page_A + 8 : Page_A - 2;
+            if (Page_A < MTX ? (IED ? ch < (Page_A < 2 ? 24 : 26) : ch < 48 || (ch >= 64 && ch < 68)) : (IED ? ch >= 26 && ch < 34 : ch >= 48 && ch < 64) || ch == Main)
+                yield return Field + Row;
+            if (Page_A >= MTX && ch == Main) yield return Field + (Row + (IED ? 6 : 8));
         }
 
         private void Store(int Code, int Key, byte[] V)
@@ -709,10 +787,103 @@ namespace MixerStandIn
             return Frame(Send_Datas.CMD_FADER_GAIN, ch, Get(ch, "Colour"), G >> 8, G & 0xff);
         }
 
-        /// <summary> An uploaded settings file: channel blocks are read back into the channel state </summary>
+        /// <summary>
+        /// An uploaded settings file (Send_Datas.Send_All_Device_Setting: the blocks Return_Device_Bytes
+        /// encoded from the program's model, in the dump's layout) read back into the state; an effect
+        /// block's unit follows from its block number. Block 0 and the mixer's own Devid, MAC, version and
+        /// name are not taken.
+        /// </summary>
         private void Setting_Write(byte[] BS)
         {
-            if (BS.Length <= Send_Datas.Block_Data_Index || BS[13] != Send_Datas.BLOCK_CHANNEL || BS.Length != Layout.Frame_Length) return;
+            int At = Send_Datas.Block_Data_Index;
+            switch (BS.Length > At ? BS[13] : -1)
+            {
+                case Send_Datas.BLOCK_CHANNEL:
+                    Channel_Write(BS);
+                    break;
+                case Send_Datas.BLOCK_EFFECT:
+                    Effect_Write(BS[11] * 256 + BS[12] - 1 - Channel_Blocks, BS, At);
+                    break;
+                case Send_Datas.BLOCK_GEQ:
+                    for (int i = 0; i < GEQ.Length; i++) Array.Copy(BS, At + i * 33, GEQ[i], 0, 31);
+                    break;
+                case Send_Datas.BLOCK_MUTE_GROUP:
+                    for (int i = 0; i < 8; i++)
+                    {
+                        int G = At + i * (9 + Mute_Group_Member[i].Length / 2);
+                        Mute_Group_On[i] = BS[G] != 0;
+                        Mute_Group_Name[i] = Encoding.GetEncoding("gb2312").GetString(BS, G + 1, 8).TrimEnd('\0', ' ');
+                        Unpack(Mute_Group_Member[i], BS, G + 9);
+                    }
+                    break;
+                case Send_Datas.BLOCK_DCA:
+                    for (int i = 0; i < DCA_Name.Length; i++)
+                    {
+                        int G = At + i * (13 + DCA_Member[i].Length / 2), M = G + 8 + DCA_Member[i].Length / 2;
+                        DCA_Name[i] = Encoding.GetEncoding("gb2312").GetString(BS, G, 8).TrimEnd('\0', ' ');
+                        Unpack(DCA_Member[i], BS, G + 8);
+                        DCA_Colour[i] = BS[M];
+                        DCA_Gain[i] = BS[M + 1] * 256 + BS[M + 2];
+                        DCA_Mute[i] = BS[M + 3] != 0;
+                        DCA_Solo[i] = BS[M + 4] != 0;
+                    }
+                    break;
+                case Send_Datas.BLOCK_PATCH:
+                    foreach (int[] T in Patch) for (int i = 0; i < T.Length; i++) T[i] = BS[At++];
+                    break;
+                case Send_Datas.BLOCK_LAYER:
+                    for (int i = 0; i < 64; i++) User_Layer[i] = BS[At + i];
+                    for (int Row = 0; Row < Safe_Rows; Row++) Store(Send_Datas.CMD_SAFE_MODE, Row * 256, new[] { BS[At + 64 + Row * 2], BS[At + 65 + Row * 2] });
+                    Safe_Others = BS[234] | (BS[235] << 8);
+                    Safe_Mode_On = BS[236] != 0;
+                    break;
+                case Send_Datas.BLOCK_SYSTEM:
+                    System_Write(BS);
+                    break;
+            }
+        }
+
+        /// <summary> One effect unit from its block data at D[At] (Effect_Data's layout) </summary>
+        private void Effect_Write(int Unit, IList<byte> D, int At)
+        {
+            Effect_Type[Unit] = D[At] - 1;
+            for (int p = 0; p < 144; p++) Store(Send_Datas.CMD_EFFECT_PARAM, Unit * 256 + p, new[] { D[At + 1 + p] });
+            Store(Send_Datas.CMD_EFFECT_ON, Unit * 256, new[] { D[At + 145] });
+        }
+
+        /// <summary> Count one-byte settings of Code from BS[At], keys (First + i) * 256 as Apply keeps them </summary>
+        private void Store_Run(int Code, int First, byte[] BS, int At, int Count)
+        {
+            for (int i = 0; i < Count; i++) Store(Code, (First + i) * 256, new[] { BS[At + i] });
+        }
+
+        /// <summary> The system block's settings, at the offsets System_Data writes them (Solo PFL at P) </summary>
+        private void System_Write(byte[] BS)
+        {
+            int P = IED ? 162 : 163;
+            Sampling_Rate = BS[14];
+            Store_Run(Send_Datas.CMD_PANEL_SETUP, 0, BS, 30, 7);
+            Store_Run(Send_Datas.CMD_AUDIO_SETUP, 0, BS, 76, IED ? 7 : 12);
+            Store_Run(Send_Datas.CMD_OSC_FREQ, 0, BS, 124, 1);
+            // Level, then the frequency after the name (its low byte lies under the duck bytes on Appid 50).
+            Store(Send_Datas.CMD_OSC_LEVEL_FREQ, 0, new[] { BS[125], BS[126], BS[P + 164], IED ? BS[P + 165] : Other(Send_Datas.CMD_OSC_LEVEL_FREQ, 0, 3) });
+            Store_Run(Send_Datas.CMD_MAIN_L_OR_R, 0, BS, 135, 1);
+            if (IED) Store_Run(Send_Datas.CMD_DUCK_SETUP, 2, BS, 147, 2);
+            Store_Run(Send_Datas.CMD_EFFECT_LINK, 0, BS, IED ? 149 : 147, Effect_Type.Length);
+            Store_Run(Send_Datas.CMD_SOLO_PFL, 0, BS, P, 1);
+            Store_Run(Send_Datas.CMD_AUTO_MIX_SETUP, 0, BS, P + 1, 17);
+            Store_Run(Send_Datas.CMD_AUTO_MIX_TIME, 0, BS, P + 18, 1);
+            for (int k = 0; k < 4; k++)
+                for (int i = 0; i < 32; i++) Store(k % 2 == 0 ? Send_Datas.CMD_DIGITAL_GAIN : Send_Datas.CMD_DIGITAL_ON, i * 256 + k / 2, new[] { BS[P + 19 + k * 32 + i] });
+            for (int i = 0; i < 48; i++) Store(Send_Datas.CMD_DUCK_SELECT, i * 256, new[] { (byte)(i % 2 == 0 ? BS[328 + i / 2] & 15 : BS[328 + i / 2] >> 4) });
+            Store_Run(Send_Datas.CMD_DUCK_SETUP, 0, BS, 352, 2);
+            Store_Run(Send_Datas.CMD_DUCK_ON, 0, BS, 354, 1);
+        }
+
+        /// <summary> A channel block read back into the channel state </summary>
+        private void Channel_Write(byte[] BS)
+        {
+            if (BS.Length != Layout.Frame_Length) return;
             int ch = BS[Send_Datas.Block_Data_Index];
             if (!Channels.ContainsKey(ch)) return;
             foreach (KeyValuePair<string, int[]> F in Layout.Fields)
