@@ -876,6 +876,7 @@ namespace MixerStandIn
             Sampling_Rate = BS[14];
             Store_Run(Send_Datas.CMD_PANEL_SETUP, 0, BS, 30, 7);
             Store_Run(Send_Datas.CMD_AUDIO_SETUP, 0, BS, 76, IED ? 7 : 12);
+            for (int i = 0; i < 16; i++) Store(Send_Datas.CMD_USER_KEY, i * 256, new[] { BS[92 + i], BS[108 + i] });
             Store_Run(Send_Datas.CMD_OSC_FREQ, 0, BS, 124, 1);
             // Level, then the frequency after the name (its low byte lies under the duck bytes on Appid 50).
             Store(Send_Datas.CMD_OSC_LEVEL_FREQ, 0, new[] { BS[125], BS[126], BS[P + 164], IED ? BS[P + 165] : Other(Send_Datas.CMD_OSC_LEVEL_FREQ, 0, 3) });
