@@ -747,7 +747,7 @@ namespace MixerStandIn
         /// <summary>
         /// The fields (Field + send row) the bus mixer page shows on strip ch for its entry Page_A, as
         /// BusMixer_Page_ViewModel.BUSMixer_Page_Refresh picks them. Appid 50: BUS1-16, FX1-4 (rows 0-19 of
-        /// 0-47 and 64-67), MTX1-8 (rows 20-27 of 48-63 and of the main strip, with its row + 8), MAIN (28);
+        /// 0-47, and BUS also of 64-67), MTX1-8 (rows 20-27 of 48-63 and of the main strip, with its row + 8), MAIN (28);
         /// the others: FX1-2 (rows 8-9 of 0-23), BUS1-8 (rows 0-7 of 0-25), MTX1-6 (rows 10-15 of 26-33 and
         /// of the main strip, with its row + 6), MAIN (16). MAIN switches the main assigns of 0-67 / 0-33.
         /// </summary>
@@ -760,7 +760,7 @@ namespace MixerStandIn
                 yield break;
             }
             int Row = !IED || Page_A >= MTX ? Page_A : Page_A < 2 ? Page_A + 8 : Page_A - 2;
-            if (Page_A < MTX ? (IED ? ch < (Page_A < 2 ? 24 : 26) : ch < 48 || (ch >= 64 && ch < 68)) : (IED ? ch >= 26 && ch < 34 : ch >= 48 && ch < 64) || ch == Main)
+            if (Page_A < MTX ? (IED ? ch < (Page_A < 2 ? 24 : 26) : ch < 48 || (Page_A < 16 && ch >= 64 && ch < 68)) : (IED ? ch >= 26 && ch < 34 : ch >= 48 && ch < 64) || ch == Main)
                 yield return Field + Row;
             if (Page_A >= MTX && ch == Main) yield return Field + (Row + (IED ? 6 : 8));
         }
