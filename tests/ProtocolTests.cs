@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Net;
-using System.Net.Sockets;
 using Dm48.Bean;
 using Library_For_All;
 using MixerStandIn;
@@ -12,7 +11,7 @@ using static Library_For_All.Communication_Class;
 namespace Tests
 {
     /// <summary>
-    /// The program's link classes (Udp_Broadcast, TCP_Comm_Client, Send_Datas) against the
+    /// The program's link classes (TCP_Comm_Client, Send_Datas) against the
     /// stand-in mixer on 127.0.0.2. Runs one test at a time: Send_Datas.SD and TCPCC are static.
     /// </summary>
     public class ProtocolTests
