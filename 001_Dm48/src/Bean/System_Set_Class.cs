@@ -89,18 +89,18 @@ namespace Dm48.Bean
         /// <summary>
         /// Converts a combo index into a stored target index. For function 6 (Preset Recall in the
         /// default list) with fewer than 30 targets, and function 10 (Bus Send) with fewer than 28,
-        /// two entries are missing from the shown list. Positions past the gap are shifted down by
-        /// 2, e.g. shown index 22 under function 6 stores 20.
+        /// two entries are missing from the shown list. Positions past the gap are shifted up by
+        /// 2, e.g. shown index 20 under function 6 stores 22.
         /// </summary>
         public void Set_Key_Des_Select_Index(int Index)
         {
             if (Key_Item_Select_Index == 6 && Key_Select_Items1.Count < 30)
             {
-                Key_Des_Select_Index = Index > 19 ? Index - 2 : Index;
+                Key_Des_Select_Index = Index > 19 ? Index + 2 : Index;
             }
             else if (Key_Item_Select_Index == 10 && Key_Select_Items1.Count < 28)
             {
-                Key_Des_Select_Index = Index > 17 ? Index - 2 : Index;
+                Key_Des_Select_Index = Index > 17 ? Index + 2 : Index;
             }
             else
             {
@@ -115,11 +115,11 @@ namespace Dm48.Bean
             // setter, or indexes drift by 2 each round trip.
             if (Key_Item_Select_Index == 6 && Key_Select_Items1.Count < 30)
             {
-                return Key_Des_Select_Index > 19 ? Key_Des_Select_Index + 2 : Key_Des_Select_Index;
+                return Key_Des_Select_Index > 21 ? Key_Des_Select_Index - 2 : Key_Des_Select_Index;
             }
             else if (Key_Item_Select_Index == 10 && Key_Select_Items1.Count < 28)
             {
-                return Key_Des_Select_Index > 17 ? Key_Des_Select_Index + 2 : Key_Des_Select_Index;
+                return Key_Des_Select_Index > 19 ? Key_Des_Select_Index - 2 : Key_Des_Select_Index;
             }
             else
             {
