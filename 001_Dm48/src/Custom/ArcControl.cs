@@ -26,7 +26,7 @@ namespace Dm48.Custom {
 
 		public static readonly DependencyProperty ArcImgProperty;
 		static ArcControl(){
-			ArcImgProperty = DependencyProperty.Register("ArcImg", typeof(ImageSource), typeof(GainBar), 
+			ArcImgProperty = DependencyProperty.Register("ArcImg", typeof(ImageSource), typeof(ArcControl), 
 				new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, new PropertyChangedCallback(onArcImgChange)));
 			DefaultStyleKeyProperty.OverrideMetadata(typeof(ArcControl), new FrameworkPropertyMetadata(typeof(ArcControl)));
 		}
