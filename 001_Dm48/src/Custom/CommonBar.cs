@@ -11,7 +11,7 @@ namespace Dm48.Custom {
 
 		public static readonly DependencyProperty ImgProperty;
 		static CommonBar(){
-			ImgProperty = DependencyProperty.Register("Thumb", typeof(ImageSource), typeof(GainBar), 
+			ImgProperty = DependencyProperty.Register("Thumb", typeof(ImageSource), typeof(CommonBar), 
 				new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, new PropertyChangedCallback(onThumbChange)));
 			DefaultStyleKeyProperty.OverrideMetadata(typeof(CommonBar), new FrameworkPropertyMetadata(typeof(CommonBar)));
 		}
