@@ -41,7 +41,7 @@ namespace Dm48.Custom {
 		public static readonly DependencyProperty MaxNumProperty;
 		static CompMeter() {
 			MaxNumProperty = DependencyProperty.Register("Value", typeof(int),
-				typeof(CompMeter), new PropertyMetadata(0));
+				typeof(CompMeter), new FrameworkPropertyMetadata(0, FrameworkPropertyMetadataOptions.AffectsRender));
 			DefaultStyleKeyProperty.OverrideMetadata(typeof(CompMeter), new FrameworkPropertyMetadata(typeof(CompMeter)));
 		}
 		public int Value {
