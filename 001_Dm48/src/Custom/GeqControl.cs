@@ -59,9 +59,9 @@ namespace Dm48.Custom {
 		public static readonly DependencyProperty GeqThumbProperty;
 		public static readonly DependencyProperty GeqBgProperty;
 		static GeqControl() {
-			GeqThumbProperty = DependencyProperty.Register("GeqThumb", typeof(ImageSource), typeof(GainBar), 
+			GeqThumbProperty = DependencyProperty.Register("GeqThumb", typeof(ImageSource), typeof(GeqControl), 
 				new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, new PropertyChangedCallback(onGeqThumbChange)));
-			GeqBgProperty = DependencyProperty.Register("GeqBg", typeof(ImageSource), typeof(GainBar),
+			GeqBgProperty = DependencyProperty.Register("GeqBg", typeof(ImageSource), typeof(GeqControl),
 				new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, new PropertyChangedCallback(onGeqBgChange)));
 			DefaultStyleKeyProperty.OverrideMetadata(typeof(GeqControl), new FrameworkPropertyMetadata(typeof(GeqControl)));
 		}
