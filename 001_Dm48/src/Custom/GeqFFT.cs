@@ -153,6 +153,11 @@ namespace Dm48.Custom
             dc.DrawRectangle(bgBrush, pen, bgRect);
             dc.DrawRectangle(yellowBrush, pen, midLineRect);
 
+            if (textSize <= 0)
+            {
+                return;
+            }
+
 
             for (var i = 0; i < verText.Length; i++)
             {
