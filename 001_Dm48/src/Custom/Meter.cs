@@ -77,7 +77,7 @@ namespace Dm48.Custom
             var mView = obj as Meter;
             if (mView != null)
             {
-                mView.Pos = (int) args.NewValue;
+                mView.SetCurrentValue(PosProperty, (int) args.NewValue);
                 mView.InvalidateVisual();
             }
         }
@@ -125,7 +125,7 @@ namespace Dm48.Custom
             // rectangles, so both loops must use the same count.
             for (var i = 0; i < MaxNum; i++)
             {
-                dc.DrawRectangle(grayBrush, pen, blockRect[i]);
+                dc.DrawRectangle(i >= MaxNum - Pos ? greenBrush : grayBrush, pen, blockRect[i]);
             }
         }
 
