@@ -616,7 +616,7 @@ namespace Dm48.UserCtrl
             }
             else
             {
-                Gain_TB.Text = Const_P.Channel_Gain_STR[Show_Gain_Num];
+                Gain_TB.Text = Show_Gain_Num >= 0 ? Const_P.Channel_Gain_STR[Show_Gain_Num] : "";
             }
 
 
