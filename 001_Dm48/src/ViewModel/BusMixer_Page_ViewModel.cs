@@ -629,6 +629,7 @@ namespace Dm48.ViewModel
             // A rate change can swap in a list of a different length, so an index that no longer
             // fits is reset to 0 before the refresh.
             if (Channel_Num > Channel_Items.Count - 1 || Channel_Num < 0) Channel_Num = 0;
+            else Channel_Num = Channel_Num;
             BUSMixer_Page_Refresh();
         }
 
