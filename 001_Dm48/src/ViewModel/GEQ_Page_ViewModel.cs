@@ -156,27 +156,37 @@ namespace Dm48.ViewModel
                 {
                     // 4舞台
                     int[] stage = new int[4];
-                    // Unlike GEQ_Assign, every value of 4 or more maps to main here, so a matrix
-                    // assignment is reported with the main channel number.
+                    // As in GEQ_Assign, below 4 are buses, 4 is main, and 5 and above are
+                    // matrices.
                     if (MVM.Current_Dev.OUTPUT_GEQ1_2 < 4)
                     {
                         stage[0] = MVM.Current_Dev.Get_Channel_By_ChannelType_Num(Channel_Type.BUS, ((MVM.Current_Dev.OUTPUT_GEQ1_2 * 2) + 1)).Channel_Local;
                         stage[1] = MVM.Current_Dev.Get_Channel_By_ChannelType_Num(Channel_Type.BUS, (MVM.Current_Dev.OUTPUT_GEQ1_2 * 2) + 2).Channel_Local;
                     }
-                    else
+                    else if (MVM.Current_Dev.OUTPUT_GEQ1_2 < 5)
                     {
                         stage[0] = MVM.Current_Dev.Main_Channel_Num;
                         stage[1] = MVM.Current_Dev.Main_Channel_Num;
+                    }
+                    else
+                    {
+                        stage[0] = MVM.Current_Dev.Get_Channel_By_ChannelType_Num(Channel_Type.MTX, (((MVM.Current_Dev.OUTPUT_GEQ1_2 - 5) * 2) + 1)).Channel_Local;
+                        stage[1] = MVM.Current_Dev.Get_Channel_By_ChannelType_Num(Channel_Type.MTX, (((MVM.Current_Dev.OUTPUT_GEQ1_2 - 5) * 2) + 2)).Channel_Local;
                     }
                     if (MVM.Current_Dev.OUTPUT_GEQ3_4 < 4)
                     {
                         stage[2] = MVM.Current_Dev.Get_Channel_By_ChannelType_Num(Channel_Type.BUS, ((MVM.Current_Dev.OUTPUT_GEQ3_4 * 2) + 1)).Channel_Local;
                         stage[3] = MVM.Current_Dev.Get_Channel_By_ChannelType_Num(Channel_Type.BUS, (MVM.Current_Dev.OUTPUT_GEQ3_4 * 2) + 2).Channel_Local;
                     }
-                    else
+                    else if (MVM.Current_Dev.OUTPUT_GEQ3_4 < 5)
                     {
                         stage[2] = MVM.Current_Dev.Main_Channel_Num;
                         stage[3] = MVM.Current_Dev.Main_Channel_Num;
+                    }
+                    else
+                    {
+                        stage[2] = MVM.Current_Dev.Get_Channel_By_ChannelType_Num(Channel_Type.MTX, (((MVM.Current_Dev.OUTPUT_GEQ3_4 - 5) * 2) + 1)).Channel_Local;
+                        stage[3] = MVM.Current_Dev.Get_Channel_By_ChannelType_Num(Channel_Type.MTX, (((MVM.Current_Dev.OUTPUT_GEQ3_4 - 5) * 2) + 2)).Channel_Local;
                     }
                     r = stage[_GEQ_Select_Index];
                 }
@@ -296,18 +306,21 @@ namespace Dm48.ViewModel
             // thrown away, so the display rate does not follow the buffer rate.
             Show_RTA_T.Elapsed += (s,e) => 
             {
-                // While Hold is on, the last frame shown stays frozen and new frames keep queuing
+                // While Hold is on, the last frame shown stays frozen and new frames are discarded
                 // until Hold is released.
-                if (Hold_ON_OFF) return;
+                if (Hold_ON_OFF) { lock (LLP) LLP.Clear(); return; }
                 Dispatcher_BeginInvoke.Make_Action(() =>
                 {
                     
 
-                    if (LLP.Count > 0)
+                    lock (LLP)
                     {
-                        RTA_Data = LLP[LLP.Count - 1];
+                        if (LLP.Count > 0)
+                        {
+                            RTA_Data = LLP[LLP.Count - 1];
+                        }
+                        LLP.Clear();
                     }
-                    LLP.Clear();
                 });
             };
         }
@@ -365,7 +378,7 @@ namespace Dm48.ViewModel
 
             // This runs on the recording thread; the display timer takes only the newest frame and
             // clears the list on the dispatcher.
-            LLP.Add(dd);
+            lock (LLP) LLP.Add(dd);
         }
         private void Change_Sample_Rate()
         {
