@@ -349,7 +349,7 @@ namespace Dm48.ViewModel
                             }, Rec_06);
                             Rec_Sort_D.Clear();
                         }
-                        else if (Rec_Sort_D.Count >= length && Rec_Sort_D[length - 1] != 0x40)
+                        else if (Rec_Sort_D.Count >= length && (length == 0 || Rec_Sort_D[length - 1] != 0x40))
                         {
                             Rec_Sort_D.Clear();
                         }
