@@ -117,7 +117,7 @@ namespace Dm48.ViewModel
                         {
                             if (MVM.Current_Dev.Get_Channel_Data_By_Dev_Num(i).Channel_Type_Num > 2)
                             {
-                                Meter_DataContents[i] = null;
+                                Meter_DataContents[I - 1] = null;
                             }
                         }
                     }
