@@ -101,9 +101,13 @@ namespace Dm48.ViewModel
 
         public void Confirm(object obj)
         {
+            if (Net_Select_Index < 0 || Net_Select_Index >= IP_List.Count || Net_Select_Index >= IP_List_STR.Count)
+            {
+                return;
+            }
             Had_Select = true;
             // Binds the UDP broadcast to the chosen adapter's address on port 8000 for both ports.
-            // Net_Select_Index must point into IP_List, so an empty scan result throws here.
+            // Net_Select_Index must point into IP_List, so without a valid selection nothing happens.
             Library_For_All.Communication_Class.Udp_Broadcast.Udp_broadcast = new Library_For_All.Communication_Class.Udp_Broadcast(IP_List[Net_Select_Index].IPAddress.ToString(), 8000, 8000);
             Library_For_All.Communication_Class.Udp_Broadcast.Udp_broadcast.Begin_Receive();
             // obj is expected to be the Net_Select_Win passed as the command parameter. Any other
