@@ -665,7 +665,7 @@ namespace Dm48.Bean
         {
             Preset_Page_ViewModel PPVM = Preset_Page_ViewModel.PPVM;
             int Source = PPVM.Copy_Channel_Select;
-            if (Source > PPVM.Copy_Items.Count - 3 && Dev.SAMPLING_RATE == 1 && Dev.Appid == 0x32) Source += 2;
+            if (Source > 65 && Dev.SAMPLING_RATE == 1 && Dev.Appid == 0x32) Source += 2;
             int Parts = 0;
             for (int i = 0; i < PPVM.Copy_Type.Count; i++)
             {

@@ -457,6 +457,7 @@ namespace Dm48.ViewModel
                     }
                     else
                     {
+                        if (!Preset_Type_Select[3]) return;
                         string stra = openFileDlg.FileName;
                         System.IO.FileStream fStream = new System.IO.FileStream(stra, System.IO.FileMode.Open);
 
@@ -513,7 +514,7 @@ namespace Dm48.ViewModel
             bool Check_State = (string)btn.Tag == "0" ? true : false;
             for (int i = 0; i < Copy_Channels.Count; i++)
             {
-                if (Copy_Channel_Select > Copy_Items.Count - 3 && MVM.Current_Dev.SAMPLING_RATE == 1 && MVM.Current_Dev.Appid == 0x32)
+                if (Copy_Channel_Select > 65 && MVM.Current_Dev.SAMPLING_RATE == 1 && MVM.Current_Dev.Appid == 0x32)
                 {
                     if (Copy_Channel_Select + 2 == i)
                     {
@@ -547,7 +548,7 @@ namespace Dm48.ViewModel
         public void Copy_Channel_Change(object sender, System.Windows.RoutedEventArgs e)
         {
             if (Copy_Channel_Select < 0) return;
-            if (Copy_Channel_Select > Copy_Items.Count - 3 && MVM.Current_Dev.SAMPLING_RATE == 1 && MVM.Current_Dev.Appid == 0x32)
+            if (Copy_Channel_Select > 65 && MVM.Current_Dev.SAMPLING_RATE == 1 && MVM.Current_Dev.Appid == 0x32)
             {
                 Copy_Channels[Copy_Channel_Select + 2] = false;
                 for (int i = 0; i < Copy_Channels_Enable.Count; i++)
