@@ -13,6 +13,7 @@ namespace Library_For_All
         public void Init_Record(int Sample_Rate = 44100, int Bits = 16, int Channels = 2)
         {
             this.Record_Bits = Bits;
+            this.Record_Channels = Channels;
             this.Record = new WaveIn();
             this.Record.WaveFormat = new WaveFormat(Sample_Rate, Bits, Channels);    //分别是 采样率，比特数（位数），声道数   分辨率（精度）
             this.Record.DataAvailable += waveSource_DataAvailable;
@@ -20,6 +21,7 @@ namespace Library_For_All
 
         public WaveIn Record = null;//录音输入设备
         private int Record_Bits = 0;
+        private int Record_Channels = 2;
 
         private void waveSource_DataAvailable(object sender, WaveInEventArgs e)
         {
@@ -28,7 +30,9 @@ namespace Library_For_All
 
         public double[] Turn_Record_Datas(int BytesRecorded, byte[] Buffer)
         {
-            short[] AllChar = Enumerable.Range(0, BytesRecorded / 2).Select(i => BitConverter.ToInt16(Buffer, i * 2)).ToArray();//数据数组
+            short[] AllChar = Record_Bits == 8
+                ? Buffer.Take(BytesRecorded).Select(b => (short)((b - 128) << 8)).ToArray()
+                : Enumerable.Range(0, BytesRecorded / 2).Select(i => BitConverter.ToInt16(Buffer, i * 2)).ToArray();//数据数组
             float[] AllSamples = new float[AllChar.Length];//所有采样
 
             for (int i = 0; i < AllChar.Length; i++)//强转为float
@@ -38,8 +42,8 @@ namespace Library_For_All
 
             if (AllSamples.Length == 0) return null;
 
-            float[][] Channel_Samples = Enumerable.Range(0, 2).Select(channel => Enumerable.Range(0, AllSamples.Length / 2).Select(i => AllSamples[channel + i * 2]).ToArray()).ToArray();
-            float[] Average_Samples = Enumerable.Range(0, AllSamples.Length / 2).Select(index => Enumerable.Range(0, 2).Average(channel => Channel_Samples[channel][index])).ToArray();
+            float[][] Channel_Samples = Enumerable.Range(0, Record_Channels).Select(channel => Enumerable.Range(0, AllSamples.Length / Record_Channels).Select(i => AllSamples[channel + i * Record_Channels]).ToArray()).ToArray();
+            float[] Average_Samples = Enumerable.Range(0, AllSamples.Length / Record_Channels).Select(index => Enumerable.Range(0, Record_Channels).Average(channel => Channel_Samples[channel][index])).ToArray();
 
             float Fast_Power = (float)Math.Ceiling(Math.Log(Average_Samples.Length, 2));
             int NAudioFTLen = (int)Math.Pow(2, Fast_Power);
