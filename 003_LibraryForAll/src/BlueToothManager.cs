@@ -192,14 +192,15 @@ namespace Library_For_All
                     }
 
                     // Stopping and nulling the watcher allows the next Start_Search; every listed
-                    // device is then disposed and the list emptied.
+                    // device other than CurrentDevice is then disposed and the list emptied.
                     BluetoothWatcher.Stop();
                     BluetoothWatcher = null;
 
                     //销毁
                     for (int i = 0; i < DeviceList.Count; i++)
                     {
-                        DeviceList[i].Dispose();
+                        if (DeviceList[i] != CurrentDevice)
+                            DeviceList[i].Dispose();
                         DeviceList[i] = null;
                     }
                     DeviceList.Clear();
@@ -386,9 +387,8 @@ namespace Library_For_All
         #region 设定Notify属性
         public void SetNotifyOpteron(GattCharacteristic gattCharacteristic)
         {
-            // Equality, not a flag test: only a characteristic whose properties are exactly Notify
-            // gets subscribed; one with Notify plus other flags is skipped.
-            if (gattCharacteristic.CharacteristicProperties == GattCharacteristicProperties.Notify)
+            // Flag test: any characteristic whose properties include Notify gets subscribed.
+            if (gattCharacteristic.CharacteristicProperties.HasFlag(GattCharacteristicProperties.Notify))
             {
                 CurrentNotifyCharacteristic = gattCharacteristic;
                 CurrentNotifyCharacteristic.ProtectionLevel = GattProtectionLevel.Plain;
@@ -647,11 +647,11 @@ namespace Library_For_All
             // Write Device
             if (CurrentWriteCharacteristic != null)
             {
+                Is_Sending = true;
 
                 CurrentWriteCharacteristic.WriteValueWithResultAsync(CryptographicBuffer.CreateFromByteArray(data), GattWriteOption.WriteWithoutResponse).Completed = (asyncInfo, asyncStatus) =>
                 {
-                    // Is_Sending becomes true only in the completion callback, not when the write
-                    // is issued.
+                    // Is_Sending is set when the write is issued and stays true here.
                     Is_Sending = true;
                     if (asyncStatus == Windows.Foundation.AsyncStatus.Completed)
                     {
@@ -671,7 +671,17 @@ namespace Library_For_All
                     }
                     else if (asyncStatus == Windows.Foundation.AsyncStatus.Error)
                     {
-                        Console.WriteLine("Error  {0}", data[10].ToString("X2"));
+                        Console.WriteLine("Error  {0}", Console_Array(data));
+                        if (Send_Byte_List.Count > 0)
+                        {
+                            byte[] data_temp = Send_Byte_List[0];
+                            Send_Byte_List.RemoveAt(0);
+                            Write_Min(data_temp);
+                        }
+                        else
+                        {
+                            Is_Sending = false;
+                        }
                     }
 
                 };
