@@ -85,6 +85,10 @@ namespace Tests
             Assert.Equal(16, bytes.Length);
             Assert.Equal("调音台A", Byte_Str_Change.BytesToString(bytes, 16).Trim());
             Assert.Equal("AB  ", Byte_Str_Change.BytesToString(new byte[] { 65, 66, 0, 0, 67 }, 4));
+            byte[] cut = Byte_Str_Change.StringToBytes("A主持人麦克风扩声", 8);
+            Assert.Equal(8, cut.Length);
+            Assert.Equal("A主持人", Byte_Str_Change.BytesToString(cut, 8).Trim());
+            Assert.Equal("主持人麦", Byte_Str_Change.BytesToString(Byte_Str_Change.StringToBytes("主持人麦克风", 8), 8).Trim());
         }
     }
 }

@@ -43,13 +43,18 @@ namespace Library_For_All
             if (STR.Length > Len)
             {
                 New_STR1 = STR.Substring(0, Len);
-                temp_Byte = Encoding.GetEncoding("gb2312").GetBytes(New_STR1);
+                while (Encoding.GetEncoding("gb2312").GetByteCount(New_STR1) > Len)
+                    New_STR1 = New_STR1.Substring(0, New_STR1.Length - 1);
+                byte[] cut_Byte = Encoding.GetEncoding("gb2312").GetBytes(New_STR1);
+                Array.Copy(cut_Byte, 0, temp_Byte, 0, cut_Byte.Length);
 
             }
 
 
             if (!(STR.Length > Len))
             {
+                while (Encoding.GetEncoding("gb2312").GetByteCount(New_STR1) > Len)
+                    New_STR1 = New_STR1.Substring(0, New_STR1.Length - 1);
                 Array.Copy(Encoding.GetEncoding("gb2312").GetBytes(New_STR1), 0, temp_Byte, 0, Encoding.GetEncoding("gb2312").GetBytes(New_STR1).Length);
                 for (int i = Len - 1; i > -1; i--)
                 {
