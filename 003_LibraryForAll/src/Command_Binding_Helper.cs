@@ -101,7 +101,7 @@ namespace Library_For_All
         //ICommand要實作的方法
         public bool CanExecute(object parameter)
         {
-            return Func_Command == null ? true : Func_Command((T)parameter);
+            return Func_Command == null ? true : Func_Command(parameter == null ? default(T) : (T)parameter);
         }
 
         //ICommand要實作的方法
@@ -171,7 +171,7 @@ namespace Library_For_All
             }
 
             //判斷Command是否有值，而且可以執行的話
-            if (Command != null)
+            if (Command != null && Command.CanExecute(parameter))
             {
                 //執行Command且傳入參數
                 Command.Execute(parameter);
