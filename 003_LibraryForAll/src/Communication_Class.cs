@@ -422,10 +422,9 @@ namespace Library_For_All
                             {
                                 if (!_map_list[message].ContainsKey(int_mess))
                                 {
-                                    _map_list[message] = new Dictionary<int, List<WeakAction>>();
                                     _map_list[message][int_mess] = new List<WeakAction>();
-                                    _map_list[message][int_mess].Add(new WeakAction(target, method, actionType));
                                 }
+                                _map_list[message][int_mess].Add(new WeakAction(target, method, actionType));
                             }
                         }
                     }
@@ -1316,21 +1315,38 @@ namespace Library_For_All
                     // Rec_Buffer is shared by every client's receive. ClientSocket follows
                     // whichever client's data completed last, and Send(byte[]) goes to that
                     // client.
-                    ClientSocket = (Socket)Result.AsyncState;
-                    int Length = ClientSocket.EndReceive(Result);
+                    Socket Client = (Socket)Result.AsyncState;
+                    ClientSocket = Client;
+                    int Length = Client.EndReceive(Result);
                     byte[] Rec_Data = new byte[Length];
                     Array.Copy(Rec_Buffer, 0, Rec_Data, 0, Length);
 
                     if(Rec_Data_Handle != null)
                         Rec_Data_Handle(Rec_Data);
 
-                    ClientSocket.BeginReceive(Rec_Buffer, 0, Rec_Buffer.Length, SocketFlags.None,
-                                  new AsyncCallback(Rec_Data_Callback), ClientSocket);
+                    if (Length == 0)
+                    {
+                        Remove_Client(Client);
+                        return;
+                    }
+
+                    Client.BeginReceive(Rec_Buffer, 0, Rec_Buffer.Length, SocketFlags.None,
+                                  new AsyncCallback(Rec_Data_Callback), Client);
                 }
                 catch (Exception)
                 {
                     Console.WriteLine("Client Disconnected");
                 }
+            }
+
+            private void Remove_Client(Socket Client)
+            {
+                string Key = Client.RemoteEndPoint.ToString();
+                clientConnectionItems.Remove(Key);
+                Socket_IP.Remove(Key);
+                if (ClientSocket == Client)
+                    ClientSocket = null;
+                Client.Close();
             }
 
             void Get_ClientSocket(IAsyncResult Result)
@@ -1354,6 +1370,12 @@ namespace Library_For_All
 
             public void TCP_Close()
             {
+                foreach (var item in new List<Socket>(clientConnectionItems.Values))
+                {
+                    if (item != null)
+                        item.Close();
+                }
+
                 if(ClientSocket != null)
                 {
                     ClientSocket.Close();
@@ -1461,9 +1483,10 @@ namespace Library_For_All
                     System.Threading.Thread.Sleep(50);
 
                     task_data data = new task_data();
-                    // The count returned by Read is not used. The event always carries all 64
-                    // bytes, and bytes beyond those read stay zero.
-                    serialPort.Read(data.readBuffer, 0, data.readBuffer.Length);
+                    // The buffer is trimmed to the count returned by Read, so the event carries
+                    // only the bytes read.
+                    int Count = serialPort.Read(data.readBuffer, 0, data.readBuffer.Length);
+                    Array.Resize(ref data.readBuffer, Count);
 
                     if(is_rec_data)
                         Task.Factory.StartNew((t) =>
@@ -1603,7 +1626,16 @@ namespace Library_For_All
             private void OnResonse_Get(IAsyncResult asyncResult)
             {
                 WebRequest req = (WebRequest)asyncResult.AsyncState;
-                WebResponse res = req.EndGetResponse(asyncResult);
+                WebResponse res;
+                try
+                {
+                    res = req.EndGetResponse(asyncResult);
+                }
+                catch (Exception ex)
+                {
+                    System.Console.WriteLine(ex.ToString());
+                    return;
+                }
                 Stream str = res.GetResponseStream();
                 StreamReader sr = new StreamReader(str);
                 List<byte> Rec_Data = new List<byte>();
@@ -1637,7 +1669,16 @@ namespace Library_For_All
             private void OnResonse_Post(IAsyncResult asyncResult)
             {
                 WebRequest req = (WebRequest)asyncResult.AsyncState;
-                WebResponse res = req.EndGetResponse(asyncResult);
+                WebResponse res;
+                try
+                {
+                    res = req.EndGetResponse(asyncResult);
+                }
+                catch (Exception ex)
+                {
+                    System.Console.WriteLine(ex.ToString());
+                    return;
+                }
                 Stream str = res.GetResponseStream();
                 StreamReader sr = new StreamReader(str);
                 List<byte> Rec_Data = new List<byte>();
