@@ -38,7 +38,7 @@ namespace Library_For_All
 
         public int TCP_Port = 5000;
 
-        private List<byte> Rec_Sort_D = new List<byte>();
+        private Dictionary<string, List<byte>> Rec_Sort_D_By_IP = new Dictionary<string, List<byte>>();
         #endregion
 
         #region 广播探测
@@ -243,7 +243,17 @@ namespace Library_For_All
         {
             // Frames are rebuilt byte by byte because a reply can be split or merged across reads.
             // A frame starts 01 20 03 and bytes 3-4 hold the big-endian total length. Example: 00
-            // 10 means a 16-byte frame.
+            // 10 means a 16-byte frame. Each connection (IP) has its own buffer.
+            List<byte> Rec_Sort_D;
+            lock (Rec_Sort_D_By_IP)
+            {
+                if (!Rec_Sort_D_By_IP.TryGetValue(IP, out Rec_Sort_D))
+                {
+                    Rec_Sort_D = new List<byte>();
+                    Rec_Sort_D_By_IP.Add(IP, Rec_Sort_D);
+                }
+            }
+            lock (Rec_Sort_D)
             foreach (byte Rec_B in Rec_Data)
             {
                 Rec_Sort_D.Add(Rec_B); //添加
