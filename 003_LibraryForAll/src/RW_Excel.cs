@@ -76,7 +76,7 @@ namespace Library_For_All
                     throw;
                 }
 
-                ISheet sheet = hssfworkbook.GetSheetAt(1);
+                ISheet sheet = hssfworkbook.GetSheetAt(0);
                 System.Collections.IEnumerator rows = sheet.GetRowEnumerator();
                 
                 for (int j = 0; j < sheet.GetRow(0).LastCellNum; j++)
@@ -86,6 +86,10 @@ namespace Library_For_All
                 while (rows.MoveNext())
                 {
                     HSSFRow row = (HSSFRow)rows.Current;
+                    while (dt.Columns.Count < row.LastCellNum)
+                    {
+                        dt.Columns.Add(Convert.ToChar(((int)'A') + dt.Columns.Count).ToString());
+                    }
                     DataRow dr = dt.NewRow();
                     for (int i = 0; i < row.LastCellNum; i++)
                     {
@@ -176,6 +180,10 @@ namespace Library_For_All
                         while (rows.MoveNext())
                         {
                             HSSFRow row = (HSSFRow)rows.Current;
+                            while (dt[k].Columns.Count < row.LastCellNum)
+                            {
+                                dt[k].Columns.Add(Convert.ToChar(((int)'A') + dt[k].Columns.Count).ToString());
+                            }
                             DataRow dr = dt[k].NewRow();
                             for (int i = 0; i < row.LastCellNum; i++)
                             {
@@ -230,7 +238,7 @@ namespace Library_For_All
             PropertyInfo[] array = typeof(T).GetProperties();  
             DataTable dataTable = new DataTable();  
             dataTable.Columns.AddRange((from p in array  
-                                        select new DataColumn(p.Name, p.PropertyType)).ToArray<DataColumn>());  
+                                        select new DataColumn(p.Name, Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType)).ToArray<DataColumn>());  
             if (c.Count<T>() > 0)  
             {  
                 for (int i = 0; i < c.Count<T>(); i++)  
