@@ -97,8 +97,8 @@ namespace User_Ctrl
 
             for (int k = 0; k < Sub; k++)
             {
-                // 190000 / 8 is 23750, so this run reaches 176250, far above the 20k axis end.
-                this.Fres.Add(10000 + 190000 / Sub * k);
+                // 10000 / 8 is 1250, so this run reaches 18750, within the 20k axis end.
+                this.Fres.Add(10000 + 10000 / Sub * k);
             }
 
             for (int k = 0; k < this.横标字符.Length; k++)
@@ -159,9 +159,9 @@ namespace User_Ctrl
                 a.Show_OnItemsSourceChanged((IEnumerable<int>)e.OldValue, (IEnumerable<int>)e.NewValue);
             }
             a.Value_Point_Y_FFT.Clear();
-            // Reads the property back rather than using e.NewValue; a null source throws in
-            // ToList.
-            a.Value_Point_Y_FFT = ((IEnumerable<int>)a.GetValue(ItemsSource_FFT_Property)).ToList();
+            // Reads the property back rather than using e.NewValue; a null source gives an empty
+            // list.
+            a.Value_Point_Y_FFT = ((IEnumerable<int>)a.GetValue(ItemsSource_FFT_Property))?.ToList() ?? new List<int>();
             a.Show_FFT_Value();
         }
         #endregion
@@ -190,7 +190,7 @@ namespace User_Ctrl
         {
             var a = d as Audio_Visul;
             a.Value_Point_Y.Clear();
-            a.Value_Point_Y = ((IEnumerable<double>)a.GetValue(ItemsSourceProperty)).ToList();
+            a.Value_Point_Y = ((IEnumerable<double>)a.GetValue(ItemsSourceProperty))?.ToList() ?? new List<double>();
             a.Show_Value();
         }
         #region Show_OnItemsSourceChanged
@@ -229,10 +229,10 @@ namespace User_Ctrl
 
         public void Show_FFT_Value()
         {
-            for (int i = 0; i < this.通道数; i++)
+            for (int i = 0; i < this.通道数 && i < this.Value_Point_Y_FFT.Count; i++)
             {
                 // Maps each input integer to a gain in dB: 0 gives -15, 30 gives 0, 60 gives +15.
-                // The list must have at least 31 items or indexing throws.
+                // Bands beyond the list's length keep their previous gain.
                 this.Show_EQ_Ps[i].Gain = this.Value_Point_Y_FFT[i] * 0.5 - 15;
             }
             this.Draw_FFT_Base_EQ_Data();
@@ -373,7 +373,7 @@ namespace User_Ctrl
             return -1;
         }
 
-        private double[] XS = new double[] { 20, 25, 31.5, 40, 50, 63, 80, 100, 125, 160, 200, 150, 315, 400, 500, 630, 800, 1000, 1250, 1600, 2000, 2500, 3150, 4000, 5000, 6300, 8000, 10000, 12500, 16000, 20000 };
+        private double[] XS = new double[] { 20, 25, 31.5, 40, 50, 63, 80, 100, 125, 160, 200, 250, 315, 400, 500, 630, 800, 1000, 1250, 1600, 2000, 2500, 3150, 4000, 5000, 6300, 8000, 10000, 12500, 16000, 20000 };
         private string[] Value_STR = new string[] { "+15", "+8", "0dB", "-8", "-15" };
         private double[] Mark_STR_Value = new double[] { 15, 8, 0, -8, -15, };
         private string[] 横标字符 = new string[] { "20", "50", "100", "200", "500", "1k", "2k", "5k", "10k", "20k" };
