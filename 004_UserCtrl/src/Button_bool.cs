@@ -15,6 +15,9 @@ namespace User_Ctrl
         {
             this.Click += Btn_Click;//增加按键事件
             Flicker_Timer.Elapsed += Flicker;//增加闪烁器的方法
+            // The phase toggle is kept as the last handler so it runs once per tick, after every button.
+            Flicker_Timer.Elapsed -= Toggle_Flicker_Color;
+            Flicker_Timer.Elapsed += Toggle_Flicker_Color;
             // The timer is static, so it is shared by every instance; whichever button starts it
             // first starts it once, and every instance adds its own handler to the same timer.
             if (!Flicker_Timer.Enabled)Flicker_Timer.Start();
@@ -42,7 +45,10 @@ namespace User_Ctrl
                     }
                 }
             }));
-            // The phase is shared by all buttons, so flashing buttons stay in step.
+            // The phase is shared by all buttons and toggled once per tick, so flashing buttons stay in step.
+        }
+        private static void Toggle_Flicker_Color(object sender, ElapsedEventArgs e)
+        {
             Flicker_Color = !Flicker_Color;
         }
         /// <summary>
