@@ -58,7 +58,11 @@ namespace User_Ctrl
             g.Str_List.Clear();
             List<ListBoxItem> str_list = new List<ListBoxItem>();
             g.Items_Enable_List.Clear();
-            if (g.GetValue(ItemsSourceProperty) == null) return;
+            if (g.GetValue(ItemsSourceProperty) == null)
+            {
+                g.OnItemsSourceChanged((IEnumerable<string>)e.OldValue, (IEnumerable<string>)e.NewValue);
+                return;
+            }
             g.Str_List = ((IEnumerable<string>)g.GetValue(ItemsSourceProperty)).ToList();
             for (int i = 0; i < g.Str_List.Count; i++)
             {
@@ -131,11 +135,15 @@ namespace User_Ctrl
         public static void Items_Enable_Chenge(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var g = d as Combobox_V1;
-            if (g.GetValue(Items_EnableProperty) == null) return;
+            if (g.GetValue(Items_EnableProperty) == null)
+            {
+                g.OnItems_EnableChanged((IEnumerable<bool>)e.OldValue, (IEnumerable<bool>)e.NewValue);
+                return;
+            }
             List<bool> Items_Enable_L = ((IEnumerable<bool>)g.GetValue(Items_EnableProperty)).ToList();
             for (int i = 0; i < Items_Enable_L.Count; i++)
             {
-                if (i < g.box.Items.Count)
+                if (i < g.box.Items.Count && i < g.Items_Enable_List.Count)
                 {
                     g.Items_Enable_List[i] = Items_Enable_L[i];
                 }
@@ -162,7 +170,7 @@ namespace User_Ctrl
             List<bool> Items_Enable_L = ((IEnumerable<bool>)this.GetValue(Items_EnableProperty)).ToList();
             for (int i = 0; i < Items_Enable_L.Count; i++)
             {
-                if (i < box.Items.Count)
+                if (i < box.Items.Count && i < Items_Enable_List.Count)
                 {
                     Items_Enable_List[i] = Items_Enable_L[i];
                 }
