@@ -124,8 +124,8 @@ namespace User_Ctrl
         public bool Get_Bypass_State() { return Is_Bypass; }
 
         /// <summary>
-        /// Loads values from the host without raising Values_Change; only Show_Num is set, so
-        /// Send_Num keeps its old value until the next send.
+        /// Loads values from the host without raising Values_Change; Show_Num and Send_Num are
+        /// both set, so later reports carry the loaded values.
         /// </summary>
         public void Set_Ctrl_Value(int Threshold,int Ratio,int Attack,int Release,bool Is_Bypass)
         {
@@ -133,10 +133,10 @@ namespace User_Ctrl
             Bypass_Btn.Is_Press = Is_Bypass;
             // Only threshold is disabled by bypass; the other controls stay editable.
             Threshold_Ctrl.IsEnabled = !Is_Bypass;
-            Threshold_Ctrl.Show_Num = Threshold;
-            Ratio_Ctrl.Show_Num = Ratio;
-            Release_Ctrl.Show_Num = Release;
-            Attack_Ctrl.Show_Num = Attack;
+            Threshold_Ctrl.Show_Num = Threshold_Ctrl.Send_Num = Threshold;
+            Ratio_Ctrl.Show_Num = Ratio_Ctrl.Send_Num = Ratio;
+            Release_Ctrl.Show_Num = Release_Ctrl.Send_Num = Release;
+            Attack_Ctrl.Show_Num = Attack_Ctrl.Send_Num = Attack;
         }
 
         private void Bypass_Change(object sender, RoutedEventArgs e)
