@@ -48,9 +48,9 @@ namespace User_Ctrl
         public DrawingVisual GetVisual(System.Windows.Point point)
         {
             HitTestResult hit = VisualTreeHelper.HitTest(this, point);
-            // Returns null when the hit is not a DrawingVisual. If nothing is hit, HitTest returns
-            // null and reading VisualHit throws.
-            return hit.VisualHit as DrawingVisual;
+            // Returns null when the hit is not a DrawingVisual, or when nothing is hit and HitTest
+            // returns null.
+            return hit == null ? null : hit.VisualHit as DrawingVisual;
         }
     }
 
