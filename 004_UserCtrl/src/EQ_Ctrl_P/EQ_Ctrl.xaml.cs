@@ -40,7 +40,7 @@ namespace User_Ctrl.EQ_Ctrl_P
 		public static void Channel_Num_change(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			EQ_Ctrl_P1 C = (d as EQ_Ctrl_P1);
-			if (C != null)
+			if (C != null && C.EQ_P != null)
 			{
 				C.EQ_P.Channel_Num = C.Channel_Num;   //建议在传入控件前先给Channel_Num赋值
 			}
@@ -115,8 +115,11 @@ namespace User_Ctrl.EQ_Ctrl_P
 			EQ_Ctrl_P1 C = (d as EQ_Ctrl_P1);
 			if (C != null)
 			{
-				C.EQ_P.Channel_Num = C.Channel_Num;
-				C.EQ_P_Class_Changed(null,null);
+				if (C.EQ_P != null)
+				{
+					C.EQ_P.Channel_Num = C.Channel_Num;
+					C.EQ_P_Class_Changed(null,null);
+				}
 				C.EQ_P_Changed((EQ_Parameter)e.OldValue, (EQ_Parameter)e.NewValue);  //监控EQ_P属性是否改变
 			}
 		}
