@@ -87,9 +87,8 @@ namespace User_Ctrl.EQ_Ctrl_P
             {
                 // This refreshes the sub-controls from the new object right away. The rewiring
                 // below then makes later in-place edits of that object refresh them too.
-                // EQ_P_Class_Changed reads Show_EQ_P, so Show_EQ_P must be non-null when this
-                // runs.
-                EQ_P.EQ_P_Class_Changed(null, null);
+                // EQ_P_Class_Changed reads Show_EQ_P, so it runs only for a non-null value.
+                if (e.NewValue != null) EQ_P.EQ_P_Class_Changed(null, null);
                 EQ_P.EQ_P_Changed(e.OldValue, e.NewValue);
             }
         }
