@@ -127,7 +127,7 @@ namespace User_Ctrl.EQ_Ctrl_P
                 // Refreshes the controls from the new object first, then moves the PropertyChanged
                 // subscription from the old object to the new one. Later edits made inside the
                 // object then also reach the panel.
-                EQ_Ctrl.EQ_P_Class_Changed(null, null);
+                if (e.NewValue != null) EQ_Ctrl.EQ_P_Class_Changed(null, null);
                 EQ_Ctrl.EQ_P_Changed(e.OldValue as EQ_Parameter, e.NewValue as EQ_Parameter);  
             }
         }
