@@ -107,6 +107,7 @@ namespace User_Ctrl.EQ_Ctrl_P
         public static void F_Double_ItemsSource_Chenge(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             EQ_Ctrl_P2_V1 This = d as EQ_Ctrl_P2_V1;
+            if (This.F_Double_ItemsSource == null) return;
             This.Set_F_List(((IEnumerable<double>)This.GetValue(F_Double_ItemsSourceProperty)).ToList().ToArray());
         }
 
@@ -292,6 +293,7 @@ namespace User_Ctrl.EQ_Ctrl_P
         /// </summary>
         public void EQ_P_Class_Changed(object sender, EventArgs e)
         {
+            if (this.Show_EQ_P == null) return;
             this.Freq_Ctrl.Show_Num = this.Show_EQ_P.F_Index;
             this.Filter_Type_Ctrl.Show_Num = this.Show_EQ_P.Filter_Type;
         }
