@@ -106,7 +106,9 @@ namespace User_Ctrl.EQ_Ctrl_P
         public static void F_Double_ItemsSource_Chenge(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             EQ_Ctrl_P2_V1_Style1 This = d as EQ_Ctrl_P2_V1_Style1;
-            This.Set_F_List(((IEnumerable<double>)This.GetValue(F_Double_ItemsSourceProperty)).ToList().ToArray());
+            IEnumerable<double> F_Source = (IEnumerable<double>)This.GetValue(F_Double_ItemsSourceProperty);
+            if (F_Source != null)
+                This.Set_F_List(F_Source.ToList().ToArray());
         }
 
         /// <summary>
@@ -158,7 +160,9 @@ namespace User_Ctrl.EQ_Ctrl_P
         public static void Filter_Type_ItemsSource_Chenge(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             EQ_Ctrl_P2_V1_Style1 This = d as EQ_Ctrl_P2_V1_Style1;
-            This.Set_Filter_Type_List(((IEnumerable<string>)This.GetValue(Filter_Type_ItemsSourceProperty)).ToList().ToArray());
+            IEnumerable<string> FT_Source = (IEnumerable<string>)This.GetValue(Filter_Type_ItemsSourceProperty);
+            if (FT_Source != null)
+                This.Set_Filter_Type_List(FT_Source.ToList().ToArray());
         }
         public void Set_Filter_Type_List(string[] FT_List)
         {
@@ -238,7 +242,8 @@ namespace User_Ctrl.EQ_Ctrl_P
             EQ_Ctrl_P2_V1_Style1 This = d as EQ_Ctrl_P2_V1_Style1;
             if (This != null)
             {
-                This.EQ_P_Class_Changed(null, null);
+                if (e.NewValue != null)
+                    This.EQ_P_Class_Changed(null, null);
                 This.EQ_P_Changed(e.OldValue, e.NewValue);
             }
         }
