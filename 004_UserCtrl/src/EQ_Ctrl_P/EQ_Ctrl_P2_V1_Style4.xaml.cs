@@ -85,7 +85,12 @@ namespace User_Ctrl.EQ_Ctrl_P
         public static void Filter_Type_ItemsSource_Chenge(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             EQ_Ctrl_P2_V1_Style4 C_ = (d as EQ_Ctrl_P2_V1_Style4);
-            C_.Set_Filter_Type_List(((IEnumerable<string>)C_.GetValue(Filter_Type_ItemsSourceProperty)).ToList().ToArray());
+            IEnumerable<string> FT_Source = (IEnumerable<string>)C_.GetValue(Filter_Type_ItemsSourceProperty);
+            if (FT_Source == null)
+            {
+                return;
+            }
+            C_.Set_Filter_Type_List(FT_Source.ToList().ToArray());
         }
 
         //Filter_Type_ItemsSource_Enable property
@@ -200,7 +205,10 @@ namespace User_Ctrl.EQ_Ctrl_P
             {
                 // Refreshes the display first. It then moves the subscription from the old record
                 // to the new one, so later in-place edits of the new record also refresh.
-                Control.EQ_P_Class_Changed(null, null);
+                if (e.NewValue != null)
+                {
+                    Control.EQ_P_Class_Changed(null, null);
+                }
                 Control.EQ_P_Changed(e.OldValue, e.NewValue);
             }
         }
