@@ -70,6 +70,7 @@ namespace User_Ctrl.EQ_Ctrl_P
             // Indexes are not range-checked. Each setter raises its own notifications.
             Gain = Set_G_List[Gain_Index];
             Freq = Set_F_List[Freq_Index];
+            _Q_Index = Q_Index;
             Qfactor = Set_Q_List[Q_Index];
             Filter_Type = T_Index;
         }
@@ -124,7 +125,7 @@ namespace User_Ctrl.EQ_Ctrl_P
             }
         }
         /// <summary>
-        /// Stored rather than looked up. Only Set_Q_By_Index and Copy change it.
+        /// Stored rather than looked up. Only Set_By_Index, Set_Q_By_Index and Copy change it.
         /// </summary>
         public int Q_Index
         {
