@@ -804,6 +804,7 @@ namespace FFT
             b[2] = b[2] / a[0];
             a[1] = a[1] / a[0];
             a[2] = a[2] / a[0];
+            a[0] = 1;
 
             Data_Out = calc_biquad_freq(b[0], b[1], b[2], a[0], a[1], a[2], 24000.0, 1024);
 
