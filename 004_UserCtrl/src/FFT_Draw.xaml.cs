@@ -1338,10 +1338,9 @@ namespace User_Ctrl
                     {
                         if (TempF > Set_F_List[i] && TempF < Set_F_List[i + 1])
                         {
-                            // This compares the distance to the lower entry with a negative
-                            // number. So it always takes the upper entry whenever TempF lies
-                            // strictly between two entries.
-                            if (TempF - Set_F_List[i] > TempF - Set_F_List[i + 1])
+                            // Takes the upper entry when TempF is farther from the lower entry
+                            // than from the upper one.
+                            if (TempF - Set_F_List[i] > Set_F_List[i + 1] - TempF)
                             {
                                 TempF = Set_F_List[i + 1];
                             }
@@ -1422,7 +1421,7 @@ namespace User_Ctrl
                             {
                                 if (TempG > Set_G_List[i] && TempG < Set_G_List[i + 1])
                                 {
-                                    if (TempG - Set_G_List[i] > TempG - Set_G_List[i + 1])
+                                    if (TempG - Set_G_List[i] > Set_G_List[i + 1] - TempG)
                                     {
                                         TempG = Set_G_List[i + 1];
                                     }
@@ -1451,7 +1450,7 @@ namespace User_Ctrl
                             {
                                 if (TempF > Set_F_List[i] && TempF < Set_F_List[i + 1])
                                 {
-                                    if (TempF - Set_F_List[i] > TempF - Set_F_List[i + 1])
+                                    if (TempF - Set_F_List[i] > Set_F_List[i + 1] - TempF)
                                     {
                                         TempF = Set_F_List[i + 1];
                                     }
