@@ -471,6 +471,7 @@ namespace User_Ctrl
                 draw_data_mag.Add(new Point(Freq_to_X(freq), GAIN_TO_Y(fft_mag[i])));
             }
 
+            temp_list.Add(Line.ToList());
             Show_Points1 = draw_data_mag.ToArray();
             Show_Points2 = temp_list;
         }
