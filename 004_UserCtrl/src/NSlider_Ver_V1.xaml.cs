@@ -171,10 +171,10 @@ namespace User_Ctrl
                 // pointer leaves the grid; the button-up handler releases it.
                 S_G.CaptureMouse();
                 // Pixels per unit step, taking the control's fixed 400 height less the thumb
-                // height over Maximum + 1 steps. With Maximum 100 and a 30 high thumb, (400 - 30)
-                // / 101 is about 3.66 px per step. Maximum of -1 divides by zero and gives an
-                // infinite step.
-                double S_D = (400 - T_Thumb.Height) / (PART_Track.Maximum + 1);
+                // height over Maximum - Minimum + 1 steps. With range 0 to 100 and a 30 high thumb,
+                // (400 - 30) / 101 is about 3.66 px per step. Maximum of Minimum - 1 divides by
+                // zero and gives an infinite step.
+                double S_D = (400 - T_Thumb.Height) / (PART_Track.Maximum - PART_Track.Minimum + 1);
                 int Value = 0;
                 Point M_Point = e.GetPosition(Mouse_Point);
                 double Viaiab = M_Point.Y - S_Point.Y;
