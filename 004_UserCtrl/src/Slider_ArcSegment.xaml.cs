@@ -359,10 +359,10 @@ namespace User_Ctrl
                 {
                     int Auto_Num_2 = 0;
 
-                    // Nothing steps while Show_Num sits on the first or last index, in either
-                    // direction. Stepping reads Show_Num but writes Send_Num, so it advances only
+                    // Nothing steps past the first index going down or past the last index going
+                    // up. Stepping reads Show_Num but writes Send_Num, so it advances only
                     // as far as Show_Num follows Send_Num.
-                    if (Show_Num == 0 || Show_Num == Str_List.Count() - 1)
+                    if (Str_List.Count() == 0 || (!Dir && Show_Num == 0) || (Dir && Show_Num == Str_List.Count() - 1))
                         return;
                     //顺时针为true
                     if (Dir)
