@@ -50,6 +50,7 @@ namespace User_Ctrl
 
             if (_this.GetValue(ItemsSourceProperty) == null)
             {
+                _this.OnItemsSourceChanged((IEnumerable<ListBoxItem>)e.OldValue, null);
                 return;
             }
 
@@ -141,6 +142,7 @@ namespace User_Ctrl
 
            if (_this.GetValue(Items_EnableProperty)==null)
            {
+                _this.OnItems_EnableChanged((IEnumerable<bool>)e.OldValue, null);
                 return;
            }
 
