@@ -65,7 +65,7 @@ namespace User_Ctrl
                 Text = Str_List[Num];
                 Text_Value.Text = Str_List[Num];
             }
-            else
+            else if (Old_Num != Num)
             {
                 Str_Num_Enter(Old_Num);
             }
@@ -96,8 +96,8 @@ namespace User_Ctrl
         {
             TextBox_UD temp_TextBox_UD = d as TextBox_UD;
             temp_TextBox_UD.Str_List.Clear();
-            // ItemsSource must not be null here, since ToList is called on it.
-            temp_TextBox_UD.Str_List = ((IEnumerable<string>)temp_TextBox_UD.GetValue(ItemsSourceProperty)).ToList();
+            // A null ItemsSource is treated as an empty list.
+            temp_TextBox_UD.Str_List = (((IEnumerable<string>)temp_TextBox_UD.GetValue(ItemsSourceProperty)) ?? Enumerable.Empty<string>()).ToList();
             // Across list replacement the selection is kept by its text, not its index.
             if (temp_TextBox_UD.Str_List.Contains(temp_TextBox_UD.Old_Str))
             {
@@ -263,6 +263,7 @@ namespace User_Ctrl
 
         private bool UP_OR_DOWN = true;
         private bool Start_Time = false;
+        private volatile int Press_Count = 0;
         public TextBox_UD()
         {
             InitializeComponent();
@@ -313,12 +314,13 @@ namespace User_Ctrl
                 UP_OR_DOWN = false;
                 Str_Num_Enter(Num - 1);
             }
+            int Press = ++Press_Count;
             Start_Time = true;
             Task.Factory.StartNew(
               () =>
               {
                   Thread.Sleep(500);
-                  while (Start_Time)
+                  while (Start_Time && Press == Press_Count)
                   {
                       for (int i = 0; i < 5; i++)
                       {
@@ -330,7 +332,7 @@ namespace User_Ctrl
                           }
                       }
 
-                      if (Start_Time)
+                      if (Start_Time && Press == Press_Count)
                       {
                           if (UP_OR_DOWN)
                           {
