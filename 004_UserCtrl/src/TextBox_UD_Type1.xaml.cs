@@ -172,7 +172,7 @@ namespace User_Ctrl
             result.Str_List.Clear();
             // Str_List is a snapshot of ItemsSource. Later edits to the source reach it only
             // through the CollectionChanged handler below.
-            result.Str_List = ((IEnumerable<string>)result.GetValue(ItemsSourceProperty)).ToList();
+            result.Str_List = ((IEnumerable<string>)result.GetValue(ItemsSourceProperty))?.ToList() ?? new List<string>();
             if (result.Str_List.Contains(result.Old_Str))
             {
                 // Keeps the current selection when the new list still holds it. Otherwise "" is
