@@ -165,7 +165,7 @@ namespace User_Ctrl
             result.Str_List.Clear();
             // Str_List is a snapshot; later edits reach it only through the CollectionChanged
             // subscription made below.
-            result.Str_List = ((IEnumerable<string>)result.GetValue(ItemsSourceProperty)).ToList();
+            result.Str_List = ((IEnumerable<string>)result.GetValue(ItemsSourceProperty) ?? Enumerable.Empty<string>()).ToList();
             if (result.Str_List.Contains(result.Old_Str))
             {
                 result.Str_Num_Enter(result.Old_Str);
