@@ -140,7 +140,7 @@ namespace User_Ctrl
             con.Items_Enable_List.Clear();
             // ToList takes a copy. Later edits to the source are seen only through
             // CollectionChanged.
-            con.Str_List = (con.GetValue(ItemsSourceProperty) as IEnumerable<string>).ToList();
+            con.Str_List = (con.GetValue(ItemsSourceProperty) as IEnumerable<string> ?? Enumerable.Empty<string>()).ToList();
             for (int a = 0; a < con.Str_List.Count; a++)
             {
                 con.Items_Enable_List.Add(true);
@@ -182,7 +182,7 @@ namespace User_Ctrl
             {
                 Items_Enable_List.Add(true);
             }
-            if (Show_Num == -1)
+            if (Show_Num == -1 || Show_Num >= Str_List.Count)
                 return;
             Text_Value.Text = Str_List[Show_Num];
         }
