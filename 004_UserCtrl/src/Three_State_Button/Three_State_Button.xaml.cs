@@ -127,8 +127,8 @@ namespace User_Ctrl.Three_State_Button
 		{
 			if (_TSBC_Click != null)
 			{
-				// Raised with this control as sender and null args, so handlers cannot read e.
-				_TSBC_Click(this, null);
+				// Raised with this control as sender and the inner button's args.
+				_TSBC_Click(this, e);
 			}
 		}
 
