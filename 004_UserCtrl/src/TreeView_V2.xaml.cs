@@ -93,10 +93,10 @@ namespace User_Ctrl
 
         private void Item_Click_Click(object sender, RoutedEventArgs e)
         {
-            // The event starts at this control and bubbles up. Source stays the clicked Button,
+            // The event starts at the clicked Button and bubbles up. Source stays the clicked Button,
             // whose Content is the bound item.
             var ea = new RoutedEventArgs(Item_Click_Event, ((Button)sender));
-            this.RaiseEvent(ea);
+            ((Button)sender).RaiseEvent(ea);
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace User_Ctrl
                     // The Button is passed as Source, so the host reads the dragged item from its
                     // Content.
                     var ea = new RoutedEventArgs(Move_Device_Event, ((Button)sender));
-                    this.RaiseEvent(ea);
+                    ((Button)sender).RaiseEvent(ea);
                 }
             }
         }
