@@ -71,11 +71,13 @@ namespace User_Ctrl
 			}
 		}
 		/// <summary>
-		/// Re-slices the same page number so the counts follow added or removed items.
+		/// Re-slices the same page number, kept within the new page range, so the counts follow added or removed items.
 		/// </summary>
 		private void NewValueINotifyCollectionChanged_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
 		{
-			Page_Set(Current_Page);   //当里面的集合改变的时候更新当前的页面
+			int count = ItemsSource != null ? ItemsSource.Count() : 0;
+			int pages = (int)Math.Ceiling((double)count / (double)One_Page_Count);
+			Page_Set(Math.Max(1, Math.Min(Current_Page, pages)));   //当里面的集合改变的时候更新当前的页面
 		}
 
 		#endregion
