@@ -1508,7 +1508,7 @@ namespace User_Ctrl
                         {
                             if (I_Freq > Set_F_List[i] && I_Freq < Set_F_List[i + 1])
                             {
-                                if (I_Freq - Set_F_List[i] > I_Freq - Set_F_List[i + 1])
+                                if (I_Freq - Set_F_List[i] > Set_F_List[i + 1] - I_Freq)
                                 {
                                     I_Freq = Set_F_List[i + 1];
                                 }
@@ -1587,7 +1587,7 @@ namespace User_Ctrl
                                 {
                                     if (value_gain > Set_G_List[i] && value_gain < Set_G_List[i + 1])
                                     {
-                                        if (value_gain - Set_G_List[i] > value_gain - Set_G_List[i + 1])
+                                        if (value_gain - Set_G_List[i] > Set_G_List[i + 1] - value_gain)
                                         {
                                             value_gain = Set_G_List[i + 1];
                                         }
@@ -1620,7 +1620,7 @@ namespace User_Ctrl
                                 {
                                     if (value_Freq > Set_F_List[i] && value_Freq < Set_F_List[i + 1])
                                     {
-                                        if (value_Freq - Set_F_List[i] > value_Freq - Set_F_List[i + 1])
+                                        if (value_Freq - Set_F_List[i] > Set_F_List[i + 1] - value_Freq)
                                         {
                                             value_Freq = Set_F_List[i + 1];
                                         }
@@ -1663,7 +1663,7 @@ namespace User_Ctrl
                         {
                             if (I_Freq > Set_F_List[i] && I_Freq < Set_F_List[i + 1])
                             {
-                                if (I_Freq - Set_F_List[i] > I_Freq - Set_F_List[i + 1])
+                                if (I_Freq - Set_F_List[i] > Set_F_List[i + 1] - I_Freq)
                                 {
                                     I_Freq = Set_F_List[i + 1];
                                 }
@@ -1728,7 +1728,7 @@ namespace User_Ctrl
                                 {
                                     if (value_gain > Set_G_List[i] && value_gain < Set_G_List[i + 1])
                                     {
-                                        if (value_gain - Set_G_List[i] > value_gain - Set_G_List[i + 1])
+                                        if (value_gain - Set_G_List[i] > Set_G_List[i + 1] - value_gain)
                                         {
                                             value_gain = Set_G_List[i + 1];
                                         }
@@ -1758,7 +1758,7 @@ namespace User_Ctrl
                                 {
                                     if (value_Freq > Set_F_List[i] && value_Freq < Set_F_List[i + 1])
                                     {
-                                        if (value_Freq - Set_F_List[i] > value_Freq - Set_F_List[i + 1])
+                                        if (value_Freq - Set_F_List[i] > Set_F_List[i + 1] - value_Freq)
                                         {
                                             value_Freq = Set_F_List[i + 1];
                                         }
