@@ -424,9 +424,7 @@ namespace User_Ctrl
             }
             for (int i = 0; i < Fre_Num; i++)
             {
-                // The last section steps by 23750 Hz, so most of these centres lie past the 24000
-                // Hz top of the frequency scale.
-                Fres.Add(10000 + 190000 / Fre_Num * i);
+                Fres.Add(10000 + 10000 / Fre_Num * i);
             }
             FFT_XY_Grid();
         }
@@ -1517,8 +1515,8 @@ namespace User_Ctrl
         {
             var o = d as FFT_Draw;
             o.Value_Point_Y.Clear();
-            // A null source throws here. The bars are redrawn right away.
-            o.Value_Point_Y = ((IEnumerable<double>)o.GetValue(ItemsSource_RTAProperty)).ToList();
+            // A null source gives an empty list. The bars are redrawn right away.
+            o.Value_Point_Y = ((IEnumerable<double>)o.GetValue(ItemsSource_RTAProperty))?.ToList() ?? new List<double>();
             o.Show_Value();
         }
         public void Show_Value()
