@@ -149,7 +149,7 @@ namespace User_Ctrl
             List<bool> Ietms_Ens_List=(_this.GetValue(Items_EnableProperty) as IEnumerable<bool>).ToList();
             for(int i=0;i<Ietms_Ens_List.Count;i++)
             {
-                if(i< _this.box.Items.Count)
+                if(i< _this.box.Items.Count && i < _this.Items_Enable_List.Count)
                 {
                     _this.Items_Enable_List[i]=Ietms_Ens_List[i];
                 }
@@ -181,7 +181,7 @@ namespace User_Ctrl
             List<bool> Ietms_Ens_List = (this.GetValue(Items_EnableProperty) as IEnumerable<bool>).ToList();
             for (int i = 0; i < Ietms_Ens_List.Count; i++)
             {
-                if (i < box.Items.Count)
+                if (i < box.Items.Count && i < Items_Enable_List.Count)
                 {
                     Items_Enable_List[i] = Ietms_Ens_List[i];
                 }
