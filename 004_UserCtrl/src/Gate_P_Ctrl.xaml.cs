@@ -156,7 +156,8 @@ namespace User_Ctrl
             return Is_Bypass;
         }
         /// <summary>
-        /// All numbers are list indices. Only Show_Num is set, so Send_Num keeps its earlier value.
+        /// All numbers are list indices. Show_Num and Send_Num are both set, so later reports carry
+        /// the loaded values.
         /// </summary>
         public void Set_Ctrl_Value(
               int Threshold, int Ratio, int Attack, int Release, bool Is_Bypass)
@@ -165,10 +166,10 @@ namespace User_Ctrl
             Bypass_Btn.Is_Press = Is_Bypass;
             // Only the threshold control is disabled while bypassed; the others stay editable.
             Threshold_Ctrl.IsEnabled = !Is_Bypass;
-            Threshold_Ctrl.Show_Num = Threshold;
-            Ratio_Ctrl.Show_Num = Ratio;
-            Release_Ctrl.Show_Num = Release;
-            Attack_Ctrl.Show_Num = Attack;
+            Threshold_Ctrl.Show_Num = Threshold_Ctrl.Send_Num = Threshold;
+            Ratio_Ctrl.Show_Num = Ratio_Ctrl.Send_Num = Ratio;
+            Release_Ctrl.Show_Num = Release_Ctrl.Send_Num = Release;
+            Attack_Ctrl.Show_Num = Attack_Ctrl.Send_Num = Attack;
         }
         public Gate_P_Ctrl()
         {
