@@ -211,7 +211,7 @@ namespace User_Ctrl
             Textbox_UD_V1 con = d as Textbox_UD_V1;
             // Flags beyond the label count are ignored. A shorter list leaves the remaining items'
             // flags unchanged.
-            List<bool> Items_Enable_1 = (con.GetValue(Items_EnableProperty) as IEnumerable<bool>).ToList();
+            List<bool> Items_Enable_1 = (con.GetValue(Items_EnableProperty) as IEnumerable<bool> ?? Enumerable.Empty<bool>()).ToList();
             for (int a = 0; a < Items_Enable_1.Count; a++)
             {
                 if (a < con.Str_List.Count)
@@ -245,7 +245,7 @@ namespace User_Ctrl
             Textbox_UD_V1 con = d as Textbox_UD_V1;
             con.Double_List.Clear();
             // Values pair with labels by position, so index i in Double_List belongs to label i.
-            con.Double_List = (con.GetValue(Double_ItemsSourceProperty) as IEnumerable<double>).ToList();
+            con.Double_List = (con.GetValue(Double_ItemsSourceProperty) as IEnumerable<double> ?? Enumerable.Empty<double>()).ToList();
         }
         #endregion
 

@@ -105,9 +105,9 @@ namespace User_Ctrl.EQ_Ctrl_P
             EQ_Ctrl_P1_V1 eq_ctrl_p1_v1 = d as EQ_Ctrl_P1_V1;
             if (eq_ctrl_p1_v1 != null)
             {
-                // The display is refreshed from the new value before subscribing. Show_EQ_P must
-                // not be set to null, because the refresh reads its fields directly.
-                eq_ctrl_p1_v1.EQ_P_Class_Changed(null, null);
+                // The display is refreshed from the new value before subscribing. A null
+                // Show_EQ_P is not refreshed, because the refresh reads its fields directly.
+                if (e.NewValue != null) eq_ctrl_p1_v1.EQ_P_Class_Changed(null, null);
                 eq_ctrl_p1_v1.EQ_P_Changed(e.OldValue, e.NewValue);
             }
         }
@@ -161,9 +161,9 @@ namespace User_Ctrl.EQ_Ctrl_P
         public static void F_Double_ItemsSource_Chenge(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             EQ_Ctrl_P1_V1 eq_ctrl_p1_v1 = d as EQ_Ctrl_P1_V1;
-            // The list must not be null, because ToList throws ArgumentNullException on null. It
+            // A null list is ignored and the old one kept. The list
             // is copied to an array so later changes to the bound sequence do not reach Freq_Ctrl.
-            eq_ctrl_p1_v1.Set_F_List(((IEnumerable<double>)eq_ctrl_p1_v1.GetValue(F_Double_ItemsSourceProperty)).ToList<double>().ToArray());
+            if (eq_ctrl_p1_v1.GetValue(F_Double_ItemsSourceProperty) != null) eq_ctrl_p1_v1.Set_F_List(((IEnumerable<double>)eq_ctrl_p1_v1.GetValue(F_Double_ItemsSourceProperty)).ToList<double>().ToArray());
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace User_Ctrl.EQ_Ctrl_P
         public static void Q_Double_ItemsSource_Chenge(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             EQ_Ctrl_P1_V1 eq_ctrl_p1_v1 = d as EQ_Ctrl_P1_V1;
-            eq_ctrl_p1_v1.Set_Q_List(((IEnumerable<double>)eq_ctrl_p1_v1.GetValue(Q_Double_ItemsSourceProperty)).ToList<double>().ToArray());
+            if (eq_ctrl_p1_v1.GetValue(Q_Double_ItemsSourceProperty) != null) eq_ctrl_p1_v1.Set_Q_List(((IEnumerable<double>)eq_ctrl_p1_v1.GetValue(Q_Double_ItemsSourceProperty)).ToList<double>().ToArray());
         }
 
         public void Set_Q_List(double[] Q_List)
@@ -237,7 +237,7 @@ namespace User_Ctrl.EQ_Ctrl_P
         public static void G_Double_ItemsSource_Chenge(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             EQ_Ctrl_P1_V1 eq_ctrl_p1_v1 = d as EQ_Ctrl_P1_V1;
-            eq_ctrl_p1_v1.Set_G_List(((IEnumerable<double>)eq_ctrl_p1_v1.GetValue(G_Double_ItemsSourceProperty)).ToList<double>().ToArray());
+            if (eq_ctrl_p1_v1.GetValue(G_Double_ItemsSourceProperty) != null) eq_ctrl_p1_v1.Set_G_List(((IEnumerable<double>)eq_ctrl_p1_v1.GetValue(G_Double_ItemsSourceProperty)).ToList<double>().ToArray());
         }
 
         public void Set_G_List(double[] G_List)
@@ -266,7 +266,7 @@ namespace User_Ctrl.EQ_Ctrl_P
         public static void Filter_Type_ItemsSource_Chenge(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             EQ_Ctrl_P1_V1 eq_ctrl_p1_v1 = d as EQ_Ctrl_P1_V1;
-            eq_ctrl_p1_v1.Set_Filter_Type_List(((IEnumerable<string>)eq_ctrl_p1_v1.GetValue(Filter_Type_ItemsSourceProperty)).ToList<string>().ToArray());
+            if (eq_ctrl_p1_v1.GetValue(Filter_Type_ItemsSourceProperty) != null) eq_ctrl_p1_v1.Set_Filter_Type_List(((IEnumerable<string>)eq_ctrl_p1_v1.GetValue(Filter_Type_ItemsSourceProperty)).ToList<string>().ToArray());
         }
 
         /// <summary>
@@ -299,7 +299,7 @@ namespace User_Ctrl.EQ_Ctrl_P
         public static void Freq_Double_ItemsSource_Chenge(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             EQ_Ctrl_P1_V1 eq_ctrl_p1_v1 = d as EQ_Ctrl_P1_V1;
-            eq_ctrl_p1_v1.Freq_Double_Change(((IEnumerable<double>)eq_ctrl_p1_v1.GetValue(Freq_Double_ItemsSourceProperty)).ToList<double>().ToArray());
+            if (eq_ctrl_p1_v1.GetValue(Freq_Double_ItemsSourceProperty) != null) eq_ctrl_p1_v1.Freq_Double_Change(((IEnumerable<double>)eq_ctrl_p1_v1.GetValue(Freq_Double_ItemsSourceProperty)).ToList<double>().ToArray());
         }
 
         public void Freq_Double_Change(double[] F_Items)
@@ -341,7 +341,7 @@ namespace User_Ctrl.EQ_Ctrl_P
         public static void QValue_Double_ItemsSource_Chenge(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             EQ_Ctrl_P1_V1 eq_ctrl_p1_v1 = d as EQ_Ctrl_P1_V1;
-            eq_ctrl_p1_v1.QValue_Double_Change(((IEnumerable<double>)eq_ctrl_p1_v1.GetValue(QValue_Double_ItemsSourceProperty)).ToList<double>().ToArray());
+            if (eq_ctrl_p1_v1.GetValue(QValue_Double_ItemsSourceProperty) != null) eq_ctrl_p1_v1.QValue_Double_Change(((IEnumerable<double>)eq_ctrl_p1_v1.GetValue(QValue_Double_ItemsSourceProperty)).ToList<double>().ToArray());
         }
 
         public void QValue_Double_Change(double[] QValue_Items)
@@ -374,7 +374,7 @@ namespace User_Ctrl.EQ_Ctrl_P
         public static void Gain_Double_ItemsSource_Chenge(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             EQ_Ctrl_P1_V1 eq_ctrl_p1_v1 = d as EQ_Ctrl_P1_V1;
-            eq_ctrl_p1_v1.Gain_Double_Change(((IEnumerable<double>)eq_ctrl_p1_v1.GetValue(Gain_Double_ItemsSourceProperty)).ToList<double>().ToArray());
+            if (eq_ctrl_p1_v1.GetValue(Gain_Double_ItemsSourceProperty) != null) eq_ctrl_p1_v1.Gain_Double_Change(((IEnumerable<double>)eq_ctrl_p1_v1.GetValue(Gain_Double_ItemsSourceProperty)).ToList<double>().ToArray());
         }
 
         public void Gain_Double_Change(double[] Gain_Items)

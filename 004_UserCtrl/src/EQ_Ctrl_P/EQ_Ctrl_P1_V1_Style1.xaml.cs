@@ -137,9 +137,9 @@ namespace User_Ctrl.EQ_Ctrl_P
         public static void F_Double_ItemsSource_Chenge(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             EQ_Ctrl_P1_V1_Style1 EQ_Ctrl_P = d as EQ_Ctrl_P1_V1_Style1;
-            // ToList() throws if the new value is null, so this property must be given a sequence.
+            // A null value is ignored and the old list kept.
             // Any new list replaces the one the constructor loaded.
-            EQ_Ctrl_P.Set_F_List((EQ_Ctrl_P.GetValue(F_Double_ItemsSourceProperty) as IEnumerable<double>).ToList().ToArray());
+            if (EQ_Ctrl_P.GetValue(F_Double_ItemsSourceProperty) != null) EQ_Ctrl_P.Set_F_List((EQ_Ctrl_P.GetValue(F_Double_ItemsSourceProperty) as IEnumerable<double>).ToList().ToArray());
         }
 
         public void Set_F_List(double[] F_List)
@@ -179,7 +179,7 @@ namespace User_Ctrl.EQ_Ctrl_P
         public static void Q_Double_ItemsSource_Chenge(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             EQ_Ctrl_P1_V1_Style1 EQ_Ctrl_P = d as EQ_Ctrl_P1_V1_Style1;
-            EQ_Ctrl_P.Set_Q_List((EQ_Ctrl_P.GetValue(Q_Double_ItemsSourceProperty) as IEnumerable<double>).ToList().ToArray());
+            if (EQ_Ctrl_P.GetValue(Q_Double_ItemsSourceProperty) != null) EQ_Ctrl_P.Set_Q_List((EQ_Ctrl_P.GetValue(Q_Double_ItemsSourceProperty) as IEnumerable<double>).ToList().ToArray());
         }
 
         public void Set_Q_List(double[] Q_List)
@@ -205,7 +205,7 @@ namespace User_Ctrl.EQ_Ctrl_P
         public static void G_Double_ItemsSource_Chenge(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             EQ_Ctrl_P1_V1_Style1 EQ_Ctrl_P = d as EQ_Ctrl_P1_V1_Style1;
-            EQ_Ctrl_P.Set_G_List((EQ_Ctrl_P.GetValue(G_Double_ItemsSourceProperty) as IEnumerable<double>).ToList().ToArray());
+            if (EQ_Ctrl_P.GetValue(G_Double_ItemsSourceProperty) != null) EQ_Ctrl_P.Set_G_List((EQ_Ctrl_P.GetValue(G_Double_ItemsSourceProperty) as IEnumerable<double>).ToList().ToArray());
         }
         public void Set_G_List(double[] G_List)
         {
@@ -231,7 +231,7 @@ namespace User_Ctrl.EQ_Ctrl_P
         public static void Filter_Type_ItemsSource_Chenge(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             EQ_Ctrl_P1_V1_Style1 EQ_Ctrl_P = d as EQ_Ctrl_P1_V1_Style1;
-            EQ_Ctrl_P.Set_Filter_Type_List((EQ_Ctrl_P.GetValue(Filter_Type_ItemsSourceProperty) as IEnumerable<string>).ToList().ToArray());
+            if (EQ_Ctrl_P.GetValue(Filter_Type_ItemsSourceProperty) != null) EQ_Ctrl_P.Set_Filter_Type_List((EQ_Ctrl_P.GetValue(Filter_Type_ItemsSourceProperty) as IEnumerable<string>).ToList().ToArray());
         }
         public void Set_Filter_Type_List(string[] FT_List)
         {

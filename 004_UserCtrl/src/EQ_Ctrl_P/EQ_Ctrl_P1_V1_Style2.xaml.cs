@@ -104,9 +104,9 @@ namespace User_Ctrl.EQ_Ctrl_P
             {
                 // The display is refreshed first. Then the PropertyChanged subscription moves from
                 // the old set to the new one, so later edits inside the new set redraw the panel
-                // and the old set no longer does. Show_EQ_P is read directly here, so the new
-                // value must not be null.
-                My_Ctrl.EQ_P_Class_Changed(null, null);
+                // and the old set no longer does. Show_EQ_P is read directly here, so a null
+                // value is not refreshed.
+                if (e.NewValue != null) My_Ctrl.EQ_P_Class_Changed(null, null);
 
                 My_Ctrl.EQ_P_Changed(e.OldValue, e.NewValue);
             }
@@ -174,7 +174,7 @@ namespace User_Ctrl.EQ_Ctrl_P
             EQ_Ctrl_P1_V1_Style2 My_Ctrl = d as EQ_Ctrl_P1_V1_Style2;
             // The new source is copied to an array once, so later changes to the bound collection
             // are not seen. An empty source leaves the list empty.
-            My_Ctrl.Set_F_List(((IEnumerable<double>)My_Ctrl.GetValue(F_Double_ItemsSourceProperty)).ToList<double>().ToArray());
+            if (My_Ctrl.GetValue(F_Double_ItemsSourceProperty) != null) My_Ctrl.Set_F_List(((IEnumerable<double>)My_Ctrl.GetValue(F_Double_ItemsSourceProperty)).ToList<double>().ToArray());
         }
 
         public void Set_F_List(double[] F_List)
@@ -222,7 +222,7 @@ namespace User_Ctrl.EQ_Ctrl_P
         public static void Q_Double_ItemsSource_Chenge(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             EQ_Ctrl_P1_V1_Style2 My_Ctrl = d as EQ_Ctrl_P1_V1_Style2;
-            My_Ctrl.Set_Q_List(((IEnumerable<double>)My_Ctrl.GetValue(Q_Double_ItemsSourceProperty)).ToList<double>().ToArray());
+            if (My_Ctrl.GetValue(Q_Double_ItemsSourceProperty) != null) My_Ctrl.Set_Q_List(((IEnumerable<double>)My_Ctrl.GetValue(Q_Double_ItemsSourceProperty)).ToList<double>().ToArray());
         }
 
         public void Set_Q_List(double[] Q_List)
@@ -269,7 +269,7 @@ namespace User_Ctrl.EQ_Ctrl_P
         public static void G_Double_ItemsSource_Chenge(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             EQ_Ctrl_P1_V1_Style2 My_Ctrl = d as EQ_Ctrl_P1_V1_Style2;
-            My_Ctrl.Set_G_List(((IEnumerable<double>)My_Ctrl.GetValue(G_Double_ItemsSourceProperty)).ToList<double>().ToArray());
+            if (My_Ctrl.GetValue(G_Double_ItemsSourceProperty) != null) My_Ctrl.Set_G_List(((IEnumerable<double>)My_Ctrl.GetValue(G_Double_ItemsSourceProperty)).ToList<double>().ToArray());
         }
 
         public void Set_G_List(double[] G_List)

@@ -44,7 +44,7 @@ namespace User_Ctrl.EQ_Ctrl_P
             EQ_Ctrl_P2_V1_Style4 C_ = (d as EQ_Ctrl_P2_V1_Style4);
             // Reads the property's current value, which equals e.NewValue here, and rebuilds the
             // labels and the frequency list from it.
-            C_.Set_F_List(((IEnumerable<double>)C_.GetValue(F_Double_ItemsSourceProperty)).ToList().ToArray());
+            if (C_.GetValue(F_Double_ItemsSourceProperty) != null) C_.Set_F_List(((IEnumerable<double>)C_.GetValue(F_Double_ItemsSourceProperty)).ToList().ToArray());
         }
         public void Set_F_List(double[] F_List)
         {
@@ -114,7 +114,7 @@ namespace User_Ctrl.EQ_Ctrl_P
             string[] AList = FT_List;
             Filter_Type_Ctrl.ItemsSource = AList;
             List<bool> BList = new List<bool>();
-            bool[] Be = ((IEnumerable<bool>)GetValue(Filter_Type_ItemsSource_EnableProperty)).ToList().ToArray();
+            bool[] Be = ((IEnumerable<bool>)GetValue(Filter_Type_ItemsSource_EnableProperty) ?? new bool[0]).ToList().ToArray();
             for (int i = 0; i < Be.Length; i++)
             {
                 BList.Add(Be[i]);
