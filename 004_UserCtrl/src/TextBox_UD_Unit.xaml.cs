@@ -289,6 +289,7 @@ namespace User_Ctrl
         private bool UP_OR_DOWN = true;
         //是否開始快轉
         private bool Start_Time = false;
+        private volatile int Press_Count = 0;
         //按下上下選數字事件
         private void Button_Set_Value(object sender, MouseButtonEventArgs e)
         {
@@ -302,19 +303,20 @@ namespace User_Ctrl
                 UP_OR_DOWN = false;
                 Str_Num_Enter(Num - 1);
             }
+            int Press = ++Press_Count;
             Start_Time = true;
             // Auto-repeat while the button is held: one step after 500 ms, then one every 250 ms.
             // Start_Time is polled every 50 ms so that a release stops it quickly.
             Task.Factory.StartNew(()=>{
                 System.Threading.Thread.Sleep(500);
-                while (Start_Time)
+                while (Start_Time && Press == Press_Count)
                 {
                     for (int i = 0; i < 5; i++)
                     {
                         System.Threading.Thread.Sleep(50);
                         if (!Start_Time) { break; }
                     }
-                    if (Start_Time)
+                    if (Start_Time && Press == Press_Count)
                     {
                         if (UP_OR_DOWN)
                         {

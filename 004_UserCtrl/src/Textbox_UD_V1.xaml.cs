@@ -25,6 +25,7 @@ namespace User_Ctrl
         private string Old_Str = "";
         private bool UP_OR_DOWN = true;
         private bool Start_Time = false;
+        private volatile int Press_Count = 0;
         /// <summary>
         /// Stays true for 500 ms after a first click on the border, so a second click in that time
         /// counts as a double-click.
@@ -570,6 +571,7 @@ namespace User_Ctrl
             }
             // Shared between the UI thread and the repeat task. It is cleared by the button-up
             // handler or by the task when it sees the button released.
+            int Press = ++Press_Count;
             Start_Time = true;
             Task.Factory.StartNew(() => {
                 Thread.Sleep(500);
@@ -577,7 +579,7 @@ namespace User_Ctrl
                 {
                     Start_Time = false;
                 }
-                while (Start_Time)
+                while (Start_Time && Press == Press_Count)
                 {
                     for (int a = 0; a < 5; a++)
                     {
@@ -593,7 +595,7 @@ namespace User_Ctrl
                             break;
                         }
                     }
-                    if (Start_Time)
+                    if (Start_Time && Press == Press_Count)
                     {
                         if (UP_OR_DOWN)
                         {
