@@ -315,9 +315,9 @@ namespace Dm48.UserCtrl
         {
             this.Dispatcher.BeginInvoke(new Action(() => {
                 int Gain = 0;
-                // Auto-stepping stops once the gain sits at either end, so it cannot run past 0 or
-                // 1023; this also means it will not step up away from 0.
-                if (Gain_Num == 0 || Gain_Num == (Gain_Values_STR.Count - 1))
+                // Auto-stepping stops at the end it runs towards, so it cannot run past 0 or
+                // 1023.
+                if ((!Dir && Gain_Num == 0) || (Dir && Gain_Num == (Gain_Values_STR.Count - 1)))
                     return;
                 if (Dir == true)
                 {
@@ -521,7 +521,7 @@ namespace Dm48.UserCtrl
             {
                 // Unparsable input (e.g. text ending in "dB") is discarded and the current label
                 // is restored.
-                Gain_TB.Text = Const_P.Channel_Gain_STR[Gain_Num];
+                Gain_TB.Text = Gain_Num >= 0 ? Const_P.Channel_Gain_STR[Gain_Num] : "";
             }
         }
         /// <summary>
