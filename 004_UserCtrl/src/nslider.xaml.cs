@@ -263,7 +263,7 @@ namespace User_Ctrl
                 // Pixels of drag per value step, taken from a 400-pixel travel minus the thumb.
                 // For example, Maximum 100 and a 40-pixel thumb give 360 / 101 ≈ 3.56 pixels per
                 // step.
-                double G = (400 - T_Thumb.Height) / (PART_Track.Maximum + 1);
+                double G = (400 - T_Thumb.Height) / (PART_Track.Maximum - PART_Track.Minimum + 1);
                 int val = 0;
                 var v = e.GetPosition(Mouse_Point);
                 var N_Value = v.Y - S_Point.Y;

@@ -111,7 +111,7 @@ namespace User_Ctrl
                 S_G.CaptureMouse();
                 // The same pixels-per-step rule as the vertical fader, using the thumb width. For
                 // example, Maximum 100 and width 40 give about 3.56 pixels per step.
-                double G = (400 - T_Thumb.Width) / (PART_Track.Maximum + 1);
+                double G = (400 - T_Thumb.Width) / (PART_Track.Maximum - PART_Track.Minimum + 1);
                 int val = 0;
                 var v = e.GetPosition(Mouse_Point);
                 var N_Value = v.X - S_Point.X;
