@@ -168,6 +168,9 @@ namespace Dm48.Custom {
 			for (int i = 0; i < thumbRect.Length; i++) {
 				dc.DrawImage(GeqThumb, thumbRect[i]);
 			}
+			if (textSize <= 0) {
+				return;
+			}
 			//draw left text
 			for (int i = 0; i < leftTextArr.Length; i++) {
 				tFormat = new FormattedText(leftTextArr[i], CIR, FlowDirection.LeftToRight, new Typeface("Verdana"), textSize, whiteBrush);

@@ -74,6 +74,11 @@ namespace Dm48.Custom
 
             dc.DrawRectangle(BlackBrush, pen, barBgRect);
 
+            if (textSize <= 0)
+            {
+                return;
+            }
+
             for (var i = 0; i < textArr.Length; i++)
             {
                 mText = new FormattedText(textArr[i],
