@@ -52,7 +52,7 @@ namespace Dm48.Custom
         }
 
         public static readonly DependencyProperty MaxNumProperty =
-            DependencyProperty.Register("MaxNum", typeof(int), typeof(Meter), new PropertyMetadata(0));
+            DependencyProperty.Register("MaxNum", typeof(int), typeof(Meter), new FrameworkPropertyMetadata(0, FrameworkPropertyMetadataOptions.AffectsRender));
 
 
         public int Pos
