@@ -424,9 +424,7 @@ namespace User_Ctrl
             }
             for (int i = 0; i < Fre_Num; i++)
             {
-                // The last section steps by 23750 Hz, so most of these centres lie past the 24000
-                // Hz top of the frequency scale.
-                Fres.Add(10000 + 190000 / Fre_Num * i);
+                Fres.Add(10000 + 10000 / Fre_Num * i);
             }
             FFT_XY_Grid();
         }
@@ -1338,10 +1336,9 @@ namespace User_Ctrl
                     {
                         if (TempF > Set_F_List[i] && TempF < Set_F_List[i + 1])
                         {
-                            // This compares the distance to the lower entry with a negative
-                            // number. So it always takes the upper entry whenever TempF lies
-                            // strictly between two entries.
-                            if (TempF - Set_F_List[i] > TempF - Set_F_List[i + 1])
+                            // Takes the upper entry when TempF is farther from the lower entry
+                            // than from the upper one.
+                            if (TempF - Set_F_List[i] > Set_F_List[i + 1] - TempF)
                             {
                                 TempF = Set_F_List[i + 1];
                             }
@@ -1422,7 +1419,7 @@ namespace User_Ctrl
                             {
                                 if (TempG > Set_G_List[i] && TempG < Set_G_List[i + 1])
                                 {
-                                    if (TempG - Set_G_List[i] > TempG - Set_G_List[i + 1])
+                                    if (TempG - Set_G_List[i] > Set_G_List[i + 1] - TempG)
                                     {
                                         TempG = Set_G_List[i + 1];
                                     }
@@ -1451,7 +1448,7 @@ namespace User_Ctrl
                             {
                                 if (TempF > Set_F_List[i] && TempF < Set_F_List[i + 1])
                                 {
-                                    if (TempF - Set_F_List[i] > TempF - Set_F_List[i + 1])
+                                    if (TempF - Set_F_List[i] > Set_F_List[i + 1] - TempF)
                                     {
                                         TempF = Set_F_List[i + 1];
                                     }
@@ -1518,8 +1515,8 @@ namespace User_Ctrl
         {
             var o = d as FFT_Draw;
             o.Value_Point_Y.Clear();
-            // A null source throws here. The bars are redrawn right away.
-            o.Value_Point_Y = ((IEnumerable<double>)o.GetValue(ItemsSource_RTAProperty)).ToList();
+            // A null source gives an empty list. The bars are redrawn right away.
+            o.Value_Point_Y = ((IEnumerable<double>)o.GetValue(ItemsSource_RTAProperty))?.ToList() ?? new List<double>();
             o.Show_Value();
         }
         public void Show_Value()

@@ -25,6 +25,7 @@ namespace User_Ctrl
         private string Old_Str = "";
         private bool UP_OR_DOWN = true;
         private bool Start_Time = false;
+        private volatile int Press_Count = 0;
         /// <summary>
         /// Stays true for 500 ms after a first click on the border, so a second click in that time
         /// counts as a double-click.
@@ -140,7 +141,7 @@ namespace User_Ctrl
             con.Items_Enable_List.Clear();
             // ToList takes a copy. Later edits to the source are seen only through
             // CollectionChanged.
-            con.Str_List = (con.GetValue(ItemsSourceProperty) as IEnumerable<string>).ToList();
+            con.Str_List = (con.GetValue(ItemsSourceProperty) as IEnumerable<string> ?? Enumerable.Empty<string>()).ToList();
             for (int a = 0; a < con.Str_List.Count; a++)
             {
                 con.Items_Enable_List.Add(true);
@@ -182,7 +183,7 @@ namespace User_Ctrl
             {
                 Items_Enable_List.Add(true);
             }
-            if (Show_Num == -1)
+            if (Show_Num == -1 || Show_Num >= Str_List.Count)
                 return;
             Text_Value.Text = Str_List[Show_Num];
         }
@@ -211,7 +212,7 @@ namespace User_Ctrl
             Textbox_UD_V1 con = d as Textbox_UD_V1;
             // Flags beyond the label count are ignored. A shorter list leaves the remaining items'
             // flags unchanged.
-            List<bool> Items_Enable_1 = (con.GetValue(Items_EnableProperty) as IEnumerable<bool>).ToList();
+            List<bool> Items_Enable_1 = (con.GetValue(Items_EnableProperty) as IEnumerable<bool> ?? Enumerable.Empty<bool>()).ToList();
             for (int a = 0; a < Items_Enable_1.Count; a++)
             {
                 if (a < con.Str_List.Count)
@@ -245,7 +246,7 @@ namespace User_Ctrl
             Textbox_UD_V1 con = d as Textbox_UD_V1;
             con.Double_List.Clear();
             // Values pair with labels by position, so index i in Double_List belongs to label i.
-            con.Double_List = (con.GetValue(Double_ItemsSourceProperty) as IEnumerable<double>).ToList();
+            con.Double_List = (con.GetValue(Double_ItemsSourceProperty) as IEnumerable<double> ?? Enumerable.Empty<double>()).ToList();
         }
         #endregion
 
@@ -570,6 +571,7 @@ namespace User_Ctrl
             }
             // Shared between the UI thread and the repeat task. It is cleared by the button-up
             // handler or by the task when it sees the button released.
+            int Press = ++Press_Count;
             Start_Time = true;
             Task.Factory.StartNew(() => {
                 Thread.Sleep(500);
@@ -577,7 +579,7 @@ namespace User_Ctrl
                 {
                     Start_Time = false;
                 }
-                while (Start_Time)
+                while (Start_Time && Press == Press_Count)
                 {
                     for (int a = 0; a < 5; a++)
                     {
@@ -593,7 +595,7 @@ namespace User_Ctrl
                             break;
                         }
                     }
-                    if (Start_Time)
+                    if (Start_Time && Press == Press_Count)
                     {
                         if (UP_OR_DOWN)
                         {
