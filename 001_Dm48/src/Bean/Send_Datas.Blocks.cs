@@ -6,7 +6,7 @@ using Library_For_All;
 namespace Dm48.Bean
 {
     /// <summary>
-    /// 整机设定块与通道预设的编码：每个 Encode_* 是 MainViewModel.4/.5 里对应 *_Release 的逆过程，
+    /// 整机设定块与通道预设的编码：每个 Encode_* 是 MainViewModel.Channel_Release/.System_Release 里对应 *_Release 的逆过程，
     /// 块的先后与 Hander_Device_Setting_Datas 读取的先后相同。
     /// </summary>
     public partial class Send_Datas
