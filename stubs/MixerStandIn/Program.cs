@@ -1,5 +1,5 @@
 // A stand-in for the mixer device: one console's state, announced by UDP and served over TCP
-// with the program's own frame format and command codes (001_Dm48/src/Bean/Send_Datas.Codes.cs).
+// with the program's own frame format and command codes (Dm48/src/Bean/Send_Datas.Codes.cs).
 using System;
 using System.Threading;
 
