@@ -54,6 +54,8 @@ namespace Tests
             Assert.Equal("127.0.0.2:2", first);
             Assert.False(got.TryTake(out _, 300));
             udp.Close();
+            // Close frees the port, though Shutdown refuses the unconnected socket.
+            new UdpClient(new IPEndPoint(IPAddress.Parse("127.0.0.1"), port)).Close();
         }
 
         private class Listener

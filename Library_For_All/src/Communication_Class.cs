@@ -984,11 +984,15 @@ namespace Library_For_All
                 try
                 {
                     Udp_Client.Client.Shutdown(SocketShutdown.Both);
-                    Udp_Client.Client.Close();
                 }
                 catch (Exception)
                 {
 
+                }
+                finally
+                {
+                    // Shutdown throws on an unconnected socket; the socket is closed all the same.
+                    Udp_Client.Client.Close();
                 }
             }
 
