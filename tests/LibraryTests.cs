@@ -92,5 +92,32 @@ namespace Tests
             Assert.Equal("A主持人", Byte_Str_Change.BytesToString(cut, 8).Trim());
             Assert.Equal("主持人麦", Byte_Str_Change.BytesToString(Byte_Str_Change.StringToBytes("主持人麦克风", 8), 8).Trim());
         }
+
+        private class Copy_Base { private int Hidden; public void Set(int v) { Hidden = v; } public int Get() { return Hidden; } }
+        private class Copy_Node : Copy_Base
+        {
+            public static Copy_Node Shared = new Copy_Node();
+            public Copy_Node Parent;
+            public Copy_Node[] Children;
+            public int[] Values;
+            public Uri Link;
+        }
+
+        [Fact]
+        public void DeepCopy_copies_arrays_cycles_and_base_fields_and_leaves_statics()
+        {
+            Copy_Node shared = Copy_Node.Shared;
+            var root = new Copy_Node { Values = new[] { 1, 2 }, Link = new Uri("http://example.com/a") };
+            root.Set(7);
+            root.Children = new[] { new Copy_Node { Parent = root } };
+            Copy_Node copy = Class_Copy.DeepCopy(root);
+            Assert.Same(shared, Copy_Node.Shared);
+            Assert.NotSame(root, copy);
+            Assert.Equal(new[] { 1, 2 }, copy.Values);
+            Assert.NotSame(root.Values, copy.Values);
+            Assert.Equal("http://example.com/a", copy.Link.ToString());
+            Assert.Equal(7, copy.Get());
+            Assert.Same(copy, copy.Children[0].Parent);
+        }
     }
 }
