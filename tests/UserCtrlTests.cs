@@ -170,6 +170,9 @@ namespace Tests
             Assert.Equal("OFF", FFTConstaint.strHL_FILTER[0]);
             Assert.All(calc.CalculateHLPF_FFT(0, 0, 1000.0), v => Assert.Equal(0.0, v, 9));
             Assert.All(calc.CalculateHLPF_FFT(1, 0, 1000.0), v => Assert.Equal(0.0, v, 9));
+            // Its phase is flat too, whatever band was computed before.
+            calc.CalculateEQ_FFT(6.0, 1000.0, 1.0, 2, 0, 0);
+            Assert.All(calc.Return_IIR_Datas_HLP(0, 0, 1000.0), v => Assert.Equal(0.0, v, 9));
         }
 
         /// <summary>

@@ -838,8 +838,8 @@ namespace FFT
             switch (filterWithType)
             {
                 case 0:
-                    // Type 0 reports the phase of the coefficients left by an earlier call rather
-                    // than building new ones.
+                    // Type 0 (off) sets a unity section, as CalculateHLPF_FFT does, so the phase is flat.
+                    this.PeakShlv(this.DefaultHLGain, freq, this.DefaultQValue, 10, this.fCoefA1, this.fCoefB1, 0);
                     return calc_biquad_freq(b[0], b[1], b[2], a[0], a[1], a[2], 24000.0, 1024);
                 
                 case 1: //1ButterWorth
