@@ -21,7 +21,7 @@ namespace User_Ctrl
         public static double[] NoiseAttackTime_COMP = new double[] { 10, 20, 30, 40, 50, 60, 70, 80, 90, 100, 110, 120, 130, 140, 150, 160, 170, 180, 190, 200, 210, 220, 230, 240, 250, 260, 270, 280, 290, 300 };
         public static double[] NoiseReleseTable_COMP = new double[] { 20, 40, 60, 80, 100, 120, 140, 160, 180, 200, 220, 240, 260, 280, 300, 320, 340, 360, 380, 400, 420, 440, 460, 480, 500, 550, 600, 650, 700, 750, 800, 850, 900, 950, 999 };
         /// <summary>
-        /// Set only by Set_Ctrl_Value. Value_Change reports this stored flag.
+        /// Set by Set_Ctrl_Value and by the bypass button. Value_Change reports this stored flag.
         /// </summary>
         private bool Is_Bypass = false;
 
@@ -140,7 +140,7 @@ namespace User_Ctrl
             args.Ratio_Num = Ratio_Ctrl.Send_Num = Ratio_Ctrl.Show_Num;
             args.Release_Num = Release_Ctrl.Send_Num = Release_Ctrl.Show_Num;
             args.Attack_Num = Attack_Ctrl.Send_Num = Attack_Ctrl.Show_Num;
-            args.Is_Bypass = Bypass_Btn.Send_Bool;
+            args.Is_Bypass = Is_Bypass = Bypass_Btn.Send_Bool;
             RaiseEvent(args);
         }
 
