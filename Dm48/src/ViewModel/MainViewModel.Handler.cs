@@ -44,12 +44,12 @@ namespace Dm48.ViewModel
                     break;
                 case CMD_EQ_FREQ:
                     if (Rec_Data.Length < 16) return;
-                    Fre_Byte.Add(Rec_Data);
+                    lock (Fre_Byte) Fre_Byte.Add(Rec_Data);
                     Fre_Timers.Start();
                     break;
                 case CMD_EQ_GAIN:
                     if (Rec_Data.Length < 15) return;
-                    Gain_Byte.Add(Rec_Data);
+                    lock (Gain_Byte) Gain_Byte.Add(Rec_Data);
                     Gain_Timers.Start();
                     break;
                 case CMD_FADER_GAIN:

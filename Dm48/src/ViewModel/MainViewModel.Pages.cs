@@ -224,15 +224,18 @@ namespace Dm48.ViewModel
             // queue while this one runs.
             Fre_Timers.Stop();
             List<byte[]> List_BS = new List<byte[]>();
-            // With nothing queued, return without clearing; the timer stays stopped until
-            // something restarts it.
-            if (Fre_Byte.Count == 0) return;
-            for (int i = 0; i < Fre_Byte.Count;i++)
+            // Take the queued reports and empty the queue under the lock the receive thread adds
+            // with, so a report that arrives during this pass waits for the next one.
+            List<byte[]> Queued;
+            lock (Fre_Byte) { Queued = new List<byte[]>(Fre_Byte); Fre_Byte.Clear(); }
+            // With nothing queued, return; the timer stays stopped until something restarts it.
+            if (Queued.Count == 0) return;
+            for (int i = 0; i < Queued.Count;i++)
             {
                
                 // Walk the queue newest-first so only the latest report per device/band pair
                 // (bytes 11 and 12) is kept; older duplicates are dropped.
-                byte[] BS = Fre_Byte[Fre_Byte.Count - 1 - i];
+                byte[] BS = Queued[Queued.Count - 1 - i];
                 bool going = true;
                 for (int j = 0; j < List_BS.Count; j++)
                 {
@@ -260,21 +263,20 @@ namespace Dm48.ViewModel
                 }
             }
             
-            // Clearing only after applying means reports queued from another thread during this
-            // pass are lost along with the handled ones.
-            Fre_Byte.Clear();
-            
         }
         private void Gain_Refresh(object sender, ElapsedEventArgs e)
         {
             Gain_Timers.Stop();
             List<byte[]> List_BS = new List<byte[]>();
-            if (Gain_Byte.Count == 0) return;
-            for (int i = 0; i < Gain_Byte.Count; i++)
+            // Taken and emptied under the lock, as in Fre_Refresh.
+            List<byte[]> Queued;
+            lock (Gain_Byte) { Queued = new List<byte[]>(Gain_Byte); Gain_Byte.Clear(); }
+            if (Queued.Count == 0) return;
+            for (int i = 0; i < Queued.Count; i++)
             {
                 
                 // Same newest-wins dedupe as Fre_Refresh, keyed on device number and band.
-                byte[] BS = Gain_Byte[Gain_Byte.Count - 1 - i];
+                byte[] BS = Queued[Queued.Count - 1 - i];
                 bool going = true;
                 for (int j = 0; j < List_BS.Count; j++)
                 {
@@ -300,7 +302,6 @@ namespace Dm48.ViewModel
                     Hander_Gain_Data(List_BS[j]);
                 }
             }
-            Gain_Byte.Clear();
         }
         /// <summary>
         /// Channel of the current device with the mixer's channel number Dev_Num.
