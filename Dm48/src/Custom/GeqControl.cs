@@ -98,10 +98,11 @@ namespace Dm48.Custom {
 		public void InitParam() {
 			pen = new Pen();
 			bgRect = new Rect();
-			// Every render rebuilds these arrays, so every band label shows "0.0" and every thumb
-			// sits at 45% of the height.
-			thumbRect = new Rect[31];
-			valueText = new string[31];
+			// The arrays are made once, so band labels and thumb positions that a caller sets stay. A
+			// label not yet set shows "0.0", and a thumb still at its default sits at 45% of the height.
+			if (thumbRect == null) thumbRect = new Rect[31];
+			if (valueText == null) valueText = new string[31];
+			double Old_Def_Top = thumbDefTop;
 
 			thumbLeftSpace = ActualWidth *0.044;
 			thumbSpace = ActualWidth * 0.0077;
@@ -151,13 +152,13 @@ namespace Dm48.Custom {
 				// Each band advances by 0.0307 of the width. The last thumb starts at 0.965 and
 				// ends at 0.988 of the width, so they fit without wrapping.
 				thumbRect[i].X = thumbLeftSpace + i*thumbWidth + i * thumbSpace;
-				thumbRect[i].Y = thumbDefTop;
+				if (thumbRect[i].Y == Old_Def_Top) thumbRect[i].Y = thumbDefTop;
 				thumbRect[i].Width = thumbWidth;
 				thumbRect[i].Height = thumbHeight;
 			}
 			for (int i = 0; i < valueText.Length; i++) {
 				
-				valueText[i] = "0.0";
+				if (valueText[i] == null) valueText[i] = "0.0";
 			}
 		}
 
